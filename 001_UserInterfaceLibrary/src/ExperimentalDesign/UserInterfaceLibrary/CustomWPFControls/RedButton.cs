@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace UserInterfaceLibrary.CustomWPFControls
+{
+    public class RedButton : Button
+    {
+        public RedButton()
+        {
+        }
+    }
+}

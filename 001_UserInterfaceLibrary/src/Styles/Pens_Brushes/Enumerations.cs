@@ -1,0 +1,4 @@
+namespace UserInterfaceLibrary.CustomWPFControls
+{
+    public enum SuccessState { Fail, InProgress, Success }
+}

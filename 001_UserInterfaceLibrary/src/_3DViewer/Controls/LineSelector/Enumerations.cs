@@ -1,0 +1,4 @@
+namespace UserInterfaceLibrary.Enumerations
+{
+    public enum VertexDeletionResult { VertexSelected, VertexDeleted, NotEnoughVerticesLeft }
+}

@@ -1,0 +1,17 @@
+namespace Shotcrete.ScannerControllers
+{
+    public enum ScannerStatusEnum
+    {
+        Connecting,
+        Rest,
+        Parking,
+        PreparingToScan,
+        Scanning,
+        ScanComplete,
+        ScanFailed,
+        ScanCancelled,
+        Stopping,
+        Stopped,
+        StopFailed,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Shotcrete.ScannerControllers
+{
+    public enum TransparencyStates
+    {
+        OK,
+        Amber,
+        Red,
+        Error,
+        Connecting,
+        Empty
+    }
+}

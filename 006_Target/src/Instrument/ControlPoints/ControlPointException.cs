@@ -1,0 +1,12 @@
+using System;
+
+namespace PointsLib.ControlPoints
+{
+    internal class ControlPointException : Exception
+    {
+        internal ControlPointException(string message) : base(message)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using MathsLib;
+using PointsLib;
+using PointsLib.Monitoring;
+using PointsLib.Monitoring.Alarming;
+using PointsLib.Rendering;
+using PointsLib.Rendering.Spatial;
+using PointsLib.Utility;
+using TechnicalMonitoringAreas.SiteMonitorIO;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Quotations;
+namespace TechnicalMonitoringAreas
+{
+	[CompilationMapping(SourceConstructFlags.Module)]
+	internal static class SAHSurveyAreaHeader
+	{
+		[CompilationMapping(SourceConstructFlags.Value)]
+		internal static FileVersion currentVersion
+		{
+			get
+			{
+				return FileFormat.VersionState.CurrentVersion;
+			}
+		}
+	}
+}

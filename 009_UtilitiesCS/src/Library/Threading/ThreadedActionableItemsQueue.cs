@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UtilitiesLib.Logs;
+
+namespace Utilities.Threading
+{
+    public sealed class ThreadedActionableItemsQueue<T> : IDisposable
+    {
+        private readonly AutoResetEvent s_ThreadStop;
+        private readonly ConcurrentQueue<T> s_ItemQueue;
+        private readonly Thread s_ActionThread;
+        private readonly Action<T> s_Action;
+
+        //Constructor of an action queue. Pass an action to be performed on each item
+        public ThreadedActionableItemsQueue(Action<T> action)
+        {
+            s_ThreadStop = new AutoResetEvent(true);
+            s_ItemQueue = new ConcurrentQueue<T>();
+            s_Action = action;
+            s_ActionThread = new Thread(HandleItems) { IsBackground = true };
+            s_ActionThread.Start();
+        }
+
+        public void Add(T item)
+        {
+            CheckThread();
+            s_ItemQueue.Enqueue(item);
+            s_ThreadStop.Set();
+        }
+
+        private void CheckThread()
+        {
+            if (!s_ActionThread.IsAlive)
+                s_ActionThread.Start();
+        }
+
+        private void HandleItems()
+        {
+            while (true)
+            {
+                s_ThreadStop.WaitOne(); // wait for new data to dispatch
+                try
+                {
+                    while (true)
+                    {
+                        T value;
+                        if (!s_ItemQueue.TryDequeue(out value))
+                            break;
+
+                        s_Action(value);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Logger.Log(source: "ThreadedActionableItemsQueue", message: "Thread could not perform action " + e.Message, logType: ApplicationLogType.Error);
+                    // Do not want to report exceptions caught and handled in the thread since they could be irrelevent to the main thread.
+                    ExceptionLogger.ReportAndLogException(e, false);
+                }
+            }
+        }
+
+
+        public void Dispose()
+        {
+            if (s_ActionThread.IsAlive)
+                s_ActionThread.Abort();
+            s_ThreadStop.Dispose();
+        }
+
+    }
+}

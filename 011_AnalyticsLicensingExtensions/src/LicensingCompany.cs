@@ -1,0 +1,8 @@
+namespace AnalyticsLicensingExtensions
+{
+    public enum LicensingCompany
+    {
+        GarviTor,
+        OEM,
+    }
+}

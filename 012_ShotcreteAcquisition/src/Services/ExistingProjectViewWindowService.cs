@@ -1,0 +1,69 @@
+using System;
+using System.Windows;
+using Shotcrete_Acquisition.ViewModels;
+using Shotcrete_Acquisition.Views;
+using Shotcrete;
+
+namespace Shotcrete_Acquisition.Services
+{
+    public class ExistingProjectViewWindowService : IWindowService
+    {
+        private Window m_Userwindow;
+        public bool m_IsCancelled = false;
+        public event EventHandler Closed;
+        public ExistingProjectViewWindowService()
+        {
+        }
+
+        public void ShowWindow(object dataContext, string tag)
+        {
+            if (!(dataContext is ExistingProjectViewModel))
+            {
+                throw new ArgumentException("Service can only use an ExistingProjectViewModel as the data context");
+            }
+
+            m_Userwindow = new Window();
+            m_Userwindow.Title = tag;
+            m_Userwindow.WindowState = WindowState.Maximized;
+            m_Userwindow.WindowStyle = WindowStyle.None;
+            m_Userwindow.DataContext = dataContext;
+            m_Userwindow.Content = new ExistingProjectView();
+            m_Userwindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+
+            if ((m_Userwindow.DataContext as ExistingProjectViewModel).FileDialogCancelled)
+            {
+                IsCancelled = true;
+            }
+            else 
+            {
+                m_Userwindow.ShowDialog();
+
+                LoadedProject = (m_Userwindow.DataContext as ExistingProjectViewModel).LoadedProject;
+                Closed?.Invoke(this, EventArgs.Empty);
+            }
+            
+            m_Userwindow.DataContext = null;
+            m_Userwindow.Content = null;
+        }
+
+        public ShotcreteProject LoadedProject
+        {
+            get;
+            private set;
+        }
+
+        public void CloseWindow()
+        {
+            if (m_Userwindow == null || !m_Userwindow.IsActive)
+                return;
+
+            m_Userwindow.Close();
+        }
+
+        public bool IsCancelled
+        {
+            get => m_IsCancelled;
+            set => m_IsCancelled = value;
+        }
+    }
+}

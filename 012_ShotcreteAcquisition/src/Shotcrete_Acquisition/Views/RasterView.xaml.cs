@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using Shotcrete.Raster;
+
+namespace Shotcrete_Acquisition.Views
+{
+    /// <summary>
+    /// Interaction logic for RasterView.xaml
+    /// </summary>
+    public partial class RasterView : UserControl
+    {
+        public RasterView()
+        {
+            InitializeComponent();
+        }
+    }
+}
