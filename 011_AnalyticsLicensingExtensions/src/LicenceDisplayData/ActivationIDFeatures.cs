@@ -5,7 +5,7 @@ using DataModel.Licences;
 using AnalyticsLicensingExtensions.LicenceDisplayData;
 using GarviTor.Licensing.Localisation;
 using GarviTor.Licensing.Utilities;
-using GarviTor.Licensing.Utilities.WibuLicensing;
+using static GarviTor.Licensing.Utilities.WibuLicensing;
 using FlxDotNetClient;
 
 namespace AnalyticsLicensingExtensions.LicenceDisplayData

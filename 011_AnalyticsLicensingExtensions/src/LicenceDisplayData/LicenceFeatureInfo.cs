@@ -1,7 +1,7 @@
 using System;
 using DataModel.Licences;
 using GarviTor.Licensing.Utilities;
-using GarviTor.Licensing.Utilities.WibuLicensing;
+using static GarviTor.Licensing.Utilities.WibuLicensing;
 using FlxDotNetClient;
 using AnalyticsLicensingExtensions.Localisation;
 

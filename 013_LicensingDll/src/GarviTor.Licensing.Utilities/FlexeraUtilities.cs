@@ -650,7 +650,7 @@ namespace GarviTor.Licensing.Utilities
 
             try
             {
-                var requestData = CreateCapabilityRequestData( m_Licensing, activationID, deviceName, featuresExpected, copies: 1 );
+                var requestData = CreateCapabilityRequestData( m_Licensing, activationID, deviceName, featuresExpected, copies );
                 if( requestData == null )
                 {
                     errorMessage = ErrorStrings.COULD_NOT_CREATE_ACTIVATION_REQUEST;
@@ -953,7 +953,7 @@ namespace GarviTor.Licensing.Utilities
             errorMessage = string.Empty;
             try
             {
-                using( var stream = new FileStream( fileName, FileMode.OpenOrCreate, FileAccess.Write ) )
+                using( var stream = new FileStream( fileName, FileMode.Create, FileAccess.Write ) )
                 {
                     using( var binaryWriter = new BinaryWriter( stream ) )
                     {
@@ -1053,8 +1053,8 @@ namespace GarviTor.Licensing.Utilities
                         m_LicenceVersionInformation = CreateLicenceVersionFormat( uuidFileVersion );
                         m_LicenceVersionInformation.UuidFilePath = uuidFilePath;
                     }
+                    return true;
                 }
-                return true;
             }
 
             return false;

@@ -1,5 +1,3 @@
-using GarviTor.Utilities.UserInterface;
-using GarviTor.Utilities.IO;
 
 
 namespace GarviTor.Licensing.Utilities

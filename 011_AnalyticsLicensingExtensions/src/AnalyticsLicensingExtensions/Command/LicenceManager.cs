@@ -1,7 +1,6 @@
 namespace AnalyticsLicensingExtensions.Command
 {
     using AnalyticsLicensingExtensions.Localisation;
-    using FlxLicensingCommon;
     using GarviTor.Licensing.Utilities;
     using System;
     using System.Collections.Generic;

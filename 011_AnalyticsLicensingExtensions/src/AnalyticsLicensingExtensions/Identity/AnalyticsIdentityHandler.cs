@@ -2,7 +2,6 @@ namespace AnalyticsLicensingExtensions
 {
     using AnalyticsLicensingExtensions.IdentityData;
     using System;
-    using FlxLicensingCommon;
     using GarviTor.Licensing.IdentityData;
     using GarviTor.Licensing.Utilities;
 

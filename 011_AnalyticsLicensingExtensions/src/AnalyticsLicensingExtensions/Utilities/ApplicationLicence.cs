@@ -97,7 +97,7 @@ namespace AnalyticsLicensingExtensions
             return ImportantFeatures.Count == 0 ? licensedFeatures.Any() : ImportantFeaturesLicensed;
         }
 
-        public bool PromptAndRelicense(string uiMessage, string uiTitle, string licenceErrorText, out List<FeatureError> errors)
+        public bool PromptAndRelicense(string uiMessage, string uiTitle, string licenceErrorText, ref List<FeatureError> errors)
         {
             errors = new List<FeatureError>();
             if (!YesNoConfirmationDialogBox.Show(licenceErrorText + "\n" + uiMessage, uiTitle)) {

@@ -9,7 +9,7 @@ namespace AnalyticsLicensingExtensions
         public string ErrorMessage { get; set; }
         public string NearlyExpiredMessage { get; set; }
 
-        public enum ErrorType { NotFound, OtherError, NearlyExpired }
+        public enum ErrorType { NotFound, OtherError, NearlyExpired, ActivationError, FileError, TokenInUseError }
 
         public ErrorType Type
         {

@@ -8,14 +8,20 @@ namespace GarviTor.Licensing.Utilities
         public enum FNOServerTypes
         {
             UAT,
-            Production
+            Production,
+            Test = UAT,
+            Server6001550
         }
 
         public enum SecureAnchoringTypes
         {
             None,
             Full,
-            Reduced
+            Reduced,
+            Off = None,
+            Plus = Full,
+            LitePlus = Reduced,
+            GarviTor
         }
 
         public LicensingType(FNOServerTypes serverType, SecureAnchoringTypes anchoring, bool canCreateHostID)
