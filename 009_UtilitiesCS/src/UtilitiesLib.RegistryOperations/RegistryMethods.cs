@@ -16,7 +16,8 @@ namespace UtilitiesLib.RegistryOperations
             value = null;
             try
             {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(subkey))
+                using (RegistryKey localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default))
+                using (RegistryKey key = localMachine.OpenSubKey(subkey))
                 {
                     value = key?.GetValue(name);
                 }
