@@ -199,7 +199,7 @@ namespace GarviTor.Licensing.Utilities
                     }
                 }
 
-                CheckForNearlyExpired(m_Licensing, new LicensedFeature(featureName, "", featureVersion), warnIfExpiryWithinThisManyDays, out nearlyExpiredMessage);
+                CheckForNearlyExpired(m_Licensing, new LicensedFeature(featureName, "", featureVersion == "0.0" ? "" : featureVersion), warnIfExpiryWithinThisManyDays, out nearlyExpiredMessage);
 
                 return true;
             }
