@@ -1,9 +1,9 @@
-using FSharp=Microsoft.FSharp.Core;
 using FSharpCollections=Microsoft.FSharp.Collections;
 using FParsec;
 
 namespace App.Parsing
 {
+    using FSharp=Microsoft.FSharp.Core;
     internal static class NumberParsers
     {
         internal static readonly FSharp.FSharpFunc<CharStream<FSharp.Unit>,Reply<int>> Int32Literal = ParsecLib.Parsers.HexInt32Parser.Instance;

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Collections.ParallelSeq;
 using MathsLib;
 namespace MathsLib
 {

@@ -41,22 +41,26 @@ namespace MathsLib
 
         internal static void TransformRow(System.Numerics.Complex[,] array, int rw)
         {
-            int lowerBound = array.GetLowerBound(0);
-            int length = array.GetLength(0);
-            System.Numerics.Complex[] complexArray = new System.Numerics.Complex[length];
-            for (int index = 0; index < length; ++index)
-                complexArray[index] = array[lowerBound + index, rw];
-            Fourier.Forward(complexArray);
-        }
-
-        internal static void TransformColumn(System.Numerics.Complex[,] array, int cl)
-        {
             int lowerBound = array.GetLowerBound(1);
             int length = array.GetLength(1);
             System.Numerics.Complex[] complexArray = new System.Numerics.Complex[length];
             for (int index = 0; index < length; ++index)
-                complexArray[index] = array[cl, lowerBound + index];
+                complexArray[index] = array[rw, lowerBound + index];
             Fourier.Forward(complexArray);
+            for (int index = 0; index < length; ++index)
+                array[rw, lowerBound + index] = complexArray[index];
+        }
+
+        internal static void TransformColumn(System.Numerics.Complex[,] array, int cl)
+        {
+            int lowerBound = array.GetLowerBound(0);
+            int length = array.GetLength(0);
+            System.Numerics.Complex[] complexArray = new System.Numerics.Complex[length];
+            for (int index = 0; index < length; ++index)
+                complexArray[index] = array[lowerBound + index, cl];
+            Fourier.Forward(complexArray);
+            for (int index = 0; index < length; ++index)
+                array[lowerBound + index, cl] = complexArray[index];
         }
 
         /// Performs a Fast Fourier Transform of a complex 2D array and returns the result as a complex 2D array.
@@ -66,11 +70,11 @@ namespace MathsLib
             System.Numerics.Complex[,] complexArray2 = Array2DModule.Copy(array);
             int rows = array.GetLength(0);
             for (int index = 0; index < rows; ++index)
-                FastFourierTransform.TransformRow(array, index);
+                FastFourierTransform.TransformRow(complexArray1, index);
             int cols = array.GetLength(1);
             for (int index = 0; index < cols; ++index)
-                FastFourierTransform.TransformColumn(array, index);
-            return Array2D.map2<System.Numerics.Complex, System.Numerics.Complex, System.Numerics.Complex>(ForwardProduct.Instance, complexArray1, complexArray2);
+                FastFourierTransform.TransformColumn(complexArray1, index);
+            return complexArray1;
         }
 
         /// Performs a Fast Fourier Transform of a double 2D array and returns the result as a complex 2D array.
@@ -81,22 +85,26 @@ namespace MathsLib
 
         internal static void InverseRow(System.Numerics.Complex[,] array, int rw)
         {
-            int lowerBound = array.GetLowerBound(0);
-            int length = array.GetLength(0);
-            System.Numerics.Complex[] complexArray = new System.Numerics.Complex[length];
-            for (int index = 0; index < length; ++index)
-                complexArray[index] = array[lowerBound + index, rw];
-            Fourier.Inverse(complexArray);
-        }
-
-        internal static void InverseColumn(System.Numerics.Complex[,] array, int cl)
-        {
             int lowerBound = array.GetLowerBound(1);
             int length = array.GetLength(1);
             System.Numerics.Complex[] complexArray = new System.Numerics.Complex[length];
             for (int index = 0; index < length; ++index)
-                complexArray[index] = array[cl, lowerBound + index];
+                complexArray[index] = array[rw, lowerBound + index];
             Fourier.Inverse(complexArray);
+            for (int index = 0; index < length; ++index)
+                array[rw, lowerBound + index] = complexArray[index];
+        }
+
+        internal static void InverseColumn(System.Numerics.Complex[,] array, int cl)
+        {
+            int lowerBound = array.GetLowerBound(0);
+            int length = array.GetLength(0);
+            System.Numerics.Complex[] complexArray = new System.Numerics.Complex[length];
+            for (int index = 0; index < length; ++index)
+                complexArray[index] = array[lowerBound + index, cl];
+            Fourier.Inverse(complexArray);
+            for (int index = 0; index < length; ++index)
+                array[lowerBound + index, cl] = complexArray[index];
         }
 
         /// Performs an Inverse Fast Fourier Transform of a complex 2D array and returns the result as a complex 2D array.
@@ -106,17 +114,17 @@ namespace MathsLib
             System.Numerics.Complex[,] complexArray2 = Array2DModule.Copy(array);
             int rows = array.GetLength(0);
             for (int index = 0; index < rows; ++index)
-                FastFourierTransform.InverseRow(array, index);
+                FastFourierTransform.InverseRow(complexArray1, index);
             int cols = array.GetLength(1);
             for (int index = 0; index < cols; ++index)
-                FastFourierTransform.InverseColumn(array, index);
-            return Array2D.map2<System.Numerics.Complex, System.Numerics.Complex, System.Numerics.Complex>(InverseProduct.Instance, complexArray1, complexArray2);
+                FastFourierTransform.InverseColumn(complexArray1, index);
+            return complexArray1;
         }
 
         /// Returns the real part of a complex 2D array as a double 2D array.
         public static double[,] complexToRealIFFT2(System.Numerics.Complex[,] array)
         {
-            return Array2DModule.Map<System.Numerics.Complex, double>(RealPartSelector.Instance, array);
+            return Array2DModule.Map<System.Numerics.Complex, double>(RealPartSelector.Instance, FastFourierTransform.complexToComplexIFFT2(array));
         }
 
         [Serializable]

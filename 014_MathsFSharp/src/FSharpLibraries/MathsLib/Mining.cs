@@ -225,6 +225,12 @@ namespace MathsHelpers
 
             public Dictionary<T, FSharpList<T>> componentDic;
 
+            internal ComponentCollector(UnionFind<T> @this, Dictionary<T, FSharpList<T>> componentDic)
+            {
+                this.@this = @this;
+                this.componentDic = componentDic;
+            }
+
             public override Unit Invoke(T element)
             {
                 MutableParentPointingTree<T> final = @this.InternalFind(@this.dictionary[element]);

@@ -1,6 +1,6 @@
 namespace MathsLib
 {
-    using Iteration;
+    using static Iteration;
     using Microsoft.FSharp.Core;
     using Microsoft.FSharp.Core.CompilerServices;
     using System;

@@ -1,0 +1,49 @@
+using System;
+
+namespace MathsLib
+{
+    public sealed partial class Vector2d
+    {
+        public Vector2d(double x, double y)
+        {
+            this.xCoord = x;
+            this.yCoord = y;
+        }
+    }
+
+    public sealed partial class Vector3d
+    {
+        public Vector3d(double x, double y, double z)
+        {
+            this.xCoord = x;
+            this.yCoord = y;
+            this.zCoord = z;
+        }
+
+        static Vector3d()
+        {
+            xhat = new Vector3d(1, 0, 0);
+            yhat = new Vector3d(0, 1, 0);
+            zhat = new Vector3d(0, 0, 1);
+            zero = new Vector3d(0, 0, 0);
+            initStage = 6;
+        }
+    }
+
+    public sealed partial class VectorNd
+    {
+        public VectorNd(double[] components)
+        {
+            this.components = components;
+            this.lazySqMagnitude = new Lazy<double>(() =>
+            {
+                double sum = 0d;
+                for (int i = 0; i < components.Length; i++)
+                {
+                    sum += components[i] * components[i];
+                }
+                return sum;
+            });
+        }
+    }
+}
