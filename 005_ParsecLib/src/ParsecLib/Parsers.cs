@@ -459,6 +459,8 @@ namespace ParsecLib
       public override Reply<int> Invoke(CharStream<Unit> stream)
       {
         Reply<FSharpList<char>> reply = Parsers.HexInt32Digits.Invoke(stream);
+        if (reply.Status != ReplyStatus.Ok)
+          return new Reply<int>(reply.Status, reply.Error);
         string str1 = new string(reply.Result.ToArray());
         string str2;
         if (run<string>(pstring<Unit>("0x"), str1) is ParserResult<string, Unit>.Failure)
@@ -482,6 +484,8 @@ namespace ParsecLib
       public override Reply<uint> Invoke(CharStream<Unit> stream)
       {
         Reply<FSharpList<char>> reply = Parsers.HexUInt32Digits.Invoke(stream);
+        if (reply.Status != ReplyStatus.Ok)
+          return new Reply<uint>(reply.Status, reply.Error);
         string str1 = new string(reply.Result.ToArray());
         string str2;
         if (run<string>(pstring<Unit>("0x"), str1) is ParserResult<string, Unit>.Failure)
@@ -505,13 +509,15 @@ namespace ParsecLib
       public override Reply<short> Invoke(CharStream<Unit> stream)
       {
         Reply<FSharpList<char>> reply = Parsers.HexInt16Digits.Invoke(stream);
+        if (reply.Status != ReplyStatus.Ok)
+          return new Reply<short>(reply.Status, reply.Error);
         string str1 = new string(reply.Result.ToArray());
         string str2;
         if (run<string>(pstring<Unit>("0x"), str1) is ParserResult<string, Unit>.Failure)
           str2 = "0x" + str1;
         else
           str2 = str1;
-        return new Reply<short>(checked ((short) LanguagePrimitives.ParseInt32(str2)));
+        return new Reply<short>(unchecked ((short) LanguagePrimitives.ParseInt32(str2)));
       }
 
       internal static readonly Parsers.HexInt16Parser Instance = new Parsers.HexInt16Parser();
@@ -528,6 +534,8 @@ namespace ParsecLib
       public override Reply<ushort> Invoke(CharStream<Unit> stream)
       {
         Reply<FSharpList<char>> reply = Parsers.HexUInt16Digits.Invoke(stream);
+        if (reply.Status != ReplyStatus.Ok)
+          return new Reply<ushort>(reply.Status, reply.Error);
         string str1 = new string(reply.Result.ToArray());
         string str2;
         if (run<string>(pstring<Unit>("0x"), str1) is ParserResult<string, Unit>.Failure)
@@ -551,13 +559,15 @@ namespace ParsecLib
       public override Reply<sbyte> Invoke(CharStream<Unit> stream)
       {
         Reply<FSharpList<char>> reply = Parsers.HexInt8Digits.Invoke(stream);
+        if (reply.Status != ReplyStatus.Ok)
+          return new Reply<sbyte>(reply.Status, reply.Error);
         string str1 = new string(reply.Result.ToArray());
         string str2;
         if (run<string>(pstring<Unit>("0x"), str1) is ParserResult<string, Unit>.Failure)
           str2 = "0x" + str1;
         else
           str2 = str1;
-        return new Reply<sbyte>(checked ((sbyte) LanguagePrimitives.ParseInt32(str2)));
+        return new Reply<sbyte>(unchecked ((sbyte) LanguagePrimitives.ParseInt32(str2)));
       }
 
       internal static readonly Parsers.HexInt8Parser Instance = new Parsers.HexInt8Parser();
@@ -574,6 +584,8 @@ namespace ParsecLib
       public override Reply<byte> Invoke(CharStream<Unit> stream)
       {
         Reply<FSharpList<char>> reply = Parsers.HexUInt8Digits.Invoke(stream);
+        if (reply.Status != ReplyStatus.Ok)
+          return new Reply<byte>(reply.Status, reply.Error);
         string str1 = new string(reply.Result.ToArray());
         string str2;
         if (run<string>(pstring<Unit>("0x"), str1) is ParserResult<string, Unit>.Failure)

@@ -34,7 +34,7 @@ namespace MathsLib
             throw new Exception("Cannot condition on unlisted event");
         }
 
-        public Distribution<Tuple<TA, TB>> Joint(Distribution<TB> dist)
+        public Distribution<Tuple<TA, TB>> Joint(Distribution<TA> dist)
         {
             var ret = new Dictionary<Tuple<TA, TB>, double>();
             var dists = distributions;
@@ -42,7 +42,7 @@ namespace MathsLib
             {
                 foreach (var possibility in condition.Value.probabilities)
                 {
-                    ret.Add(new Tuple<TA, TB>(condition.Key, possibility.Key), possibility.Value * condition.Value.Probability(possibility.Key));
+                    ret.Add(new Tuple<TA, TB>(condition.Key, possibility.Key), possibility.Value * dist.Probability(condition.Key));
                 }
             }
             return new Distribution<Tuple<TA, TB>>(ret);

@@ -63,7 +63,7 @@ namespace MathsLib
 
             public override System.Numerics.Complex Invoke(int r, int c)
             {
-                return imageKSpace[r, c] * System.Numerics.Complex.Conjugate(kernalKSpace[r, c]) * new System.Numerics.Complex(Math.Pow(-1.0, (double)r + (double)c), 0.0);
+                return imageKSpace[r, c] * System.Numerics.Complex.Conjugate(kernalKSpace[r, c]);
             }
         }
 
