@@ -95,6 +95,32 @@ namespace Shotcrete_Acquisition.Tests.Part014
         }
 
         [Fact]
+        public void MatrixSizeErrorsAndRankDeficientPseudoinverse()
+        {
+            RealMatrix square = RealMatrix.FromRowVectors(new[] { new[] { 1.0, 2 }, new[] { 2.0, 4 } });
+            RealMatrix tall = RealMatrix.FromRowVectors(new[] { new[] { 1.0, 2 }, new[] { 3.0, 4 }, new[] { 5.0, 7 } });
+            var ex = Assert.Throws<ArgumentException>(() => square * tall);
+            Assert.Equal(LocalisationLib.Mathematics.MATRIX_COLUMNS_MUST_EQUAL_VECTOR_LENGTH, ex.Message);
+            Assert.Throws<InvalidOperationException>(() => tall.Determinant());
+            RealMatrix inverse = square.Pseudoinverse();
+            Assert.Equal(0.04, inverse[0, 0], 12);
+            Assert.Equal(0.08, inverse[0, 1], 12);
+        }
+
+        [Fact]
+        public void GaussNewtonReportsFailureAndTimeOut()
+        {
+            var criterion = F<FSharpFunc<VectorNd, double>[], VectorNd, VectorNd, Iteration.ConvergenceStatus<double, double, Unit>>(
+                (fs, p, next) => GaussNewton.relativeChangeOrAbsoluteStop<Unit>(0, 0, fs, p, next));
+            FSharpFunc<VectorNd, double>[] notATransform = Enumerable.Range(0, 6).Select(k => F<VectorNd, double>(p => p[k] - 0.9)).ToArray();
+            Assert.True(GaussNewton.solve<double, double>(criterion, 6, 1e-7, 50, notATransform, VectorNd.CreateZeros(6)).IsNotDone);
+
+            FSharpFunc<VectorNd, double>[] cubic = Enumerable.Range(0, 6).Select(k => F<VectorNd, double>(p => Math.Pow(p[k], 3) + p[k] - 0.5)).ToArray();
+            var timedOut = GaussNewton.solve<double, double>(criterion, 6, 1e-7, 1, cubic, VectorNd.CreateZeros(6));
+            Assert.True(timedOut.IsTimedOut);
+        }
+
+        [Fact]
         public void StatisticsMedianMeanVarianceDeviation()
         {
             Assert.Equal(2, MathsLib.Array.median(new[] { 3.0, 1, 2 }));
