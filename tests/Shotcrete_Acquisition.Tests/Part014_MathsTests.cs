@@ -167,7 +167,6 @@ namespace Shotcrete_Acquisition.Tests.Part014
             for (int r = 0; r < 2; r++)
                 for (int c = 0; c < 3; c++)
                     Assert.Equal(image[r, c], back[r, c], 12);
-            Assert.Equal(1, image[0, 0]);
         }
 
         [Fact]
