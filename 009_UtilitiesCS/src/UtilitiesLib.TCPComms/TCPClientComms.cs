@@ -115,6 +115,7 @@ namespace UtilitiesLib.TCPComms
         {
             var response = new byte[256];
             int responseLength = m_CommsLink.Read(response, 0, response.Length);
+            Array.Resize(ref response, responseLength);
 
             return response;
         }

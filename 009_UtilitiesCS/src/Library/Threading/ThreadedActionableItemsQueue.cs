@@ -11,6 +11,7 @@ namespace Utilities.Threading
         private readonly ConcurrentQueue<T> s_ItemQueue;
         private readonly Thread s_ActionThread;
         private readonly Action<T> s_Action;
+        private volatile bool m_Stopping;
 
         //Constructor of an action queue. Pass an action to be performed on each item
         public ThreadedActionableItemsQueue(Action<T> action)
@@ -37,7 +38,7 @@ namespace Utilities.Threading
 
         private void HandleItems()
         {
-            while (true)
+            while (!m_Stopping)
             {
                 s_ThreadStop.WaitOne(); // wait for new data to dispatch
                 try
@@ -45,7 +46,7 @@ namespace Utilities.Threading
                     while (true)
                     {
                         T value;
-                        if (!s_ItemQueue.TryDequeue(out value))
+                        if (m_Stopping || !s_ItemQueue.TryDequeue(out value))
                             break;
 
                         s_Action(value);
@@ -63,8 +64,14 @@ namespace Utilities.Threading
 
         public void Dispose()
         {
+            // Thread.Abort throws on .NET 5+: ask the thread to stop and wait for it instead.
+            m_Stopping = true;
             if (s_ActionThread.IsAlive)
-                s_ActionThread.Abort();
+            {
+                s_ThreadStop.Set();
+                if (Thread.CurrentThread != s_ActionThread)
+                    s_ActionThread.Join();
+            }
             s_ThreadStop.Dispose();
         }
 

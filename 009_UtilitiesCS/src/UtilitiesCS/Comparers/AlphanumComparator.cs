@@ -65,16 +65,16 @@ namespace UtilitiesLib.Comparers
 					//continue while the character is of the same kind (digit or non-digit) as the start of the section.
                 } while (char.IsDigit(char2) == char.IsDigit(section2[0]));
 
-				var str1 = new string(section1);
-				var str2 = new string(section2);
+				var str1 = new string(section1, 0, start1);
+				var str2 = new string(section2, 0, start2);
 
 				int result;
 
 				//we have the value as integer if they are both numeric (by definition cannot handle floats/decimals)
 				if (char.IsDigit(section1[0]) && char.IsDigit(section2[0]))
 				{
-					int numberParsed1 = int.Parse(str1);
-					int numberParsed2 = int.Parse(str2);
+					var numberParsed1 = System.Numerics.BigInteger.Parse(str1);
+					var numberParsed2 = System.Numerics.BigInteger.Parse(str2);
 					result = numberParsed1.CompareTo(numberParsed2);
 				}
 				else

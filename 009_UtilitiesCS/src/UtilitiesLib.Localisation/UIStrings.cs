@@ -1,0 +1,10 @@
+namespace UtilitiesLib.Localisation
+{
+    /// <summary>
+    /// Captions of the utilities library.
+    /// </summary>
+    public static class UIStrings
+    {
+        public const string REPORT = "Report";
+    }
+}

@@ -1,0 +1,10 @@
+namespace UtilitiesLib.TCPComms
+{
+    /// <summary>
+    /// The kind of a TCP message.
+    /// </summary>
+    public enum TCPMessageType
+    {
+        RequestMessage
+    }
+}
