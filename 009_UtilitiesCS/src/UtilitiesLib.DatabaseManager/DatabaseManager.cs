@@ -33,6 +33,8 @@ namespace UtilitiesLib.DatabaseManager
             configuration.SetProperty(NHibernate.Cfg.Environment.Dialect, typeof(SqliteDialect).AssemblyQualifiedName);
             configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionDriver, typeof(SqliteDriver).AssemblyQualifiedName);
             configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionString, new SqliteConnectionStringBuilder { DataSource = databasePath }.ToString());
+            // Microsoft.Data.Sqlite has no schema collections to read the keywords from.
+            configuration.SetProperty(NHibernate.Cfg.Environment.Hbm2ddlKeyWords, "none");
 
             foreach (var type in GetStoredTypes(assembly))
             {

@@ -181,8 +181,9 @@ namespace UtilitiesLib.TCPComms
                     OnInvalidTextReceived?.Invoke($"{errorMessage}\n{ex.Message.ToString()}");
                 }
 
-                // Start listening for connections again after accepting connection from client.
-                m_TcpListener.BeginAcceptTcpClient(AcceptConnectionCallBack, m_TcpListener);
+                // Start listening for connections again after accepting connection from client (not once the listener was stopped: that throws).
+                if (IsActive)
+                    m_TcpListener.BeginAcceptTcpClient(AcceptConnectionCallBack, m_TcpListener);
             }
         }
 
