@@ -137,6 +137,7 @@ namespace Shotcrete_Acquisition.Tests.Part009
             monitor.ControlCentreIPAddress = "127.0.0.1";
             monitor.Interval = 50;
             monitor.Start();
+            monitor.Start();
             try
             {
                 await Task.Delay(300);
@@ -147,6 +148,13 @@ namespace Shotcrete_Acquisition.Tests.Part009
                 while (Volatile.Read(ref down) == 0 && DateTime.UtcNow < deadline)
                     await Task.Delay(20);
                 Assert.True(Volatile.Read(ref down) > 0);
+
+                // Stop ends the polling, also after a second Start.
+                monitor.Stop();
+                await Task.Delay(200);
+                var afterStop = Volatile.Read(ref down);
+                await Task.Delay(300);
+                Assert.Equal(afterStop, Volatile.Read(ref down));
             }
             finally
             {

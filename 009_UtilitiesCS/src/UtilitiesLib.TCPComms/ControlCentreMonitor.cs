@@ -89,6 +89,7 @@ namespace UtilitiesLib.TCPComms
         /// </summary>
         public void Start()
         {
+            m_MonitorScheduler.Stop(); // a replaced scheduler would otherwise keep polling
             InitialiseScheduler();
             m_MonitorScheduler.Start();
         }

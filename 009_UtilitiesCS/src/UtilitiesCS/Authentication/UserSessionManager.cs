@@ -15,10 +15,12 @@ namespace UtilitiesLib.Authentication
 
         private static UserSessionManager m_UserSessionManager = null;
         private static Dictionary<string, SessionToken> m_ActiveUserSessions = new Dictionary<string, SessionToken>();
+        private static readonly object s_SessionsLock = new object(); // m_ActiveUserSessions is replaced, so it cannot be the lock
         private Scheduler m_RefreshSessionListScheduler;
 
         public Dictionary<string, SessionToken> ActiveUserSessions()
         {
+            lock (s_SessionsLock)
             return new Dictionary<string, SessionToken>(m_ActiveUserSessions);
         }
 
@@ -35,7 +37,7 @@ namespace UtilitiesLib.Authentication
         }
         private UserSessionManager()
         {
-            lock (m_ActiveUserSessions)
+            lock (s_SessionsLock)
             {
                 m_ActiveUserSessions = new Dictionary<string, SessionToken>();
             }
@@ -49,6 +51,7 @@ namespace UtilitiesLib.Authentication
         /// </summary>
         public void RefreshSessionList()
         {
+            lock (s_SessionsLock)
             if (m_ActiveUserSessions.Count > 0)
                 m_ActiveUserSessions = m_ActiveUserSessions.Where(x => x.Value.IsSessionValid)
                                                             .ToDictionary(kv => kv.Key, kv => kv.Value);
@@ -79,7 +82,7 @@ namespace UtilitiesLib.Authentication
                 sessionToken.SharedKey = sharedSecret;
             }
 
-            lock (m_ActiveUserSessions)
+            lock (s_SessionsLock)
             {
                 m_ActiveUserSessions.Add(sessionToken.SessionId, sessionToken);
             }
@@ -93,7 +96,7 @@ namespace UtilitiesLib.Authentication
         /// <returns>True if sessionId is valid otherwise false.</returns>
         public bool ValidateSessionId(string sessionId)
         {
-            lock (m_ActiveUserSessions)
+            lock (s_SessionsLock)
             {
                 if (m_ActiveUserSessions.ContainsKey(sessionId))
                     return m_ActiveUserSessions[sessionId].IsSessionValid;
@@ -105,7 +108,7 @@ namespace UtilitiesLib.Authentication
 
         public bool RemoveSession(string sessionId)
         {
-            lock (m_ActiveUserSessions)
+            lock (s_SessionsLock)
             {
                 if (m_ActiveUserSessions.ContainsKey(sessionId))
                 {
