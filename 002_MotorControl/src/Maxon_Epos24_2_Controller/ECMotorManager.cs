@@ -122,7 +122,7 @@ namespace MotorControl.Maxon.Epos24_2Controller
 		/// </summary>
 		internal void Enable()
 		{
-			if (Controller.Operation.StateMachine.GetState() != EStates.READY)
+			if (Controller.Operation.StateMachine.GetState() != EStates.StEnabled)
 			{
 				Controller.Operation.StateMachine.SetEnableState();
 			}
@@ -133,7 +133,7 @@ namespace MotorControl.Maxon.Epos24_2Controller
 		/// </summary>
 		internal void Disable()
 		{
-			if (Controller.Operation.StateMachine.GetState() != EStates.DISABLE)
+			if (Controller.Operation.StateMachine.GetState() != EStates.StDisabled)
 			{
 				Controller.Operation.StateMachine.SetDisableState();
 			}
@@ -186,7 +186,7 @@ namespace MotorControl.Maxon.Epos24_2Controller
 		{
 			if (encoder_counts <= 1) throw new ArgumentOutOfRangeException("encoder_counts", "Value must be greater than zero");
 			int old_position;
-			if (Controller.Operation.StateMachine.GetState() != EStates.READY) throw new MotorException("Cannot test motion while motor is not enabled.");
+			if (Controller.Operation.StateMachine.GetState() != EStates.StEnabled) throw new MotorException("Cannot test motion while motor is not enabled.");
 			var motion_size = encoder_counts / 360;
 			motion_size = motion_size != 0 ? motion_size : 1;
 			int test_loops = 50;
@@ -230,7 +230,7 @@ namespace MotorControl.Maxon.Epos24_2Controller
 		/// <param name="target_quads">Maximum motor travel in counts</param>
 		internal void TestUltimateLimits(int target_quads)
 		{
-			if (target_quads > 214748360 || target_quads < -2147483600) throw new MotorException("Target motion exceeds maximum value setable of the motor controller");
+			if (target_quads > 2147483600 || target_quads < -2147483600) throw new MotorException("Target motion exceeds maximum value setable of the motor controller");
 		}
 
 		#endregion // OPERATION

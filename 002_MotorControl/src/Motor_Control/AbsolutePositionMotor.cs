@@ -126,7 +126,7 @@ namespace MotorControl
 		{
 			minimumVerticalAngle = 0.0;
 			maximumVerticalAngle = 0.0;
-			if (orientation == ScannerOrientations.undefined) { return false; }
+			if (orientation == ScannerOrientations.Undefined) { return false; }
 			double angleAtZeroPosition;
 			int rotationDirection;
 			double motorAngleFromGUIAngle;
@@ -165,7 +165,7 @@ namespace MotorControl
 		{
 			startVerticalAngle = 0.0;
 			stopVerticalAngle = 0.0;
-			if (orientation == ScannerOrientations.undefined) { return false; }
+			if (orientation == ScannerOrientations.Undefined) { return false; }
 			if (motorMountDirection == ScannerMotorMountings.ReversedIOCSpecial)
 			{
 				switch (orientation)
@@ -201,6 +201,7 @@ namespace MotorControl
 					break;
 				case ScannerOrientations.PlusNinetyDegreesWallMountScanningUp:
 				case ScannerOrientations.MinusNinetyDegreesWallMountScanningDown:
+				case ScannerOrientations.OneEightyDegreesCeilingMount:
 					startVerticalAngle = 90.0;
 					stopVerticalAngle = 230.0;
 					break;

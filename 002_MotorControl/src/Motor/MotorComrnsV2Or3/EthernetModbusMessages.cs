@@ -71,8 +71,8 @@ namespace MotorControl.V2Or3.Messaging
             message[2] = s_ModProtocolHiByte;
             message[3] = s_ModProtocolLoByte;
 
-            message[4] = MessagingUtilities.GetByteFromInt32(requestOrResponse, 1);
-            message[5] = MessagingUtilities.GetByteFromInt32(requestOrResponse, 0);
+            message[4] = MessagingUtilities.GetByteFromInt32(message.Length - s_ByteToIgnoreInLengthCalculation, 1);
+            message[5] = MessagingUtilities.GetByteFromInt32(message.Length - s_ByteToIgnoreInLengthCalculation, 0);
             message[6] = s_UnitIDValue;
         }
     }

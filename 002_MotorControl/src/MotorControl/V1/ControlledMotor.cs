@@ -86,7 +86,7 @@ namespace MotorControl.V1
             if (!IsRequiredPositionInRange(targetAngleDegrees, out errorMessage))
                 throw new MotorException(errorMessage);
 
-            errorMessage = ValidateMotorContext(context).ControllerComms.MoveToPosition(targetAngleDegrees);
+            errorMessage = ValidateMotorContext(context).ControllerComms.MoveToPosition(Angle.CreateFromDegrees(targetAngleDegrees).InDegrees);
             if (!string.IsNullOrEmpty(errorMessage))
                 throw new MotorException(errorMessage);
         }

@@ -73,7 +73,11 @@ namespace MotorControl
         /// <summary>  The scanner is ceiling mounted, scanning below. </summary>
         [TranslatableDescription("CEILING_MOUNT_SCANNING_BELOW")]
         [Description("180° (Ceiling Mount Scanning Below)")]
-        OneEightyDegreesCeilingMount
+        OneEightyDegreesCeilingMount,
+
+        /// <summary>  The scanner is ceiling mounted at 0° (used by AbsolutePositionMotor.GetVerticalAngleDefaults). </summary>
+        [Description("0° (Ceiling Mount)")]
+        ZeroDegreesCeillingMount
     }
 
     // Motor connection contexts are special to a particular stepper motor.  They are created in order to connect to a stepper motor.  

@@ -255,7 +255,7 @@ namespace MotorControl.V2Or3
             }
 
             ConnectionContext motorContext = ValidateMotorContext(context);
-            string errorMessageFromMoveToPosition = motorContext.ControllerComms.MoveToPosition(targetAngleDegrees);
+            string errorMessageFromMoveToPosition = motorContext.ControllerComms.MoveToPosition(Angle.CreateFromDegrees(targetAngleDegrees).InDegrees);
 
             if (!string.IsNullOrEmpty(errorMessageFromMoveToPosition))
             {

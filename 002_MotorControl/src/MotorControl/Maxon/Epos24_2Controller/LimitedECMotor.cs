@@ -10,7 +10,7 @@ using MotorControl.Localisation;
 namespace MotorControl.Maxon.Epos24_2Controller
 {
     [DataContract]
-    public sealed class LimitedECMotor : IStepperMotorWithLimits
+    public sealed partial class LimitedECMotor : IStepperMotorWithLimits
     {
         #region Parameters
 
@@ -70,9 +70,9 @@ namespace MotorControl.Maxon.Epos24_2Controller
         {
             if ( gear_ratio <= 0 )
                 throw new ArgumentException( "gear_ratio", "Gear ratio must be greater than zero." );
-            else if ( backward_limit.InDegrees >= 0 && backward_limit.InDegrees >= -180 )
+            else if ( backward_limit.InDegrees >= 0 || backward_limit.InDegrees < -180 )
                 throw new ArgumentOutOfRangeException( "Foraward limit must lie in range -180 to 0 degrees." );
-            else if ( forward_limit.InDegrees < 0 && forward_limit <= 180 )
+            else if ( forward_limit.InDegrees < 0 || forward_limit.InDegrees > 180 )
                 throw new ArgumentOutOfRangeException( "Forward limit must lie in range 0 to 180 degrees." );
             else if ( forward_limit.InDegrees <= backward_limit.InDegrees )
                 throw new MotorException( "Forward limit must be greater than the backwards limit." );
@@ -83,9 +83,9 @@ namespace MotorControl.Maxon.Epos24_2Controller
         private LimitedECMotor( Angle backward_limit, Angle forward_limit, double gear_ratio )
         {
             // check the motor configuration
-            if ( backward_limit.InDegrees >= 0 && backward_limit.InDegrees >= -180 )
+            if ( backward_limit.InDegrees >= 0 || backward_limit.InDegrees < -180 )
                 throw new ArgumentOutOfRangeException( "Backward limit must lie in range -180 to 0 degrees." );
-            else if ( forward_limit.InDegrees < 0 && forward_limit <= 180 )
+            else if ( forward_limit.InDegrees < 0 || forward_limit.InDegrees > 180 )
                 throw new ArgumentOutOfRangeException( "Forward limit must lie in range 0 to 180 degrees." );
             else if ( forward_limit.InDegrees <= backward_limit.InDegrees )
                 throw new MotorException( "Forward limit must be greater than the backwards limit." );

@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using MotorControl.Util;
 using MathsLib;
 using MotorControl.Localisation;
-using MotorControl.Config;
 
 namespace MotorControl.Maxon.Epos24_2Controller
 {
@@ -195,8 +194,8 @@ namespace MotorControl.Maxon.Epos24_2Controller
             if (reset_motion)
             {
                 // remap current position
-                double true_target = target_position.Angle;
-                double current = CurrentPosition( context ).Angle;
+                double true_target = target_position.InRadians;
+                double current = CurrentPosition( context ).InRadians;
                 double difference = true_target - current;
 
                 if ( difference > Math.PI ) difference = -2 * Math.PI + difference;
@@ -269,7 +268,7 @@ namespace MotorControl.Maxon.Epos24_2Controller
             uint motion_delay = ucontext.Manager.CalculateMotionDelay( maximum_position_movement , _profile_speed , _encoder_counts );
 
             // test the position is reachable
-            ucontext.Manager.TestUltimateLimits( maximum_position_movement );
+            ucontext.Manager.TestUltimateLimits( target_position );
 
             ucontext.Manager.TestMotion( _encoder_counts );
 

@@ -104,7 +104,7 @@ namespace MotorControl.V2Or3.Messaging
                 readValue[3] = reply[indexOfMSWord];
             }
 
-            return BitConverter.ToInt32(readValue, 0);
+            return readValue == null ? 0 : BitConverter.ToInt32(readValue, 0); // a reply without a value (a write reply) reads as 0
         }
     }
 }
