@@ -46,6 +46,12 @@ namespace ModbusMotor
 
         public int Port => ((IPEndPoint)m_Listener.LocalEndpoint).Port;
 
+        /// <summary>The encoder position in motor steps (what the motor's shaft is at).</summary>
+        public int EncoderPosition
+        {
+            get { lock (m_Lock) { UpdateRegisters(); return Register(s_EncoderPositionRegister); } }
+        }
+
         public static ModbusMotorStandIn Start(int port)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);
@@ -86,6 +92,7 @@ namespace ModbusMotor
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped
         }
 
         private void Serve(TcpClient client)
