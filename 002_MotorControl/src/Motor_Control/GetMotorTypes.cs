@@ -9,12 +9,25 @@ namespace MotorControl
 	{
 		public static IEnumerable<Type> GetUnlimitedStepperMotorTypes()
 		{
-			return Assembly.GetExecutingAssembly().GetTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IUnlimitedStepperMotor)));
+			return GetLoadableTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IUnlimitedStepperMotor)));
 		}
 
 		public static IEnumerable<Type> GetStepperMotorWithLimitTypes()
 		{
-			return Assembly.GetExecutingAssembly().GetTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IStepperMotorWithLimits)));
+			return GetLoadableTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IStepperMotorWithLimits)));
+		}
+
+		private static IEnumerable<Type> GetLoadableTypes()
+		{
+			try
+			{
+				return Assembly.GetExecutingAssembly().GetTypes();
+			}
+			catch (ReflectionTypeLoadException ex)
+			{
+				// Types whose base classes cannot be loaded here (e.g. WPF windows on Linux) are no motors.
+				return ex.Types.Where(x => x != null);
+			}
 		}
 	}
 }
