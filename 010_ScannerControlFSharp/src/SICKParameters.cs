@@ -74,8 +74,8 @@ namespace ScannerControl.SICK
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> partialApplication = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("sMN mLMPsetscancfg %s +1 %s %s"));
             string telegramFragment = scanFrequency.TelegramFragment;
             string fragment = angularResolution.TelegramFragment;
-            string startAngle = lmS5xxAngleRange.startAngle;
-            FSharpOption<string> stopAngle = lmS5xxAngleRange.stopAngle;
+            MathsLib.Angle startAngle = lmS5xxAngleRange.startAngle;
+            MathsLib.Angle stopAngle = lmS5xxAngleRange.stopAngle;
             return FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new CurryWrapperDeep(partialApplication), telegramFragment, fragment, AngleRange.makeTelegramFragment(startAngle, stopAngle));
           }
           else
@@ -119,13 +119,13 @@ namespace ScannerControl.SICK
         {
           AngularFrequencyAndAngularResolution.LMS1xx_AngularFrequencyAndAngularResolution frequencyAndAngularResolution = (AngularFrequencyAndAngularResolution.LMS1xx_AngularFrequencyAndAngularResolution) this;
           if (!frequencyAndAngularResolution.angularResolution.Validate(Item3))
-            throw new ParameterFailedToValidate("ScanFrequency");
+            throw new ParameterFailedToValidate("AngularResolution");
         }
         if (this is AngularFrequencyAndAngularResolution.LMS5xx_AngularFrequencyAndAngularResolution)
         {
           AngularFrequencyAndAngularResolution.LMS5xx_AngularFrequencyAndAngularResolution frequencyAndAngularResolution = (AngularFrequencyAndAngularResolution.LMS5xx_AngularFrequencyAndAngularResolution) this;
           if (!frequencyAndAngularResolution.angularResolution.Validate(Item3))
-            throw new ParameterFailedToValidate("ScanFrequency");
+            throw new ParameterFailedToValidate("AngularResolution");
         }
 
         return true;

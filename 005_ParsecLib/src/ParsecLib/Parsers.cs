@@ -15,7 +15,7 @@ namespace ParsecLib
   /// C# like parser combinators
   /// </summary>
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class Parsers
+  public static partial class Parsers
   {
     /// <summary>
     /// Converts a binary digit into a boolean, returning true if it is 1 and false if it is 0. Otherwise raises FormatIncorrect

@@ -13,7 +13,7 @@ namespace ScannerControl.SICK
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public sealed class SKIPCondition : IEquatable<SKIPCondition>, IStructuralEquatable, IComparable<SKIPCondition>, IComparable, IStructuralComparable
+    public sealed partial class SKIPCondition : IEquatable<SKIPCondition>, IStructuralEquatable, IComparable<SKIPCondition>, IComparable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;

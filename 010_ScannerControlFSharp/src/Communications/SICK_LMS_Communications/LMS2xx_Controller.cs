@@ -3,22 +3,10 @@ using Microsoft.FSharp.Core;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using static PointsLib.LanguagePrimitives;
 using System.IO.Ports;
-using MotorControl.Communications;
-using static MotorControl.Communications.Communications_funcs;
-using static PointsLib.NumericLibrary.Expression;
-using static PointsLib.BasicTypes;
-using ParsecLib.ParserLibrary;
-using MotorControl;
 using ScannerControl;
-using PlatformSpecificComms;
-using static PlatformSpecificComms.GLOBAL_DEFINITIONS;
-using MathsFSharp;
-using static PointsInterface.Functions;
-using static PointsLib.PointFunctions;
-using PointsInterface;
 
 namespace ScannerControl.SICK {
     [Serializable]

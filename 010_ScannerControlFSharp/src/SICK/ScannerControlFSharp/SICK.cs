@@ -16,7 +16,7 @@ namespace ScannerControl.SICK {
     [CompilationMapping(SourceConstructFlags.Module)]
     public static partial class SICK {
         internal static FSharpList<char> ReadUntilEtx(StreamReader _reader, int _chr, FSharpList<char> _charList) {
-            while (_chr != 3) {
+            while (_chr != 3 && _chr != -1) {
                 var _chr1 = _reader.Read();
                 _charList = FSharpList<char>.Cons((char)_chr, _charList);
                 _chr      = _chr1;
@@ -24,7 +24,7 @@ namespace ScannerControl.SICK {
             return _charList;
         }
         internal static string ReadTelegram(StreamReader _reader, int _chr) {
-            while (_chr != 2) {
+            while (_chr != 2 && _chr != -1) {
                 _chr = _reader.Read();
             }
             var _it_list = ListModule.Reverse<char>(SICK.ReadUntilEtx(_reader, _reader.Read(), FSharpList<char>.Empty));

@@ -183,7 +183,7 @@ namespace ScannerControl.SICK
             var createRawTelegram = createRawWithAddress.Invoke((byte)0x20);
             if (opMode is LMS2xxSwitchOperatingMode.MonitoringMode)
             {
-                if (((LMS2xxSwitchOperatingMode.MonitoringMode)opMode).item.Tag == LMS2xxMonitoringMode.Tags.Idle)
+                if (((LMS2xxSwitchOperatingMode.MonitoringMode)opMode).item.Tag == LMS2xxMonitoringMode.Tags.WhenRequested)
                 {
                     writeTelegram(writer, createRawTelegram.Invoke(new byte[] { 0x25 }));
                 }
@@ -191,7 +191,7 @@ namespace ScannerControl.SICK
                 {
                     writeTelegram(writer, createRawTelegram.Invoke(new byte[] { 0x24 }));
                 }
-                readTelegram(0xA0, SKIPCondition.ACKSTX, SICKTimeout.NewMilliseconds(3000), reader);
+                checkModeChanged(readTelegram(0xA0, SKIPCondition.ACKSTX, SICKTimeout.NewMilliseconds(3000), reader));
             }
             else if (opMode is LMS2xxSwitchOperatingMode.SetDataRate)
             {
@@ -199,16 +199,23 @@ namespace ScannerControl.SICK
                 var bytes = pair.Item1;
                 var newRate = pair.Item2;
                 writeTelegram(writer, createRawTelegram.Invoke(bytes));
-                readTelegram(0xA0, SKIPCondition.ACKSTX, SICKTimeout.NewMilliseconds(3000), reader);
+                checkModeChanged(readTelegram(0xA0, SKIPCondition.ACKSTX, SICKTimeout.NewMilliseconds(3000), reader));
                 Thread.Sleep(30000);
                 serial.BaudRate = newRate;
             }
             else
             {
-                writeTelegram(writer, createRawTelegram.Invoke(new byte[] { 0x00, 0x53, 0x49, 0x43, 0xB4, 0x5F, 0x4C, 0x4D, 0x53 }));
-                readTelegram(0xA0, SKIPCondition.ACKSTX, SICKTimeout.NewMilliseconds(3000), reader);
+                writeTelegram(writer, createRawTelegram.Invoke(new byte[] { 0x00, 0x53, 0x49, 0x43, 0x4B, 0x5F, 0x4C, 0x4D, 0x53 }));
+                checkModeChanged(readTelegram(0xA0, SKIPCondition.ACKSTX, SICKTimeout.NewMilliseconds(3000), reader));
             }
             return LMS2xxResponse.OperatingModeChanged;
+        }
+        internal static void checkModeChanged(LMS2xxTelegram reply)
+        {
+            if (reply.data[0] != 0x00)
+            {
+                throw new SickLMS200ScannerException(reply.data[0] == 0x01 ? "Operating mode not changed: wrong password" : "Operating mode not changed: error in the LMS");
+            }
         }
         internal sealed class TelegramBytesSequence : GeneratedSequenceBase<byte[]>
         {

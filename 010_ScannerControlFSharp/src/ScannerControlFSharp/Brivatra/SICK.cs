@@ -9,7 +9,7 @@ using Microsoft.FSharp.Core;
 namespace ScannerControl.SICK
 {
     [Serializable, StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto), DebuggerDisplay("{__DebugDisplay(),nq}"), CompilationMapping(SourceConstructFlags.SumType)]
-    public sealed class LMS2xxScanUnits : IEquatable<LMS2xxScanUnits>, IStructuralEquatable, IComparable<LMS2xxScanUnits>, IComparable, IStructuralComparable
+    public sealed partial class LMS2xxScanUnits : IEquatable<LMS2xxScanUnits>, IStructuralEquatable, IComparable<LMS2xxScanUnits>, IComparable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;
@@ -311,7 +311,7 @@ namespace ScannerControl.SICK
     }
 
     [Serializable, StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto), DebuggerDisplay("{__DebugDisplay(),nq}"), CompilationMapping(SourceConstructFlags.SumType)]
-    public sealed class LMS2xxMonitoringMode : IEquatable<LMS2xxMonitoringMode>, IStructuralEquatable, IComparable<LMS2xxMonitoringMode>, IComparable, IStructuralComparable
+    public sealed partial class LMS2xxMonitoringMode : IEquatable<LMS2xxMonitoringMode>, IStructuralEquatable, IComparable<LMS2xxMonitoringMode>, IComparable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;

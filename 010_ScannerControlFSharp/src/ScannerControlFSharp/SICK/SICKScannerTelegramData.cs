@@ -396,26 +396,35 @@ namespace ScannerControl.SICK
             [CompilationArgumentCounts(new int[] { 1, 1, 1, 1 })]
             internal static void validateAngle(Angle startAngle, Angle stopAngle, Angle minimumAngle, Angle maximumAngle)
             {
-                if (stopAngle.InPositiveRadians * 180 / System.Math.PI > maximumAngle.InPositiveRadians * 180 / System.Math.PI)
+                if (ToScannerDegrees(stopAngle) > ToScannerDegrees(maximumAngle))
                 {
                     ArgumentOutOfRangeException argumentOutOfRangeException = new ArgumentOutOfRangeException("stop", "Stop angle cannot be greater than the maximum");
                     throw argumentOutOfRangeException;
                 }
-                if (startAngle.InRadians * 180 / System.Math.PI >= stopAngle.InRadians * 180 / System.Math.PI)
+                if (ToScannerDegrees(startAngle) >= ToScannerDegrees(stopAngle))
                 {
                     ArgumentOutOfRangeException argumentOutOfRangeException1 = new ArgumentOutOfRangeException("start", "Start angle must be less than stop angle");
                     throw argumentOutOfRangeException1;
                 }
-                if (startAngle.InRadians * 180 / System.Math.PI < minimumAngle.InRadians * 180 / System.Math.PI)
+                if (ToScannerDegrees(startAngle) < ToScannerDegrees(minimumAngle))
                 {
                     ArgumentOutOfRangeException argumentOutOfRangeException2 = new ArgumentOutOfRangeException("start", "Start angle cannot be less than the minimum");
                     throw argumentOutOfRangeException2;
                 }
             }
 
+            /// <summary>
+            /// The angle in degrees on the scanner's scale, -90 to 270 (the LMS1xx spans -45 to 225, the LMS5xx -5 to 185).
+            /// </summary>
+            internal static double ToScannerDegrees(Angle x)
+            {
+                double degrees = x.InRadians * 180 / System.Math.PI;
+                return degrees <= -90 ? degrees + 360 : degrees;
+            }
+
             internal static int ToTenThousandthDegrees(Angle x)
             {
-                return (int)(x.InRadians * 180 / System.Math.PI * 10000);
+                return (int)System.Math.Round(ToScannerDegrees(x) * 10000);
             }
 
             [CompilationArgumentCounts(new int[] { 1, 1 })]

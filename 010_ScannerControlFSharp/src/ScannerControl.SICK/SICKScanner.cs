@@ -1,0 +1,25 @@
+// Written for the build: the rest of the SICK.SICKScanner class, its constructor and Dispose, which no file held.
+using System.Net.Sockets;
+
+namespace ScannerControl.SICK
+{
+    public static partial class SICK
+    {
+        public partial class SICKScanner
+        {
+            /// <summary>Connect to a SICK scanner's CoLa-A port over TCP.</summary>
+            public SICKScanner(ScannerType scannerType, string ipAddress, int portNumber)
+            {
+                this.scannerType = scannerType;
+                this.ipAddress = ipAddress;
+                this.portNumber = portNumber;
+                this.client = new TcpClient(ipAddress, portNumber);
+            }
+
+            public void Dispose()
+            {
+                client.Close();
+            }
+        }
+    }
+}

@@ -1,0 +1,498 @@
+// Written for the build: the members of SICKScannerTelegramData that the SOPAS files use and no file held
+// (client types, LMS1xx/LMS5xx scan frequencies and LMS1xx resolutions, the two angle-range records,
+// the SOPAS error texts, the set-scan-config status check and its exception).
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using MathsLib;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace ScannerControl.SICK
+{
+    public static partial class SICKScannerTelegramData
+    {
+        /// <summary>SOPAS user levels for SetAccessMode: 02, 03 and 04, each with its password.</summary>
+        [Serializable]
+        [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+        [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [CompilationMapping(SourceConstructFlags.SumType)]
+        public sealed class ClientType : IEquatable<ClientType>, IStructuralEquatable, IComparable<ClientType>, IComparable, IStructuralComparable
+        {
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal readonly int _tag;
+            [DebuggerNonUserCode]
+            internal ClientType(int _tag) { this._tag = _tag; }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly ClientType _unique_Installer = new ClientType(0);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static ClientType Installer { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Installer; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsInstaller { [DebuggerNonUserCode] get { return _tag == 0; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly ClientType _unique_Maintainence = new ClientType(1);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static ClientType Maintainence { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Maintainence; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsMaintainence { [DebuggerNonUserCode] get { return _tag == 1; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly ClientType _unique_Service = new ClientType(2);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static ClientType Service { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get { return _unique_Service; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsService { [DebuggerNonUserCode] get { return _tag == 2; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public int Tag { [DebuggerNonUserCode] get { return _tag; } }
+            public static class Tags
+            {
+                public const int Installer = 0;
+                public const int Maintainence = 1;
+                public const int Service = 2;
+            }
+            [SpecialName, DebuggerNonUserCode]
+            internal object __DebugDisplay()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ClientType, string>>(new PrintfFormat<FSharpFunc<ClientType, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            }
+            public override string ToString()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ClientType, string>>(new PrintfFormat<FSharpFunc<ClientType, string>, Unit, string, string, ClientType>("%+A")).Invoke(this);
+            }
+            public int CompareTo(ClientType obj)
+            {
+                if (this != null) { return obj != null ? _tag - obj._tag : 1; }
+                return obj != null ? -1 : 0;
+            }
+            public int CompareTo(object obj) { return CompareTo((ClientType)obj); }
+            public int CompareTo(object obj, IComparer comp) { return CompareTo((ClientType)obj); }
+            public int GetHashCode(IEqualityComparer comp) { return this != null ? _tag : 0; }
+            public sealed override int GetHashCode() { return GetHashCode(LanguagePrimitives.GenericEqualityComparer); }
+            public bool Equals(object obj, IEqualityComparer comp) { return Equals(obj as ClientType); }
+            public bool Equals(ClientType obj)
+            {
+                if (this != null) { return obj != null && _tag == obj._tag; }
+                return obj == null;
+            }
+            public sealed override bool Equals(object obj) { return Equals(obj as ClientType); }
+        }
+
+        /// <summary>LMS1xx scan frequencies; the scanner reports them in 1/100 Hz.</summary>
+        [Serializable]
+        [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+        [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [CompilationMapping(SourceConstructFlags.SumType)]
+        public sealed class LMS1xxScanFrequency : IEquatable<LMS1xxScanFrequency>, IStructuralEquatable, IComparable<LMS1xxScanFrequency>, IComparable, IStructuralComparable
+        {
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal readonly int _tag;
+            [DebuggerNonUserCode]
+            internal LMS1xxScanFrequency(int _tag) { this._tag = _tag; }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS1xxScanFrequency _unique_Freq25Hz = new LMS1xxScanFrequency(0);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS1xxScanFrequency Freq25Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Freq25Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq25Hz { [DebuggerNonUserCode] get { return _tag == 0; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS1xxScanFrequency _unique_Freq50Hz = new LMS1xxScanFrequency(1);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS1xxScanFrequency Freq50Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Freq50Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq50Hz { [DebuggerNonUserCode] get { return _tag == 1; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public int Tag { [DebuggerNonUserCode] get { return _tag; } }
+            public static class Tags
+            {
+                public const int Freq25Hz = 0;
+                public const int Freq50Hz = 1;
+            }
+            [SpecialName, DebuggerNonUserCode]
+            internal object __DebugDisplay()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LMS1xxScanFrequency, string>>(new PrintfFormat<FSharpFunc<LMS1xxScanFrequency, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            }
+            public override string ToString()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LMS1xxScanFrequency, string>>(new PrintfFormat<FSharpFunc<LMS1xxScanFrequency, string>, Unit, string, string, LMS1xxScanFrequency>("%+A")).Invoke(this);
+            }
+            public int CompareTo(LMS1xxScanFrequency obj)
+            {
+                if (this != null) { return obj != null ? _tag - obj._tag : 1; }
+                return obj != null ? -1 : 0;
+            }
+            public int CompareTo(object obj) { return CompareTo((LMS1xxScanFrequency)obj); }
+            public int CompareTo(object obj, IComparer comp) { return CompareTo((LMS1xxScanFrequency)obj); }
+            public int GetHashCode(IEqualityComparer comp) { return this != null ? _tag : 0; }
+            public sealed override int GetHashCode() { return GetHashCode(LanguagePrimitives.GenericEqualityComparer); }
+            public bool Equals(object obj, IEqualityComparer comp) { return Equals(obj as LMS1xxScanFrequency); }
+            public bool Equals(LMS1xxScanFrequency obj)
+            {
+                if (this != null) { return obj != null && _tag == obj._tag; }
+                return obj == null;
+            }
+            public sealed override bool Equals(object obj) { return Equals(obj as LMS1xxScanFrequency); }
+            public bool Validate(uint trial)
+            {
+                switch (_tag)
+                {
+                    case 0: return trial == 2500;
+                    default: return trial == 5000;
+                }
+            }
+        }
+
+        /// <summary>LMS5xx scan frequencies; the scanner reports them in 1/100 Hz.</summary>
+        [Serializable]
+        [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+        [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [CompilationMapping(SourceConstructFlags.SumType)]
+        public sealed class LMS5xxScanFrequency : IEquatable<LMS5xxScanFrequency>, IStructuralEquatable, IComparable<LMS5xxScanFrequency>, IComparable, IStructuralComparable
+        {
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal readonly int _tag;
+            [DebuggerNonUserCode]
+            internal LMS5xxScanFrequency(int _tag) { this._tag = _tag; }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS5xxScanFrequency _unique_Freq25Hz = new LMS5xxScanFrequency(0);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS5xxScanFrequency Freq25Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Freq25Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq25Hz { [DebuggerNonUserCode] get { return _tag == 0; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS5xxScanFrequency _unique_Freq35Hz = new LMS5xxScanFrequency(1);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS5xxScanFrequency Freq35Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Freq35Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq35Hz { [DebuggerNonUserCode] get { return _tag == 1; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS5xxScanFrequency _unique_Freq50Hz = new LMS5xxScanFrequency(2);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS5xxScanFrequency Freq50Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get { return _unique_Freq50Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq50Hz { [DebuggerNonUserCode] get { return _tag == 2; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS5xxScanFrequency _unique_Freq75Hz = new LMS5xxScanFrequency(3);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS5xxScanFrequency Freq75Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 3)] get { return _unique_Freq75Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq75Hz { [DebuggerNonUserCode] get { return _tag == 3; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS5xxScanFrequency _unique_Freq100Hz = new LMS5xxScanFrequency(4);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS5xxScanFrequency Freq100Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 4)] get { return _unique_Freq100Hz; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsFreq100Hz { [DebuggerNonUserCode] get { return _tag == 4; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public int Tag { [DebuggerNonUserCode] get { return _tag; } }
+            public static class Tags
+            {
+                public const int Freq25Hz = 0;
+                public const int Freq35Hz = 1;
+                public const int Freq50Hz = 2;
+                public const int Freq75Hz = 3;
+                public const int Freq100Hz = 4;
+            }
+            [SpecialName, DebuggerNonUserCode]
+            internal object __DebugDisplay()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LMS5xxScanFrequency, string>>(new PrintfFormat<FSharpFunc<LMS5xxScanFrequency, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            }
+            public override string ToString()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LMS5xxScanFrequency, string>>(new PrintfFormat<FSharpFunc<LMS5xxScanFrequency, string>, Unit, string, string, LMS5xxScanFrequency>("%+A")).Invoke(this);
+            }
+            public int CompareTo(LMS5xxScanFrequency obj)
+            {
+                if (this != null) { return obj != null ? _tag - obj._tag : 1; }
+                return obj != null ? -1 : 0;
+            }
+            public int CompareTo(object obj) { return CompareTo((LMS5xxScanFrequency)obj); }
+            public int CompareTo(object obj, IComparer comp) { return CompareTo((LMS5xxScanFrequency)obj); }
+            public int GetHashCode(IEqualityComparer comp) { return this != null ? _tag : 0; }
+            public sealed override int GetHashCode() { return GetHashCode(LanguagePrimitives.GenericEqualityComparer); }
+            public bool Equals(object obj, IEqualityComparer comp) { return Equals(obj as LMS5xxScanFrequency); }
+            public bool Equals(LMS5xxScanFrequency obj)
+            {
+                if (this != null) { return obj != null && _tag == obj._tag; }
+                return obj == null;
+            }
+            public sealed override bool Equals(object obj) { return Equals(obj as LMS5xxScanFrequency); }
+            public string TelegramFragment
+            {
+                get
+                {
+                    switch (_tag)
+                    {
+                        case 0: return "+2500";
+                        case 1: return "+3500";
+                        case 2: return "+5000";
+                        case 3: return "+7500";
+                        default: return "+10000";
+                    }
+                }
+            }
+            public bool Validate(uint trial)
+            {
+                switch (_tag)
+                {
+                    case 0: return trial == 2500;
+                    case 1: return trial == 3500;
+                    case 2: return trial == 5000;
+                    case 3: return trial == 7500;
+                    default: return trial == 10000;
+                }
+            }
+        }
+
+        /// <summary>LMS1xx angular resolutions; the scanner reports them in 1/10000 degree.</summary>
+        [Serializable]
+        [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+        [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [CompilationMapping(SourceConstructFlags.SumType)]
+        public sealed class LMS1xxAngularResolution : IEquatable<LMS1xxAngularResolution>, IStructuralEquatable, IComparable<LMS1xxAngularResolution>, IComparable, IStructuralComparable
+        {
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal readonly int _tag;
+            [DebuggerNonUserCode]
+            internal LMS1xxAngularResolution(int _tag) { this._tag = _tag; }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS1xxAngularResolution _unique_ZeroPt25deg = new LMS1xxAngularResolution(0);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS1xxAngularResolution ZeroPt25deg { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_ZeroPt25deg; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsZeroPt25deg { [DebuggerNonUserCode] get { return _tag == 0; } }
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal static readonly LMS1xxAngularResolution _unique_ZeroPt5deg = new LMS1xxAngularResolution(1);
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public static LMS1xxAngularResolution ZeroPt5deg { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_ZeroPt5deg; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public bool IsZeroPt5deg { [DebuggerNonUserCode] get { return _tag == 1; } }
+            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public int Tag { [DebuggerNonUserCode] get { return _tag; } }
+            public static class Tags
+            {
+                public const int ZeroPt25deg = 0;
+                public const int ZeroPt5deg = 1;
+            }
+            [SpecialName, DebuggerNonUserCode]
+            internal object __DebugDisplay()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LMS1xxAngularResolution, string>>(new PrintfFormat<FSharpFunc<LMS1xxAngularResolution, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            }
+            public override string ToString()
+            {
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<LMS1xxAngularResolution, string>>(new PrintfFormat<FSharpFunc<LMS1xxAngularResolution, string>, Unit, string, string, LMS1xxAngularResolution>("%+A")).Invoke(this);
+            }
+            public int CompareTo(LMS1xxAngularResolution obj)
+            {
+                if (this != null) { return obj != null ? _tag - obj._tag : 1; }
+                return obj != null ? -1 : 0;
+            }
+            public int CompareTo(object obj) { return CompareTo((LMS1xxAngularResolution)obj); }
+            public int CompareTo(object obj, IComparer comp) { return CompareTo((LMS1xxAngularResolution)obj); }
+            public int GetHashCode(IEqualityComparer comp) { return this != null ? _tag : 0; }
+            public sealed override int GetHashCode() { return GetHashCode(LanguagePrimitives.GenericEqualityComparer); }
+            public bool Equals(object obj, IEqualityComparer comp) { return Equals(obj as LMS1xxAngularResolution); }
+            public bool Equals(LMS1xxAngularResolution obj)
+            {
+                if (this != null) { return obj != null && _tag == obj._tag; }
+                return obj == null;
+            }
+            public sealed override bool Equals(object obj) { return Equals(obj as LMS1xxAngularResolution); }
+            public bool Validate(uint trial)
+            {
+                switch (_tag)
+                {
+                    case 0: return trial == 2500;
+                    default: return trial == 5000;
+                }
+            }
+        }
+
+        [Serializable]
+        [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+        [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [CompilationMapping(SourceConstructFlags.SumType)]
+        public sealed partial class LMS5xxAngularResolution
+        {
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            internal readonly int _tag;
+        }
+
+        public static partial class AngleRange
+        {
+            /// <summary>Start and stop angle of an LMS1xx (-45 to 225 degrees).</summary>
+            [Serializable]
+            [CompilationMapping(SourceConstructFlags.RecordType)]
+            public sealed class LMS1xxAngleRange : IEquatable<LMS1xxAngleRange>, IStructuralEquatable
+            {
+                internal readonly Angle startAngle;
+                internal readonly Angle stopAngle;
+
+                public LMS1xxAngleRange(Angle startAngle, Angle stopAngle)
+                {
+                    validateAngle(startAngle, stopAngle, Angle.CreateFromDegrees(-45.0), Angle.CreateFromDegrees(225.0));
+                    this.startAngle = startAngle;
+                    this.stopAngle = stopAngle;
+                }
+
+                [CompilationMapping(SourceConstructFlags.Field, 0)]
+                public Angle StartAngle => startAngle;
+
+                [CompilationMapping(SourceConstructFlags.Field, 1)]
+                public Angle StopAngle => stopAngle;
+
+                public int GetHashCode(IEqualityComparer comp)
+                {
+                    int num = -1640531527 + stopAngle.GetHashCode(comp);
+                    return -1640531527 + startAngle.GetHashCode(comp) + (num << 6) + (num >> 2);
+                }
+
+                public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+                public bool Equals(object obj, IEqualityComparer comp) => obj is LMS1xxAngleRange other && startAngle.Equals(other.startAngle, comp) && stopAngle.Equals(other.stopAngle, comp);
+
+                public bool Equals(LMS1xxAngleRange obj) => obj != null && startAngle.Equals(obj.startAngle) && stopAngle.Equals(obj.stopAngle);
+
+                public override bool Equals(object obj) => Equals(obj as LMS1xxAngleRange);
+            }
+
+            /// <summary>Start and stop angle of an LMS5xx (-5 to 185 degrees).</summary>
+            [Serializable]
+            [CompilationMapping(SourceConstructFlags.RecordType)]
+            public sealed class LMS5xxAngleRange : IEquatable<LMS5xxAngleRange>, IStructuralEquatable
+            {
+                internal readonly Angle startAngle;
+                internal readonly Angle stopAngle;
+
+                public LMS5xxAngleRange(Angle startAngle, Angle stopAngle)
+                {
+                    validateAngle(startAngle, stopAngle, Angle.CreateFromDegrees(-5.0), Angle.CreateFromDegrees(185.0));
+                    this.startAngle = startAngle;
+                    this.stopAngle = stopAngle;
+                }
+
+                [CompilationMapping(SourceConstructFlags.Field, 0)]
+                public Angle StartAngle => startAngle;
+
+                [CompilationMapping(SourceConstructFlags.Field, 1)]
+                public Angle StopAngle => stopAngle;
+
+                public int GetHashCode(IEqualityComparer comp)
+                {
+                    int num = -1640531527 + stopAngle.GetHashCode(comp);
+                    return -1640531527 + startAngle.GetHashCode(comp) + (num << 6) + (num >> 2);
+                }
+
+                public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+                public bool Equals(object obj, IEqualityComparer comp) => obj is LMS5xxAngleRange other && startAngle.Equals(other.startAngle, comp) && stopAngle.Equals(other.stopAngle, comp);
+
+                public bool Equals(LMS5xxAngleRange obj) => obj != null && startAngle.Equals(obj.startAngle) && stopAngle.Equals(obj.stopAngle);
+
+                public override bool Equals(object obj) => Equals(obj as LMS5xxAngleRange);
+            }
+
+            internal sealed partial class AngleRangeClosure
+            {
+                public override FSharpFunc<string, string> Invoke(string value)
+                {
+                    return new StringClosureThree(InnerFunction.Invoke(value));
+                }
+            }
+        }
+
+        /// <summary>Texts of the SOPAS error codes that a scanner sends as "sFA code".</summary>
+        [CompilationMapping(SourceConstructFlags.Value)]
+        public static FSharpMap<int, string> sickScannerErrorMap => SickScannerErrors.Map;
+
+        internal static class SickScannerErrors
+        {
+            internal static readonly FSharpMap<int, string> Map = MapModule.OfArray(new[]
+            {
+                Tuple.Create(0, "Command status = OK"),
+                Tuple.Create(1, "ERROR_METHODN_ACCESSDENIED (current access mode does not allow authorized client server request)"),
+                Tuple.Create(2, "METHODIN_UNKNOWNINDEX (unknown methodIn index)"),
+                Tuple.Create(3, "VARIABLE_UNKNOWNINDEX (unknown variable request)"),
+                Tuple.Create(4, "LOCALCONDITIONFAILED (current access mode does not allow to set new run mode)"),
+                Tuple.Create(5, "INVALID_DATA"),
+                Tuple.Create(6, "Unknown error from Sopas"),
+                Tuple.Create(7, "BUFFER_OVERFLOW (data out of range)"),
+                Tuple.Create(8, "BUFFER_UNDERFLOW (data too small)"),
+                Tuple.Create(9, "ERROR_UNKNOWN_TYPE (symbolic port address unkown)"),
+                Tuple.Create(10, "ERROR_VARIBLE_WRITE_ACCESSDENIED (unauthorized client server request)"),
+                Tuple.Create(11, "ERROR_UNKNOWN_CMD_FOR_NAMESERVER"),
+                Tuple.Create(12, "Error in Sopas - invalid cola command"),
+                Tuple.Create(13, "METHOD_SEVER_BUSY (In the current run-mode an event is triggert by a time condition and another event is already generated and not yet transferred. Only one is possible at a time. ). The new event window is not set in this case."),
+                Tuple.Create(14, "FLEX_OUT_OF_BOUNDS"),
+                Tuple.Create(15, "EVENTREG_INVALDINDEX (unknown eventreg index)"),
+                Tuple.Create(16, "COLA_A_VALUE_OVERFLOW"),
+                Tuple.Create(17, "ERROR_COLA_A_INVALID_CHARACTER (cola_a telegram)"),
+                Tuple.Create(18, "OSAI_NO_MESSGAE"),
+                Tuple.Create(19, "OSAI_NO_ANSWER_MESSAGE (not enough buffer space)"),
+                Tuple.Create(20, "INTERNAL_ERROR (generic Sopas internal error)"),
+                Tuple.Create(21, "FLEX_INVALID_BUFFER"),
+                Tuple.Create(22, "ERROR_HUBADDRESS_DECODING"),
+                Tuple.Create(23, "ERROR_HUBADDRESS_EXCEEDED"),
+                Tuple.Create(24, "ERROR_HUBADDRESS_BLANK_EXPECTED"),
+                Tuple.Create(25, "Error in Sopas - async methods are not supported"),
+                Tuple.Create(26, "Error in Sopas - complex array types are not supported")
+            });
+        }
+
+        /// <summary>
+        /// Status code of the mLMPsetscancfg answer: 0 is returned, any other code is raised as
+        /// ParameterFailedToValidate naming what the scanner refused.
+        /// </summary>
+        public static sbyte AngularFrequencyAndAngularResolutionErrors(sbyte status)
+        {
+            switch (status)
+            {
+                case 0:
+                    return status;
+                case 1:
+                    throw new ParameterFailedToValidate("Frequency error");
+                case 2:
+                    throw new ParameterFailedToValidate("Resolution error");
+                case 3:
+                    throw new ParameterFailedToValidate("Resolution and scan area error");
+                case 4:
+                    throw new ParameterFailedToValidate("Scan area error");
+                default:
+                    throw new ParameterFailedToValidate("Other error");
+            }
+        }
+
+        /// <summary>The scanner's answer does not confirm the value that was set.</summary>
+        [Serializable]
+        [CompilationMapping(SourceConstructFlags.Exception)]
+        public class ParameterFailedToValidate : Exception, IStructuralEquatable
+        {
+            internal string Data0_;
+
+            public ParameterFailedToValidate(string data0)
+            {
+                Data0_ = data0;
+            }
+
+            public ParameterFailedToValidate()
+            {
+            }
+
+            [CompilationMapping(SourceConstructFlags.Field, 0)]
+            public string Data0 => Data0_;
+
+            public override string Message => "ParameterFailedToValidate \"" + Data0_ + "\"";
+
+            public int GetHashCode(IEqualityComparer comp) => -1640531527 + (Data0_ == null ? 0 : Data0_.GetHashCode());
+
+            public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+            public bool Equals(object obj, IEqualityComparer comp) => obj is ParameterFailedToValidate other && string.Equals(Data0_, other.Data0_);
+
+            public override bool Equals(object obj) => Equals(obj, LanguagePrimitives.GenericEqualityComparer);
+        }
+    }
+}
