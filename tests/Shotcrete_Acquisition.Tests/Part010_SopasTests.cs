@@ -104,5 +104,17 @@ namespace Shotcrete_Acquisition.Tests.Part010
             var ex = Assert.Throws<Data.ParameterFailedToValidate>(() => scanner.SetAngularFrequencyAndAngularResolution(config));
             Assert.Equal("Resolution error", ex.Data0);
         }
+
+        [Fact]
+        public void ClosedConnectionEndsTheExchange()
+        {
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            using var scanner = new SICK.SICKScanner(ScannerType.LMS1xx, "127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
+            using var peer = listener.AcceptTcpClient();
+            listener.Stop();
+            peer.Client.Shutdown(SocketShutdown.Send);
+            Assert.Throws<Parsers.FailedToParse>(() => scanner.Login(Data.ClientType.Installer));
+        }
     }
 }
