@@ -37,6 +37,7 @@ namespace SickScannerStandIn
             Native.tcgetattr(slave, termios);
             Native.cfmakeraw(termios);
             Native.tcsetattr(slave, 0, termios);
+            Crc(Telegram(0xB0, MeasuredValues())); // compiled before the first request, whose acknowledge is awaited 100 ms
             new Thread(ReadLoop) { IsBackground = true }.Start();
             new Thread(StreamLoop) { IsBackground = true }.Start();
         }

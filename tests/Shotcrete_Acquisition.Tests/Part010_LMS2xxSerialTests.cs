@@ -5,6 +5,13 @@ using Xunit;
 
 namespace Shotcrete_Acquisition.Tests.Part010
 {
+    /// <summary>The LMS2xx code waits 100 ms for an acknowledge: these tests run alone, not beside the others.</summary>
+    [CollectionDefinition("Part010 LMS2xx serial", DisableParallelization = true)]
+    public class LMS2xxSerialCollection
+    {
+    }
+
+    [Collection("Part010 LMS2xx serial")]
     public class LMS2xxSerialTests
     {
         static LMS2xxResponse Switch(LMS2xxSwitchOperatingMode mode, SerialPort serial, BinaryWriter writer, BinaryReader reader) =>
