@@ -97,6 +97,9 @@ namespace Shotcrete_Acquisition.Tests.Part010
             Assert.Throws<SickScannerException>(() => scanner.RunTelegram("sMN LMCstartmeas"));
             // The device's level-03 password was changed, so the code's one is refused.
             Assert.False(scanner.Login(Data.ClientType.Maintainence));
+            var refused = Assert.Throws<SickScannerException>(() => scanner.ScanDataConfig(Data.ScanDataCfg.NewLMS5xx_ScanDataCfg(Data.LMS5xxDataChannel.Default,
+                Data.SICKBool.No, Data.LMSEncoder.None, Data.SICKBool.No, Data.SICKBool.No, Data.SICKBool.No, Data.SICKBool.No, 1)));
+            Assert.StartsWith("sFA 10 ERROR_VARIBLE_WRITE_ACCESSDENIED", refused.Message);
             Assert.True(scanner.Login(Data.ClientType.Service));
             // 35 Hz allows 0.25 and 0.5 degree only: the scanner answers status 2 and keeps its configuration.
             var config = Data.AngularFrequencyAndAngularResolution.NewLMS5xx_AngularFrequencyAndAngularResolution(Data.LMS5xxScanFrequency.Freq35Hz,

@@ -124,7 +124,7 @@ namespace ScannerControl.SICK {
                 _writer.Write(FSharpFunc<char, string>.InvokeFast<char, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<char, FSharpFunc<string, FSharpFunc<char, string>>>>((PrintfFormat<FSharpFunc<char, FSharpFunc<string, FSharpFunc<char, string>>>, Unit, string, string, Tuple<char, string, char>>) new PrintfFormat<FSharpFunc<char, FSharpFunc<string, FSharpFunc<char, string>>>, Unit, string, string, Tuple<char, string, char>>("%c%s%c")), (char)2, telegram, (char)3));
                 _writer.Flush();
                 var _match = SICK.ReadTelegram(_reader, _reader.Read());
-                var _match1 = CharParsers.run<int>(Primitives.op_GreaterGreaterDot(CharParsers.pstring<Unit>("sFA "), CharParsers.pint32<Unit>()), _match);
+                var _match1 = CharParsers.run<int>(Primitives.op_GreaterGreaterDot(CharParsers.pstring<Unit>("sFA "), Parsers.pstringHex2int32), _match);
                 if (_match1.IsFailure) {
                     return _match;
                 }
