@@ -7,8 +7,6 @@ namespace UserInterfaceLibrary.WindowServices
     {
         Information,
         Warning,
-        Error,
-        UserInvoked,
-        Info = Information
+        Error
     }
 }
