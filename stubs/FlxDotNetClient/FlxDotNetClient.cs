@@ -93,16 +93,10 @@ namespace FlxDotNetClient
 
     public class FeatureData
     {
+        // The stand-in builds no request, so it keeps nothing of a desired feature.
         public FeatureData(string name, string version, int count)
         {
-            Name = name;
-            Version = version;
-            Count = count;
         }
-
-        public string Name { get; }
-        public string Version { get; }
-        public int Count { get; }
     }
 
     public interface ICapabilityRequestOptions
@@ -227,19 +221,15 @@ namespace FlxDotNetClient
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    // The stand-in builds no request, so it keeps none of the options.
     internal sealed class CapabilityRequestOptions : ICapabilityRequestOptions
     {
-        public Dictionary<string, int> RightsIds { get; } = new Dictionary<string, int>();
-        public List<FeatureData> DesiredFeatures { get; } = new List<FeatureData>();
-
         public void AddRightsId(string rightsId, int copies)
         {
-            RightsIds[rightsId] = copies;
         }
 
         public void AddDesiredFeature(FeatureData feature)
         {
-            DesiredFeatures.Add(feature);
         }
     }
 
