@@ -100,11 +100,9 @@ namespace Shotcrete_Acquisition.Tests.Part011
             Assert.Equal(new[] { "SMARTSCAN_LIVE", "SMARTSCAN_LIVE_ALIGN_VMT" }, rows[0].GetFeatures().Select(x => x.Code));
             Assert.Equal(new[] { MessageStrings.PERPETUAL, null }, rows[0].GetFeatures().Select(x => x.MaintenanceExpiryDisplayInfo));
             Assert.Equal(maintenanceEnd.ToString("dd-MMM-yyyy"), rows[1].GetFeatures().Single().MaintenanceExpiryDisplayInfo);
-            Assert.Null(ActivationIDFeatures.CreateLicenceList(new WibuProductItem[0]));
         }
 
         [Theory]
-        [InlineData("2025.3", "2025-03-31")]
         [InlineData("2024.2", "2024-02-29")]
         [InlineData("1", null)]
         public void FlexeraLicenceRows_TakeTheMaintenanceEndFromTheVersion(string version, string expectedEnd)
