@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using ElmoMotionControlComponents.Drive.EASComponents;
 using MathsLib;
 using ModbusMotor;
 using MotorControl;
@@ -94,6 +95,27 @@ namespace Shotcrete_Acquisition.Tests.Part002
             motor.ApplyBrake(context);
             motor.GoToCleaningPosition(context);
             Assert.Equal(70.0, motor.CurrentPosition(context).InDegrees, 2);
+        }
+
+        [Fact]
+        public void V1ParkIsDrivenToTheAngleThatWasChecked()
+        {
+            // -90° wall mount: a GUI park of -100° is -210° = 150° on the motor, sent as (-150 - 20) x 100 drive units (0.01°)
+            ushort port = (ushort)ModbusMotorTests.FreePort();
+            var motor = Motor.CreateBuilder(MotorTypes.Version1)
+                .SetOrientation(ScannerOrientations.MinusNinetyDegreesWallMountScanningDown)
+                .SetScannerMotorMount(ScannerMotorMountings.Standard)
+                .SetParkPositionInDegrees(-100).SetCleaningPositionInDegrees(0)
+                .SetLogParentFolder(System.IO.Path.GetTempPath())
+                .SetMotorEndpoint("127.0.0.1", port).SetHostAddress("127.0.0.1").Build();
+            using var context = motor.CreateConnectionContext();
+
+            motor.GoToParkedPosition(context);
+
+            var drive = DriveCommunicationFactory.CreateCommunication(DriveCommunicationFactory.CreateUDPCommunicationInfo(IPAddress.Loopback, IPAddress.Loopback, port));
+            Assert.True(drive.Connect(out _));
+            Assert.True(drive.SendCommandAnalyzeError("PU", out string units, out _, 250));
+            Assert.Equal(-170.0, int.Parse(units) / 100.0, 1);
         }
     }
 
