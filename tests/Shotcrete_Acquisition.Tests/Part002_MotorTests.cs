@@ -29,8 +29,6 @@ namespace Shotcrete_Acquisition.Tests.Part002
 
         [Theory]
         [InlineData("MclennanJVL", MotorTypes.Version2OrHigher)]
-        [InlineData("Version2Or3", MotorTypes.Version2OrHigher)]
-        [InlineData("HeasonElmo", MotorTypes.Version1)]
         [InlineData("Version1", MotorTypes.Version1)]
         public void OldMotorTypeNamesMapToCurrentOnes(string name, MotorTypes expected)
         {

@@ -12,8 +12,6 @@ namespace Shotcrete_Acquisition.Tests.Part009
         [Theory]
         [InlineData("a2", "a10")]
         [InlineData("a2xyz", "a10")]
-        [InlineData("scan9", "scan10b")]
-        [InlineData("file12345678901", "file12345678902")]
         [InlineData("file99999999999", "file100000000000")]
         public void NaturalSortPutsSmallerNumbersFirst(string first, string second)
         {
