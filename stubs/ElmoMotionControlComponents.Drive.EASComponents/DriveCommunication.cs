@@ -8,9 +8,9 @@ using System.Net;
 
 namespace ElmoMotionControlComponents.Drive.EASComponents
 {
+    // The code shows an error by its ToString().
     public interface IDriveErrorObject
     {
-        string ErrorMessage { get; }
     }
 
     public interface IDriveCommunication
@@ -53,11 +53,11 @@ namespace ElmoMotionControlComponents.Drive.EASComponents
 
     internal sealed class DriveError : IDriveErrorObject
     {
-        public DriveError(string message) { ErrorMessage = message; }
+        private readonly string m_Message;
 
-        public string ErrorMessage { get; }
+        public DriveError(string message) { m_Message = message; }
 
-        public override string ToString() => ErrorMessage;
+        public override string ToString() => m_Message;
     }
 
     internal sealed class DriveCommunication : IDriveCommunication

@@ -24,16 +24,12 @@ namespace EposCmd.Net
 
     public enum EMotorType
     {
-        DcMotor = 1,
-        EcSinusCommutation = 10,
-        EcBlockCommutation = 11
+        EcSinusCommutation = 10
     }
 
     public enum ESensorType
     {
-        StUnknown = 0,
-        StIncEncoder3Channel = 1,
-        StIncEncoder2Channel = 2
+        StIncEncoder3Channel = 1
     }
 
     public enum EHomingMethod
