@@ -1,14 +1,9 @@
-using System.Xml.Linq;
-
 namespace SMLIVE.Library
 {
     /// <summary>
-    /// A message received from Control Centre, kept as its XML until LoadObject reads it.
+    /// A message received from Control Centre (ERR or Connection), kept as its XML until its LoadObject reads it.
     /// </summary>
     public interface IScannerResponse
     {
-        XElement Packet { get; }
-
-        void LoadObject();
     }
 }
