@@ -149,6 +149,11 @@ namespace Shotcrete_Acquisition.Tests.Part002
             motor.MapCurrentPosition(context);
             Assert.Equal(45.0, motor.CurrentPosition(context).InDegrees, 2);
             Assert.Equal(-90.0, motor.MoveToPosition(context, AngleDifference.CreateFromDegrees(-90), true).InDegrees, 1);
+
+            // a target past the controller's range (2^31 counts) is refused before the motor moves
+            var refused = Task.Run(() => Assert.Throws<MotorException>(() => motor.MoveToPosition(context, AngleDifference.CreateFromDegrees(4e7), false)));
+            Assert.True(refused.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal("Target motion exceeds maximum value setable of the motor controller", refused.Result.Message);
         }
     }
 }
