@@ -7,16 +7,17 @@ namespace Shotcrete_Acquisition.Tests.Part010
     public class LMS2xxTelegramTests
     {
         [Fact]
-        public void RequestTelegramIsFramedWithItsCrcAndReadsBack()
+        public void TelegramIsFramedWithItsCrcAndReadsBack()
         {
-            var telegram = SickLMS2xxControl.RawTelegramFactory.Instance.Invoke(0x30, new byte[] { 0x01 });
+            // Switch to installation mode with the password "SICK_LMS": long enough for the CRC generator to act.
+            var telegram = SickLMS2xxControl.RawTelegramFactory.Instance.Invoke(0x20, new byte[] { 0x00, 0x53, 0x49, 0x43, 0x4B, 0x5F, 0x4C, 0x4D, 0x53 });
             var bytes = SickLMS2xxControl.getBytesForTelegram(telegram);
-            Assert.Equal(new byte[] { 0x02, 0x00, 0x02, 0x00, 0x30, 0x01, 0x31, 0x18 }, bytes);
+            Assert.Equal(new byte[] { 0x02, 0x00, 0x0A, 0x00, 0x20, 0x00, 0x53, 0x49, 0x43, 0x4B, 0x5F, 0x4C, 0x4D, 0x53, 0xBE, 0xC5 }, bytes);
 
             var stream = new MemoryStream();
             SickLMS2xxControl.writeTelegram(new BinaryWriter(stream), telegram);
             stream.Position = 0;
-            var read = SickLMS2xxControl.readTelegram(0x30, SKIPCondition.STX, SICKTimeout.NewMilliseconds(1000), new BinaryReader(stream));
+            var read = SickLMS2xxControl.readTelegram(0x20, SKIPCondition.STX, SICKTimeout.NewMilliseconds(1000), new BinaryReader(stream));
             Assert.Equal(telegram, read);
         }
 
