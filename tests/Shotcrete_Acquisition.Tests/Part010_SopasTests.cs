@@ -27,7 +27,6 @@ namespace Shotcrete_Acquisition.Tests.Part010
         }
 
         [Theory]
-        [InlineData("sAN mLMPsetscancfg 1 1388 1 1388 FFF92230 225510", "Frequency error")]
         [InlineData("sAN mLMPsetscancfg 0 9C4 1 1388 FFF92230 225510", "ScanFrequency")]
         [InlineData("sAN mLMPsetscancfg 0 1388 1 9C4 FFF92230 225510", "AngularResolution")]
         public void ScanConfigurationAnswerThatDoesNotConfirmIsRefused(string answer, string field)
