@@ -71,6 +71,7 @@ namespace Shotcrete_Acquisition.Tests.Part010
             using var client = new TcpClient("127.0.0.1", int.Parse(standIn.Endpoint));
             var session = new SickSession(ScannerType.LMS1xx, LMSConnectionType.NewTCP(client));
 
+            Assert.StartsWith("sFA 1 ERROR_METHODN_ACCESSDENIED", Assert.Throws<SickScannerException>(() => SICKLMS.runTelegram("sMN LMCstartmeas", session)).Message);
             Assert.True(SICKLMS.login(Data.ClientType.Maintainence, session));
             var range = new Data.AngleRange.LMS1xxAngleRange(Angle.CreateFromDegrees(0), Angle.CreateFromDegrees(180));
             Assert.True(SICKLMS.setAngularFrequencyAndAngularResolution(Data.AngularFrequencyAndAngularResolution.NewLMS1xx_AngularFrequencyAndAngularResolution(
@@ -93,7 +94,6 @@ namespace Shotcrete_Acquisition.Tests.Part010
             using var standIn = new SickStandIn("sopas", "lms5xx", "0", "03=5A3C0F11");
             using var scanner = new SICK.SICKScanner(ScannerType.LMS5xx, "127.0.0.1", int.Parse(standIn.Endpoint));
 
-            Assert.Throws<SickScannerException>(() => scanner.RunTelegram("sMN LMCstartmeas"));
             // The device's level-03 password was changed, so the code's one is refused.
             Assert.False(scanner.Login(Data.ClientType.Maintainence));
             var refused = Assert.Throws<SickScannerException>(() => scanner.ScanDataConfig(Data.ScanDataCfg.NewLMS5xx_ScanDataCfg(Data.LMS5xxDataChannel.Default,
