@@ -116,7 +116,10 @@ namespace Shotcrete_Acquisition.Tests.Part010
             using var peer = listener.AcceptTcpClient();
             listener.Stop();
             peer.Client.Shutdown(SocketShutdown.Send);
-            Assert.Throws<Parsers.FailedToParse>(() => scanner.Login(Data.ClientType.Installer));
+            // Bounded, so that a read loop that never ends fails the test instead of hanging the run.
+            var login = Task.Run(() => scanner.Login(Data.ClientType.Installer));
+            Assert.True(Task.WhenAny(login, Task.Delay(TimeSpan.FromSeconds(20))).Result == login, "the exchange did not end");
+            Assert.IsType<Parsers.FailedToParse>(login.Exception?.InnerException);
         }
     }
 }
