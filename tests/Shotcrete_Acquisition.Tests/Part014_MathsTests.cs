@@ -62,12 +62,16 @@ namespace Shotcrete_Acquisition.Tests.Part014
             Assert.Equal(1, identity[1, 1], 10);
 
             RealMatrix symmetric = RealMatrix.FromRowVectors(new[] { new[] { 2.0, 1 }, new[] { 1.0, 2 } });
-            var values = Assert.IsType<EigenValues.RealEigenvalues>(symmetric.Eigen().Values);
+            Evd evd = symmetric.Eigen();
+            var values = Assert.IsType<EigenValues.RealEigenvalues>(evd.Values);
             Assert.Equal(new[] { 1.0, 3.0 }, values.Item.Select(x => Math.Round(x, 12)).OrderBy(x => x));
+            Assert.Equal(values.Item[1] * evd.Vectors[0, 1], (symmetric * evd.Vectors)[0, 1], 12);
 
-            var (sigma, v) = symmetric.Svd().SingularPair(0);
-            Assert.Equal(3, sigma, 12);
-            Assert.Equal(1 / Math.Sqrt(2), Math.Abs(v[0]), 12);
+            // Not symmetric, so that its right singular vectors are not those of the transpose.
+            RealMatrix general = RealMatrix.FromRowVectors(new[] { new[] { 1.0, 2, 0 }, new[] { 0.0, 1, 3 }, new[] { 4.0, 0, 1 } });
+            var (sigma, v) = general.Svd().SingularPair(0);
+            Assert.Equal(4.41327018, sigma, 8);
+            Assert.Equal(sigma, (general * RealMatrix.FromRowVectors(new[] { new[] { v[0] }, new[] { v[1] }, new[] { v[2] } })).GetColumnVector(0).Magnitude, 12);
 
             Qr qr = tall.QR();
             RealMatrix back = qr.Q * qr.R;
