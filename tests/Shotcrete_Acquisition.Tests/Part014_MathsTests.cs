@@ -131,6 +131,9 @@ namespace Shotcrete_Acquisition.Tests.Part014
             Assert.Equal(2.5, MathsLib.Array.median(new[] { 4.0, 1, 3, 2 }));
             Assert.Equal(5, MathsLib.Array.medianBy(F<double, double>(x => 2 * x), new[] { 4.0, 1, 3, 2 }));
             Assert.Equal(2.5, Seq.median(new[] { 4.0, 1, 3, 2 }));
+            Assert.Equal(5, Seq.medianBy(F<double, double>(x => 2 * x), new[] { 4.0, 1, 3, 2 }));
+            Assert.Equal(5, Seq.Specialised.medianBy(F<double, double>(x => 2 * x), new[] { 4.0, 1, 3, 2 }));
+            Assert.Equal(4, Seq.Specialised.medianBy(F<double, double>(x => 2 * x), new[] { 3.0, 1, 2 }));
             Assert.Equal(2.5, Seq.Specialised.median(new[] { 4.0, 1, 3, 2 }));
             Assert.Equal(2.5, EnumerableExtensionsMathsFSharp.Median(new[] { 4.0, 1, 3, 2 }));
             var ex = Assert.Throws<InvalidOperationException>(() => Seq.median(new double[0]));
@@ -186,8 +189,12 @@ namespace Shotcrete_Acquisition.Tests.Part014
                 for (int c = 0; c < 3; c++)
                     image[5 + r, 4 + c] += kernal[r, c];
 
-            Assert.Equal((5, 4), ArgMax(ImageProcessing.NormalisedCorrelation2D(image, kernal)));
-            Assert.Equal((5 + 2, 4 + 2), ArgMax(ImageProcessing.RealSpaceCorrelation(image, kernal)));
+            double[,] inReciprocalSpace = ImageProcessing.NormalisedCorrelation2D(image, kernal);
+            double[,] inRealSpace = ImageProcessing.RealSpaceCorrelation(image, kernal);
+            Assert.Equal((5, 4), ArgMax(inReciprocalSpace));
+            Assert.Equal((5 + 2, 4 + 2), ArgMax(inRealSpace));
+            // The same sum in both, the transformed one scaled by 1 / sqrt(padded size) (MathNet's symmetric transforms).
+            Assert.Equal(inRealSpace[5 + 2, 4 + 2] / Math.Sqrt((12 + 2) * (10 + 2)), inReciprocalSpace[5, 4], 9);
         }
 
         static (int, int) ArgMax(double[,] map)
