@@ -109,11 +109,6 @@ namespace MathsLib
             {
                 this.item = item;
             }
-
-            public double Item
-            {
-                get { return item; }
-            }
         }
 
         [Serializable]
