@@ -23,26 +23,18 @@ namespace ScannerControl.SICK
         internal static readonly LMS2xxDataRate _unique_Baud9600 = new LMS2xxDataRate(0);
         [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public static LMS2xxDataRate Baud9600 { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Baud9600; } }
-        [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public bool IsBaud9600 { [DebuggerNonUserCode] get { return _tag == 0; } }
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly LMS2xxDataRate _unique_Baud19200 = new LMS2xxDataRate(1);
         [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public static LMS2xxDataRate Baud19200 { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Baud19200; } }
-        [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public bool IsBaud19200 { [DebuggerNonUserCode] get { return _tag == 1; } }
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly LMS2xxDataRate _unique_Baud38400 = new LMS2xxDataRate(2);
         [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public static LMS2xxDataRate Baud38400 { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get { return _unique_Baud38400; } }
-        [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public bool IsBaud38400 { [DebuggerNonUserCode] get { return _tag == 2; } }
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly LMS2xxDataRate _unique_Baud500000 = new LMS2xxDataRate(3);
         [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public static LMS2xxDataRate Baud500000 { [CompilationMapping(SourceConstructFlags.UnionCase, 3)] get { return _unique_Baud500000; } }
-        [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public bool IsBaud500000 { [DebuggerNonUserCode] get { return _tag == 3; } }
         [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public int Tag { [DebuggerNonUserCode] get { return _tag; } }
         public static class Tags

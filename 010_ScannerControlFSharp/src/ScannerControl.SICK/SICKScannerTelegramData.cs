@@ -29,20 +29,14 @@ namespace ScannerControl.SICK
             internal static readonly ClientType _unique_Installer = new ClientType(0);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static ClientType Installer { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Installer; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsInstaller { [DebuggerNonUserCode] get { return _tag == 0; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly ClientType _unique_Maintainence = new ClientType(1);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static ClientType Maintainence { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Maintainence; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsMaintainence { [DebuggerNonUserCode] get { return _tag == 1; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly ClientType _unique_Service = new ClientType(2);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static ClientType Service { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get { return _unique_Service; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsService { [DebuggerNonUserCode] get { return _tag == 2; } }
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public int Tag { [DebuggerNonUserCode] get { return _tag; } }
             public static class Tags
@@ -93,14 +87,10 @@ namespace ScannerControl.SICK
             internal static readonly LMS1xxScanFrequency _unique_Freq25Hz = new LMS1xxScanFrequency(0);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS1xxScanFrequency Freq25Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Freq25Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq25Hz { [DebuggerNonUserCode] get { return _tag == 0; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly LMS1xxScanFrequency _unique_Freq50Hz = new LMS1xxScanFrequency(1);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS1xxScanFrequency Freq50Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Freq50Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq50Hz { [DebuggerNonUserCode] get { return _tag == 1; } }
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public int Tag { [DebuggerNonUserCode] get { return _tag; } }
             public static class Tags
@@ -158,32 +148,22 @@ namespace ScannerControl.SICK
             internal static readonly LMS5xxScanFrequency _unique_Freq25Hz = new LMS5xxScanFrequency(0);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS5xxScanFrequency Freq25Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_Freq25Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq25Hz { [DebuggerNonUserCode] get { return _tag == 0; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly LMS5xxScanFrequency _unique_Freq35Hz = new LMS5xxScanFrequency(1);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS5xxScanFrequency Freq35Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_Freq35Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq35Hz { [DebuggerNonUserCode] get { return _tag == 1; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly LMS5xxScanFrequency _unique_Freq50Hz = new LMS5xxScanFrequency(2);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS5xxScanFrequency Freq50Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 2)] get { return _unique_Freq50Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq50Hz { [DebuggerNonUserCode] get { return _tag == 2; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly LMS5xxScanFrequency _unique_Freq75Hz = new LMS5xxScanFrequency(3);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS5xxScanFrequency Freq75Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 3)] get { return _unique_Freq75Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq75Hz { [DebuggerNonUserCode] get { return _tag == 3; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly LMS5xxScanFrequency _unique_Freq100Hz = new LMS5xxScanFrequency(4);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS5xxScanFrequency Freq100Hz { [CompilationMapping(SourceConstructFlags.UnionCase, 4)] get { return _unique_Freq100Hz; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsFreq100Hz { [DebuggerNonUserCode] get { return _tag == 4; } }
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public int Tag { [DebuggerNonUserCode] get { return _tag; } }
             public static class Tags
@@ -261,14 +241,10 @@ namespace ScannerControl.SICK
             internal static readonly LMS1xxAngularResolution _unique_ZeroPt25deg = new LMS1xxAngularResolution(0);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS1xxAngularResolution ZeroPt25deg { [CompilationMapping(SourceConstructFlags.UnionCase, 0)] get { return _unique_ZeroPt25deg; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsZeroPt25deg { [DebuggerNonUserCode] get { return _tag == 0; } }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal static readonly LMS1xxAngularResolution _unique_ZeroPt5deg = new LMS1xxAngularResolution(1);
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public static LMS1xxAngularResolution ZeroPt5deg { [CompilationMapping(SourceConstructFlags.UnionCase, 1)] get { return _unique_ZeroPt5deg; } }
-            [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bool IsZeroPt5deg { [DebuggerNonUserCode] get { return _tag == 1; } }
             [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public int Tag { [DebuggerNonUserCode] get { return _tag; } }
             public static class Tags
@@ -475,10 +451,6 @@ namespace ScannerControl.SICK
             public ParameterFailedToValidate(string data0)
             {
                 Data0_ = data0;
-            }
-
-            public ParameterFailedToValidate()
-            {
             }
 
             [CompilationMapping(SourceConstructFlags.Field, 0)]
