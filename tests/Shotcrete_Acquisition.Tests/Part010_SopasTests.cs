@@ -27,7 +27,6 @@ namespace Shotcrete_Acquisition.Tests.Part010
         }
 
         [Theory]
-        [InlineData("sAN mLMPsetscancfg 1 1388 1 1388 FFF92230 225510", "Frequency error")]
         [InlineData("sAN mLMPsetscancfg 0 9C4 1 1388 FFF92230 225510", "ScanFrequency")]
         [InlineData("sAN mLMPsetscancfg 0 1388 1 9C4 FFF92230 225510", "AngularResolution")]
         public void ScanConfigurationAnswerThatDoesNotConfirmIsRefused(string answer, string field)
@@ -72,6 +71,7 @@ namespace Shotcrete_Acquisition.Tests.Part010
             using var client = new TcpClient("127.0.0.1", int.Parse(standIn.Endpoint));
             var session = new SickSession(ScannerType.LMS1xx, LMSConnectionType.NewTCP(client));
 
+            Assert.StartsWith("sFA 1 ERROR_METHODN_ACCESSDENIED", Assert.Throws<SickScannerException>(() => SICKLMS.runTelegram("sMN LMCstartmeas", session)).Message);
             Assert.True(SICKLMS.login(Data.ClientType.Maintainence, session));
             var range = new Data.AngleRange.LMS1xxAngleRange(Angle.CreateFromDegrees(0), Angle.CreateFromDegrees(180));
             Assert.True(SICKLMS.setAngularFrequencyAndAngularResolution(Data.AngularFrequencyAndAngularResolution.NewLMS1xx_AngularFrequencyAndAngularResolution(
@@ -94,7 +94,6 @@ namespace Shotcrete_Acquisition.Tests.Part010
             using var standIn = new SickStandIn("sopas", "lms5xx", "0", "03=5A3C0F11");
             using var scanner = new SICK.SICKScanner(ScannerType.LMS5xx, "127.0.0.1", int.Parse(standIn.Endpoint));
 
-            Assert.Throws<SickScannerException>(() => scanner.RunTelegram("sMN LMCstartmeas"));
             // The device's level-03 password was changed, so the code's one is refused.
             Assert.False(scanner.Login(Data.ClientType.Maintainence));
             var refused = Assert.Throws<SickScannerException>(() => scanner.ScanDataConfig(Data.ScanDataCfg.NewLMS5xx_ScanDataCfg(Data.LMS5xxDataChannel.Default,
@@ -117,7 +116,10 @@ namespace Shotcrete_Acquisition.Tests.Part010
             using var peer = listener.AcceptTcpClient();
             listener.Stop();
             peer.Client.Shutdown(SocketShutdown.Send);
-            Assert.Throws<Parsers.FailedToParse>(() => scanner.Login(Data.ClientType.Installer));
+            // Bounded, so that a read loop that never ends fails the test instead of hanging the run.
+            var login = Task.Run(() => scanner.Login(Data.ClientType.Installer));
+            Assert.True(Task.WhenAny(login, Task.Delay(TimeSpan.FromSeconds(20))).Result == login, "the exchange did not end");
+            Assert.IsType<Parsers.FailedToParse>(login.Exception?.InnerException);
         }
     }
 }

@@ -62,12 +62,16 @@ namespace Shotcrete_Acquisition.Tests.Part014
             Assert.Equal(1, identity[1, 1], 10);
 
             RealMatrix symmetric = RealMatrix.FromRowVectors(new[] { new[] { 2.0, 1 }, new[] { 1.0, 2 } });
-            var values = Assert.IsType<EigenValues.RealEigenvalues>(symmetric.Eigen().Values);
+            Evd evd = symmetric.Eigen();
+            var values = Assert.IsType<EigenValues.RealEigenvalues>(evd.Values);
             Assert.Equal(new[] { 1.0, 3.0 }, values.Item.Select(x => Math.Round(x, 12)).OrderBy(x => x));
+            Assert.Equal(values.Item[1] * evd.Vectors[0, 1], (symmetric * evd.Vectors)[0, 1], 12);
 
-            var (sigma, v) = symmetric.Svd().SingularPair(0);
-            Assert.Equal(3, sigma, 12);
-            Assert.Equal(1 / Math.Sqrt(2), Math.Abs(v[0]), 12);
+            // Not symmetric, so that its right singular vectors are not those of the transpose.
+            RealMatrix general = RealMatrix.FromRowVectors(new[] { new[] { 1.0, 2, 0 }, new[] { 0.0, 1, 3 }, new[] { 4.0, 0, 1 } });
+            var (sigma, v) = general.Svd().SingularPair(0);
+            Assert.Equal(4.41327018, sigma, 8);
+            Assert.Equal(sigma, (general * RealMatrix.FromRowVectors(new[] { new[] { v[0] }, new[] { v[1] }, new[] { v[2] } })).GetColumnVector(0).Magnitude, 12);
 
             Qr qr = tall.QR();
             RealMatrix back = qr.Q * qr.R;
@@ -127,6 +131,9 @@ namespace Shotcrete_Acquisition.Tests.Part014
             Assert.Equal(2.5, MathsLib.Array.median(new[] { 4.0, 1, 3, 2 }));
             Assert.Equal(5, MathsLib.Array.medianBy(F<double, double>(x => 2 * x), new[] { 4.0, 1, 3, 2 }));
             Assert.Equal(2.5, Seq.median(new[] { 4.0, 1, 3, 2 }));
+            Assert.Equal(5, Seq.medianBy(F<double, double>(x => 2 * x), new[] { 4.0, 1, 3, 2 }));
+            Assert.Equal(5, Seq.Specialised.medianBy(F<double, double>(x => 2 * x), new[] { 4.0, 1, 3, 2 }));
+            Assert.Equal(4, Seq.Specialised.medianBy(F<double, double>(x => 2 * x), new[] { 3.0, 1, 2 }));
             Assert.Equal(2.5, Seq.Specialised.median(new[] { 4.0, 1, 3, 2 }));
             Assert.Equal(2.5, EnumerableExtensionsMathsFSharp.Median(new[] { 4.0, 1, 3, 2 }));
             var ex = Assert.Throws<InvalidOperationException>(() => Seq.median(new double[0]));
@@ -182,8 +189,12 @@ namespace Shotcrete_Acquisition.Tests.Part014
                 for (int c = 0; c < 3; c++)
                     image[5 + r, 4 + c] += kernal[r, c];
 
-            Assert.Equal((5, 4), ArgMax(ImageProcessing.NormalisedCorrelation2D(image, kernal)));
-            Assert.Equal((5 + 2, 4 + 2), ArgMax(ImageProcessing.RealSpaceCorrelation(image, kernal)));
+            double[,] inReciprocalSpace = ImageProcessing.NormalisedCorrelation2D(image, kernal);
+            double[,] inRealSpace = ImageProcessing.RealSpaceCorrelation(image, kernal);
+            Assert.Equal((5, 4), ArgMax(inReciprocalSpace));
+            Assert.Equal((5 + 2, 4 + 2), ArgMax(inRealSpace));
+            // The same sum in both, the transformed one scaled by 1 / sqrt(padded size) (MathNet's symmetric transforms).
+            Assert.Equal(inRealSpace[5 + 2, 4 + 2] / Math.Sqrt((12 + 2) * (10 + 2)), inReciprocalSpace[5, 4], 9);
         }
 
         static (int, int) ArgMax(double[,] map)
