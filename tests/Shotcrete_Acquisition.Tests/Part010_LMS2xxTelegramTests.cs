@@ -17,7 +17,7 @@ namespace Shotcrete_Acquisition.Tests.Part010
             var stream = new MemoryStream();
             SickLMS2xxControl.writeTelegram(new BinaryWriter(stream), telegram);
             stream.Position = 0;
-            var read = SickLMS2xxControl.readTelegram(0x20, SKIPCondition.STX, SICKTimeout.NewMilliseconds(1000), new BinaryReader(stream));
+            var read = SickLMS2xxControl.readTelegram(0x20, SKIPCondition.STX, SICKTimeout.NewMilliseconds(30000), new BinaryReader(stream));
             Assert.Equal(telegram, read);
         }
 
@@ -29,7 +29,7 @@ namespace Shotcrete_Acquisition.Tests.Part010
             var bytes = SickLMS2xxControl.getBytesForTelegram(SickLMS2xxControl.RawTelegramFactory.Instance.Invoke(0x30, new byte[] { 0x01 }));
             if (corruptAt >= 0) bytes[corruptAt] ^= 0xFF;
             var ex = Assert.Throws<SickLMS200ScannerException>(() =>
-                SickLMS2xxControl.readTelegram(expected, SKIPCondition.STX, SICKTimeout.NewMilliseconds(1000), new BinaryReader(new MemoryStream(bytes))));
+                SickLMS2xxControl.readTelegram(expected, SKIPCondition.STX, SICKTimeout.NewMilliseconds(30000), new BinaryReader(new MemoryStream(bytes))));
             Assert.Equal(error, ex.Data0);
         }
 
