@@ -16,7 +16,7 @@ namespace MathsLib
 
         /// Median of an even count: the mean of f over the two middle elements (the first two of the sequence given).
         [Serializable]
-        internal sealed class MiddlePairFunc<A, B> : FSharpFunc<IEnumerable<A>, B>
+        internal class MiddlePairFunc<A, B> : FSharpFunc<IEnumerable<A>, B>
         {
             public FSharpFunc<A, B> medianFunc;
 
@@ -45,20 +45,12 @@ namespace MathsLib
             }
         }
 
+        /// The same mean of the middle pair, under the name Seq.Specialised uses.
         [Serializable]
-        internal sealed class SpecialisedMiddlePairFunc<A, B> : FSharpFunc<IEnumerable<A>, B>
+        internal sealed class SpecialisedMiddlePairFunc<A, B> : MiddlePairFunc<A, B>
         {
-            public FSharpFunc<A, B> medianFunc;
-
-            internal SpecialisedMiddlePairFunc(FSharpFunc<A, B> medianFunc)
+            internal SpecialisedMiddlePairFunc(FSharpFunc<A, B> medianFunc) : base(medianFunc)
             {
-                this.medianFunc = medianFunc;
-            }
-
-            public override B Invoke(IEnumerable<A> middle)
-            {
-                A[] pair = middle.Take(2).ToArray();
-                return MeanOfPair(medianFunc.Invoke(pair[0]), medianFunc.Invoke(pair[1]));
             }
         }
 
