@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Utilities.Extensions;
 
 namespace MotorControl
 {
@@ -9,25 +10,12 @@ namespace MotorControl
 	{
 		public static IEnumerable<Type> GetUnlimitedStepperMotorTypes()
 		{
-			return GetLoadableTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IUnlimitedStepperMotor)));
+			return Assembly.GetExecutingAssembly().GetLoadableTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IUnlimitedStepperMotor)));
 		}
 
 		public static IEnumerable<Type> GetStepperMotorWithLimitTypes()
 		{
-			return GetLoadableTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IStepperMotorWithLimits)));
-		}
-
-		private static IEnumerable<Type> GetLoadableTypes()
-		{
-			try
-			{
-				return Assembly.GetExecutingAssembly().GetTypes();
-			}
-			catch (ReflectionTypeLoadException ex)
-			{
-				// Types whose base classes cannot be loaded here (e.g. WPF windows on Linux) are no motors.
-				return ex.Types.Where(x => x != null);
-			}
+			return Assembly.GetExecutingAssembly().GetLoadableTypes().Where(tp => tp.GetInterfaces().Contains(typeof(IStepperMotorWithLimits)));
 		}
 	}
 }

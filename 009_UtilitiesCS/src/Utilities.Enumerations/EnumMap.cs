@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
+using Utilities.Extensions;
 
 namespace Utilities.Enumerations
 {
@@ -28,7 +28,7 @@ namespace Utilities.Enumerations
             if (Map == null)
             {
                 // A map is filled by its own class constructor, which nothing else runs.
-                foreach (var mapType in GetLoadableTypes().Where(tp => tp.IsSubclassOf(typeof(EnumMap<T>))))
+                foreach (var mapType in typeof(T).Assembly.GetLoadableTypes().Where(tp => tp.IsSubclassOf(typeof(EnumMap<T>))))
                 {
                     RuntimeHelpers.RunClassConstructor(mapType.TypeHandle);
                 }
@@ -36,19 +36,6 @@ namespace Utilities.Enumerations
 
             value = default(T);
             return name != null && Map != null && Map.TryGetValue(name, out value);
-        }
-
-        private static IEnumerable<Type> GetLoadableTypes()
-        {
-            try
-            {
-                return typeof(T).Assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                // Types whose base classes cannot be loaded here (e.g. WPF windows on Linux) hold no map.
-                return ex.Types.Where(x => x != null);
-            }
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Text;
 using Microsoft.Data.Sqlite;
 using NHibernate;
 using NHibernate.Cfg;
+using Utilities.Extensions;
 
 namespace UtilitiesLib.DatabaseManager
 {
@@ -68,18 +69,7 @@ namespace UtilitiesLib.DatabaseManager
 
         private static Type[] GetStoredTypes(Assembly assembly)
         {
-            Type[] types;
-            try
-            {
-                types = assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                // Types whose base classes cannot be loaded here (e.g. WPF controls) cannot be stored either.
-                types = ex.Types.Where(x => x != null).ToArray();
-            }
-
-            return types.Where(x => !x.IsAbstract && !x.IsGenericTypeDefinition && IsDatabaseObject(x)).ToArray();
+            return assembly.GetLoadableTypes().Where(x => !x.IsAbstract && !x.IsGenericTypeDefinition && IsDatabaseObject(x)).ToArray();
         }
 
         private static bool IsDatabaseObject(Type type)
