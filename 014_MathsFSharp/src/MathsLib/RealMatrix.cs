@@ -208,6 +208,26 @@ namespace MathsLib
             return new RealMatrix(realmatrix.NewMathNetNumericsMatrix(Matrix<double>.Build.DenseOfRowArrays(rows)));
         }
 
+        public static RealMatrix CreateIdentity(int size)
+        {
+            return new RealMatrix(realmatrix.NewMathNetNumericsMatrix(Matrix<double>.Build.DenseIdentity(size)));
+        }
+
+        public static RealMatrix CreateZeros(int rows, int columns)
+        {
+            return new RealMatrix(realmatrix.NewMathNetNumericsMatrix(Matrix<double>.Build.Dense(rows, columns)));
+        }
+
+        public int Rows
+        {
+            get { return RealMatrixOps.GetRowCount(matrix); }
+        }
+
+        public int Columns
+        {
+            get { return RealMatrixOps.columns(matrix); }
+        }
+
         public double this[int row, int col]
         {
             get { return RealMatrixOps.getElement(row, col, matrix); }
@@ -222,6 +242,12 @@ namespace MathsLib
         public static RealMatrix operator *(RealMatrix a, RealMatrix b)
         {
             return new RealMatrix(RealMatrixOps.multiplyMatrix(a.matrix, b.matrix));
+        }
+
+        /// The 3-column matrix times the vector.
+        public static Vector3d operator *(RealMatrix a, Vector3d v)
+        {
+            return RealMatrixOps.multiplyVector3d(v, a.matrix);
         }
 
         public RealMatrix Transpose()
@@ -252,6 +278,27 @@ namespace MathsLib
         public VectorNd LinearSolve(VectorNd rhs)
         {
             return new VectorNd(RealMatrixOps.linearSolve(rhs, matrix));
+        }
+
+        /// A copy of this 4x4 homogeneous transform whose last row is exactly (0, 0, 0, 1), as a pseudoinverse leaves it only nearly.
+        public RealMatrix TidyLastRowIn4x4()
+        {
+            RealMatrix tidy = new RealMatrix(RealMatrixOps.multiplyScalar(1d, matrix));
+            for (int col = 0; col < 4; col++)
+            {
+                tidy[3, col] = col == 3 ? 1d : 0d;
+            }
+            return tidy;
+        }
+
+        /// This 4x4 matrix as a System.Numerics.Matrix4x4, element [i, j] to M(i+1)(j+1).
+        public System.Numerics.Matrix4x4 ToMatrix4x4()
+        {
+            return new System.Numerics.Matrix4x4(
+                (float)this[0, 0], (float)this[0, 1], (float)this[0, 2], (float)this[0, 3],
+                (float)this[1, 0], (float)this[1, 1], (float)this[1, 2], (float)this[1, 3],
+                (float)this[2, 0], (float)this[2, 1], (float)this[2, 2], (float)this[2, 3],
+                (float)this[3, 0], (float)this[3, 1], (float)this[3, 2], (float)this[3, 3]);
         }
 
         /// Moore-Penrose pseudoinverse V S+ UT, S+ built column by column of S (singular values of 1e-15 or less count as 0).
