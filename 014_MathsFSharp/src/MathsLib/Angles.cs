@@ -155,5 +155,10 @@ namespace MathsLib
         {
             get { return new AngleDifference(0); }
         }
+
+        public static AngleDifference operator *(AngleDifference angDiff, double scalar)
+        {
+            return new AngleDifference(angDiff.diff * scalar);
+        }
     }
 }

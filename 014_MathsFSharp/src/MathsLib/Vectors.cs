@@ -28,6 +28,28 @@ namespace MathsLib
             zero = new Vector3d(0, 0, 0);
             initStage = 6;
         }
+
+        public Vector3d Copy()
+        {
+            return new Vector3d(xCoord, yCoord, zCoord);
+        }
+
+        public bool IsZero()
+        {
+            return xCoord == 0d && yCoord == 0d && zCoord == 0d;
+        }
+
+        /// This vector moved 1e-6 along Y when direction is parallel to Z (no horizontal part), so that a camera
+        /// looking along it keeps a horizontal right axis (Z cross direction is not zero); else this vector.
+        public Vector3d CorrectWhenZAligned(Vector3d direction)
+        {
+            double horizontal = direction.xCoord * direction.xCoord + direction.yCoord * direction.yCoord;
+            if (horizontal < 1e-18 * direction.SqMagnitude)
+            {
+                return new Vector3d(xCoord, yCoord + 1e-6, zCoord);
+            }
+            return this;
+        }
     }
 
     public sealed partial class VectorNd
