@@ -1,9 +1,10 @@
 // Stand-in for a SICK laser scanner, a device these machines lack. Not the vendor's firmware: a plain
-// program that answers the telegrams SmartScan Live's scanner code (010 ScannerControl.SICK) sends,
-// from its own state, with scans computed from its configuration (ranges to a round tunnel wall).
-//   SickScanner sopas lms1xx|lms5xx [port] [level=password ...]
+// program that answers the telegrams SmartScan Live's scanner code (010 ScannerControl.SICK, 008's SickLMS500)
+// sends, from its own state, with scans computed from its configuration (ranges to a round tunnel wall).
+//   SickScanner sopas lms1xx|lms5xx [port] [level=password ...] [window=p1,...,p6]
 //                      SOPAS CoLa-A over TCP on 127.0.0.1 (port 0 or none: a free one); a level=password pair
-//                      stands for a password changed on the device (default: SICK's for levels 02, 03, 04)
+//                      stands for a password changed on the device (default: SICK's for levels 02, 03, 04);
+//                      window= gives the six window segments' transparency in percent (default 100 each)
 //   SickScanner lms2xx                       LMS2xx binary protocol on a new pseudo-terminal
 // The first line written is "PORT <n>" or "PTY <path>"; the program ends when its standard input closes.
 using System;
@@ -21,7 +22,8 @@ namespace SickScannerStandIn
                 var server = new SopasScanner(args[1] == "lms5xx", args.Length > 2 ? int.Parse(args[2]) : 0);
                 foreach (var pair in args.Skip(3).Select(a => a.Split('=')))
                 {
-                    server.Passwords[pair[0]] = pair[1];
+                    if (pair[0] == "window") server.Window = pair[1].Split(',').Select(int.Parse).ToArray();
+                    else server.Passwords[pair[0]] = pair[1];
                 }
                 Console.WriteLine("PORT " + server.Port);
             }
@@ -32,7 +34,7 @@ namespace SickScannerStandIn
             }
             else
             {
-                Console.Error.WriteLine("usage: SickScanner sopas lms1xx|lms5xx [port] [level=password ...] | SickScanner lms2xx");
+                Console.Error.WriteLine("usage: SickScanner sopas lms1xx|lms5xx [port] [level=password ...] [window=p1,...,p6] | SickScanner lms2xx");
                 return 2;
             }
             Console.Out.Flush();
@@ -55,6 +57,12 @@ namespace SickScannerStandIn
             double a = degrees * Math.PI / 180;
             double d = ScannerBelowAxis;
             return d * Math.Sin(a) + Math.Sqrt(Radius * Radius - d * d * Math.Cos(a) * Math.Cos(a));
+        }
+
+        /// <summary>Share of full scale sent back along that ray: the cosine of its angle of incidence on the wall.</summary>
+        public static double Remission(double degrees)
+        {
+            return (Range(degrees) - ScannerBelowAxis * Math.Sin(degrees * Math.PI / 180)) / Radius;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for a SICK LMS1xx/LMS5xx on Ethernet: SOPAS CoLa-A telegrams (STX text ETX) on 127.0.0.1.
-// It keeps the user level, scan configuration, output range, scan-data configuration and measuring state,
-// checks each setting against the device's limits, and computes LMDscandata from them (see Tunnel).
+// It keeps the user level, scan configuration, output range, scan-data configuration, measuring state, clock
+// and window transparency, checks each setting against the device's limits, and computes LMDscandata from them
+// (see Tunnel): DIST1, and RSSI1 when the scan-data configuration asks for remission.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,11 +27,15 @@ namespace SickScannerStandIn
         string scanDataConfig = "01 00 0 0 0 00 00 0 0 0 0 +1";
         bool measuring;
         int telegramCounter, scanCounter;
+        TimeSpan clockOffset;
 
         public int Port { get; }
 
         /// <summary>Password of each user level, as set on the device.</summary>
         public Dictionary<string, string> Passwords { get; } = new Dictionary<string, string> { { "02", "B21ACE26" }, { "03", "F4724744" }, { "04", "81BE23AA" } };
+
+        /// <summary>Transparency in percent of the six segments of the front window, as CMContLvlM reports it (100: clean).</summary>
+        public int[] Window { get; set; } = { 100, 100, 100, 100, 100, 100 };
 
         public SopasScanner(bool lms5xx, int port)
         {
@@ -113,6 +118,28 @@ namespace SickScannerStandIn
                     bool ok = t.Length == 4 && Passwords.TryGetValue(t[2], out var password) && password == t[3];
                     if (ok) accessLevel = int.Parse(t[2], CultureInfo.InvariantCulture);
                     return "sAN SetAccessMode " + (ok ? "1" : "0");
+                case "sRN STlms":
+                    var clock = DateTime.Now + clockOffset;
+                    string time = clock.ToString("HH:mm:ss", CultureInfo.InvariantCulture), date = clock.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture);
+                    return "sRA STlms " + (measuring ? 7 : 6) + " 0 " + Hex(time.Length) + " " + time + " " + Hex(date.Length) + " " + date + " 0 0 0";
+                case "sMN LSPsetdatetime":
+                    if (accessLevel < 3) return "sFA 1";
+                    if (t.Length != 9) return "sFA 5";
+                    // year, month, day, hour, minute, second, microseconds
+                    bool valid = DateTime.TryParseExact(string.Join(" ", t.Skip(2).Take(6).Select(v => Dec(v).ToString("00", CultureInfo.InvariantCulture))),
+                        "yyyy MM dd HH mm ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var set) && Dec(t[8]) < 1000000;
+                    if (valid) clockOffset = set.AddTicks(Dec(t[8]) * 10L) - DateTime.Now;
+                    return "sAN LSPsetdatetime " + (valid ? "1" : "0");
+                case "sWN DO6Fnc":
+                case "sWN FREchoFilter":
+                    if (accessLevel < 3) return "sFA A";
+                    if (t.Length != 3) return "sFA 5";
+                    return "sWA " + name;
+                case "sMN mEEwriteall":
+                    if (accessLevel < 3) return "sFA 1";
+                    return "sAN mEEwriteall 1";
+                case "sRN CMContLvlM":
+                    return "sRA CMContLvlM " + string.Join(" ", Window.Select(Hex));
                 case "sMN Run":
                     accessLevel = 0;
                     return "sAN Run 1";
@@ -170,21 +197,32 @@ namespace SickScannerStandIn
 
         string ScanConfig() => Hex(frequency) + " 1 " + Hex(resolution) + " " + Hex(startAngle) + " " + Hex(stopAngle);
 
-        /// <summary>One scan over the output range: DIST1 in millimetres to the tunnel wall.</summary>
+        /// <summary>One scan over the output range: DIST1 in millimetres to the tunnel wall, and RSSI1 (8 or 16 bits)
+        /// when the scan-data configuration asks for remission.</summary>
         string ScanData()
         {
             telegramCounter++;
             scanCounter++;
-            int count = (outputStop - outputStart) / outputResolution + 1;
-            var ranges = Enumerable.Range(0, count).Select(i => Hex((int)Math.Round(Tunnel.Range((outputStart + (double)i * outputResolution) / 10000) * 1000)));
-            var sb = new StringBuilder("sRA LMDscandata 1 1 ");
-            sb.Append(lms5xx ? "10A3B2C" : "1234567").Append(" 0 0 ");
+            var cfg = scanDataConfig.Split(' ');
+            bool remission = cfg[2] == "1", sixteenBits = cfg[3] == "1";
+            string dist = Channel("DIST1", degrees => Tunnel.Range(degrees) * 1000);
+            string rssi = Channel("RSSI1", degrees => Tunnel.Remission(degrees) * (sixteenBits ? 65535 : 255));
+            // LMS5xx: version tokens "0 1", as 008's LMS500 code checks them
+            var sb = new StringBuilder(lms5xx ? "sRA LMDscandata 0 1 10A3B2C" : "sRA LMDscandata 1 1 1234567").Append(" 0 0 ");
             sb.Append(Hex(telegramCounter)).Append(' ').Append(Hex(scanCounter)).Append(" 0 0 0 0 0 0 0 ");
-            sb.Append(Hex(frequency)).Append(' ').Append(Hex(frequency * 360 * 100 / resolution / 100)).Append(" 0 1 DIST1 3F800000 00000000 ");
-            sb.Append(Hex(outputStart)).Append(' ').Append(Hex(outputResolution)).Append(' ').Append(Hex(count)).Append(' ');
-            sb.Append(string.Join(" ", ranges));
-            sb.Append(" 0 0 0 0 0 0");
+            sb.Append(Hex(frequency)).Append(' ').Append(Hex(frequency * 360 * 100 / resolution / 100)).Append(" 0 ");
+            // 16-bit channels, then 8-bit channels, then no position, name, comment, time or event block
+            sb.Append(!remission ? "1 " + dist + " 0" : sixteenBits ? "2 " + dist + " " + rssi + " 0" : "1 " + dist + " 1 " + rssi);
+            sb.Append(" 0 0 0 0 0");
             return sb.ToString();
+        }
+
+        /// <summary>A data channel over the output range: name, scale 1, offset 0, start angle, step, count, values.</summary>
+        string Channel(string name, Func<double, double> value)
+        {
+            int count = (outputStop - outputStart) / outputResolution + 1;
+            var values = Enumerable.Range(0, count).Select(i => Hex((int)Math.Round(value((outputStart + (double)i * outputResolution) / 10000))));
+            return name + " 3F800000 00000000 " + Hex(outputStart) + " " + Hex(outputResolution) + " " + Hex(count) + " " + string.Join(" ", values);
         }
     }
 }
