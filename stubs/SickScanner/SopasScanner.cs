@@ -89,7 +89,9 @@ namespace SickScannerStandIn
                     {
                         inFrame = false;
                         string answer;
-                        lock (gate) { answer = Answer(telegram.ToString()); }
+                        // a number that does not parse is invalid data, as the device answers it
+                        try { lock (gate) { answer = Answer(telegram.ToString()); } }
+                        catch (FormatException) { answer = "sFA 5"; }
                         var bytes = Encoding.ASCII.GetBytes("\u0002" + answer + "\u0003");
                         stream.Write(bytes, 0, bytes.Length);
                     }
