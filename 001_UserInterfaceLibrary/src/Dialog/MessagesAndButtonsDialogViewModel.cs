@@ -53,6 +53,7 @@ namespace UserInterfaceLibrary.Dialog
             {
                 { ButtonColours.Blue, Application.Current.Resources["ShotcreteBlueButton"] as Style },
                 { ButtonColours.Red, Application.Current.Resources["ShotcreteRedButton"] as Style },
+                { ButtonColours.Orange, Application.Current.Resources["ShotcreteOrangeButton"] as Style },
                 { ButtonColours.Green, Application.Current.Resources["ShotcreteButton"] as Style },
             };
             public DialogButton(Bitmap image, GenericCommand<Window> command, string label, ButtonColours colour, bool isEnabled) : base(validate: false)

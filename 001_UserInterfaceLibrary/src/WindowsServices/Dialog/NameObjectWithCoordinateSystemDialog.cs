@@ -21,8 +21,8 @@ namespace UserInterfaceLibrary.WindowServices
         public IEnumerable<string> InvalidStrings { get; set; }
         public string InvalidStringsErrorMessage { get; set; }
 
-        public string PrePopulatedName { get; set; } = string.Empty;
-        public string NameCaption { get; set; } = string.Empty;
+        public string PrePopulatedName { get; set; }
+        public string NameCaption { get; set; }
         public int CharacterLimit { get; set; } = int.MaxValue;
 
         public bool AllowRename { get; set; } = true;

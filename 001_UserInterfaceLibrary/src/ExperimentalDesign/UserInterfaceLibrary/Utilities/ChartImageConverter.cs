@@ -35,6 +35,7 @@ namespace UserInterfaceLibrary.Charts
             // save to memory - pushes the data into a  memory stream
             var memoryStream = new MemoryStream();
             encoder.Save(memoryStream);
+            memoryStream.Position = 0;
 
             // Create a bitmap image from the given memory stream
             var bitmap = new Bitmap(memoryStream);

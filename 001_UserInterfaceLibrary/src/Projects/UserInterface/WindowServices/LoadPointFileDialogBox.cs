@@ -16,7 +16,7 @@ namespace UserInterfaceLibrary.WindowServices
                     FileDialogConfig dialog_config = WindowsServiceConfigFactory.CreateFileDialogConfig(true, true, false, filter);
 
                     string scanPath = string.Empty;
-                    FilePathDialogService dialog = WindowsServiceFactory.CreateFileDialogService(dialog_config, (string path) => { scanPath = path; });
+                    IWindowDialogService dialog = WindowsServiceFactory.CreateFileDialogService(dialog_config, (string path) => { scanPath = path; });
                     dialog.ShowDialog();
 
                     if (scanPath == null || string.IsNullOrWhiteSpace(scanPath))

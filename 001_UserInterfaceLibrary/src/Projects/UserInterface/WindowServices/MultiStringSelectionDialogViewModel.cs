@@ -1,4 +1,3 @@
-using MultiSelectTreeView;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -7,7 +6,6 @@ using UserInterfaceLibrary.Localisation;
 using UserInterfaceLibrary.MVVMComponents;
 using UtilitiesLib;
 using UtilitiesLib.Extensions;
-using WPFUtilitiesLib;
 
 namespace UserInterfaceLibrary.WindowServices
 {
@@ -71,7 +69,7 @@ namespace UserInterfaceLibrary.WindowServices
 
 
             Options = options.Select(
-                (x, index) => new Option(additionalOnEditableNameValidation) { IgnoreCase = ignoreCase, Name = x, EditableName = x, Selected = false, Index = index, OnSelectionChanged = () => UpdateUI(), CustomErrorMessage = errorMessage, ComboBoxes = coalescedAdditionalComboBoxes.Select(list => list.Copy()).ToObservableCollection() }
+                (x, index) => new Option(additionalOnEditableNameValidation, ignoreCase) { Name = x, EditableName = x, Selected = false, Index = index, OnSelectionChanged = () => UpdateUI(), CustomErrorMessage = errorMessage, ComboBoxes = coalescedAdditionalComboBoxes.Select(list => list.Copy()).ToObservableCollection() }
                 ).ToList();
 
             m_Window = window;
@@ -189,8 +187,9 @@ namespace UserInterfaceLibrary.WindowServices
                 }
             }
 
-            public Option(IEnumerable<ValidationAttribute> additionalOnEditableNameValidation = null) : base(false)
+            public Option(IEnumerable<ValidationAttribute> additionalOnEditableNameValidation = null, bool ignoreCase = false) : base(false)
             {
+                IgnoreCase = ignoreCase;
                 if (additionalOnEditableNameValidation != null && additionalOnEditableNameValidation.Count() > 0)
                 {
                     AddDynamicValidationAttribute("EditableName", additionalOnEditableNameValidation);

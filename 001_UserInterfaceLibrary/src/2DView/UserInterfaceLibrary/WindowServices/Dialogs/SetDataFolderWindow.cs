@@ -56,7 +56,8 @@ namespace UserInterfaceLibrary.WindowServices
                 m_DataProvider.DataFolder = context.ScanDataFolder;
                 if (m_ShowArchiveSettings)
                 {
-                    m_DataProvider.MaxScans = int.Parse(context.MaxScans);
+                    if (int.TryParse(context.MaxScans, out int maxScans))
+                        m_DataProvider.MaxScans = maxScans;
                     m_DataProvider.ArchiveFolder = context.ArchiveDataFolder;
                     m_DataProvider.IsAutoResumeActive = context.AutoResumeEnabled;
                 }
