@@ -44,11 +44,47 @@ namespace UserInterfaceLibrary.Localisation {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        public static string CANCEL {
+            get {
+                return ResourceManager.GetString("CANCEL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Confirmation.
         /// </summary>
         public static string CONFIRMATION {
             get {
                 return ResourceManager.GetString("CONFIRMATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to End user licence agreement (English only).
+        /// </summary>
+        public static string EULA_ENGLISH_ONLY {
+            get {
+                return ResourceManager.GetString("EULA_ENGLISH_ONLY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maintenance expiry.
+        /// </summary>
+        public static string MAINTENANCE_EXPIRY {
+            get {
+                return ResourceManager.GetString("MAINTENANCE_EXPIRY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        public static string NAME {
+            get {
+                return ResourceManager.GetString("NAME", resourceCulture);
             }
         }
         
@@ -62,11 +98,38 @@ namespace UserInterfaceLibrary.Localisation {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to None.
+        /// </summary>
+        public static string NONE {
+            get {
+                return ResourceManager.GetString("NONE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to OK.
         /// </summary>
         public static string OK {
             get {
                 return ResourceManager.GetString("OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Undefined.
+        /// </summary>
+        public static string UNDEFINED {
+            get {
+                return ResourceManager.GetString("UNDEFINED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} of {1} selected.
+        /// </summary>
+        public static string X_OF_Y_SELECTED {
+            get {
+                return ResourceManager.GetString("X_OF_Y_SELECTED", resourceCulture);
             }
         }
         

@@ -7,6 +7,8 @@ namespace UserInterfaceLibrary.WindowServices
     {
         Information,
         Warning,
-        Error
+        Error,
+        UserInvoked,
+        Info = Information
     }
 }

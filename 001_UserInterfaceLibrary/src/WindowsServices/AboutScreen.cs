@@ -1,5 +1,4 @@
 using DataModel.Licences;
-using OpenTK.Graphics.OpenGL;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,4 @@
 using DataModel;
-using PointsInterface;
-using PointsLib;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -12,7 +10,7 @@ using UtilitiesLib.Extensions;
 
 namespace UserInterfaceLibrary.WindowServices
 {
-    public static class WindowsServiceFactory
+    public static partial class WindowsServiceFactory
     {
         #region SetDataFolder
 
@@ -60,11 +58,6 @@ namespace UserInterfaceLibrary.WindowServices
         public static IWindowDialogService CreateNameObjectWithCoordinateSystemDialogService(string title, string header, string originalName, IEnumerable<string> coordinateSystemOptions)
         {
             return new NameObjectWithCoordinateSystemDialog(title, header, coordinateSystemOptions, originalName);
-        }
-
-        public static IWindowDialogService CreateGlobalShiftDialogService(I3DCoordinate point, System.Windows.Style windowStyle)
-        {
-            return new SetGlobalShiftDialog(point, windowStyle);
         }
 
         [Obsolete("Avoid using if possible use the YesNoConfirmationDialogControl instead", false)]

@@ -1,5 +1,4 @@
 using System;
-using WPFUtilitiesLib;
 
 namespace UserInterfaceLibrary.WindowServices
 {
