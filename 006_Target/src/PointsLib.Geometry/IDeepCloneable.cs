@@ -1,0 +1,7 @@
+namespace PointsLib.Geometry
+{
+    public interface IDeepCloneable<T>
+    {
+        T DeepClone();
+    }
+}

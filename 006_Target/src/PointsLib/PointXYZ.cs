@@ -1,0 +1,34 @@
+using System;
+using MathsLib;
+
+namespace PointsLib
+{
+    /// <summary>
+    /// A 3-D Cartesian point.
+    /// </summary>
+    public class PointXYZ : I3DCoordinate
+    {
+        public PointXYZ(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+
+        public double Y { get; }
+
+        public double Z { get; }
+
+        public double R
+        {
+            get { return Math.Sqrt(X * X + Y * Y + Z * Z); }
+        }
+
+        public Angle Phi
+        {
+            get { return new Angle(Math.Atan2(Y, X)); }
+        }
+    }
+}
