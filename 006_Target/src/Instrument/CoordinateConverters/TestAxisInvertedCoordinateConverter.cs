@@ -1,4 +1,3 @@
-using Points.Points;
 using PointsLib.Localisation;
 using PointsLib.Navigation;
 using System;

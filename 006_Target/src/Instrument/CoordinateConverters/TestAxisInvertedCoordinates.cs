@@ -1,4 +1,3 @@
-using Points.Points;
 using PointsLib.Navigation;
 
 namespace PointsLib.CoordinateConverters

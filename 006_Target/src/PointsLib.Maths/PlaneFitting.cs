@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using MathNet.Numerics.LinearAlgebra;
+using MathNet.Numerics.LinearAlgebra.Factorization;
+using MathsLib;
+
+namespace PointsLib.Maths
+{
+    /// <summary>
+    /// A plane through a point, with a unit normal.
+    /// </summary>
+    public class Plane
+    {
+        public Plane(I3DCoordinate point_on_plane, Vector3d normal)
+        {
+            PointOnPlane = point_on_plane;
+            Normal = normal.Normalised;
+        }
+
+        public I3DCoordinate PointOnPlane { get; }
+
+        public Vector3d Normal { get; }
+    }
+
+    /// <summary>
+    /// A plane with in-plane unit axes: U horizontal (Z x normal) and V = normal x U, upward for a non-horizontal
+    /// plane; for a horizontal plane U is the X axis.
+    /// </summary>
+    public class OrientedPlane : Plane
+    {
+        public OrientedPlane(I3DCoordinate point_on_plane, Vector3d normal) : base(point_on_plane, normal)
+        {
+            Vector3d u = Vector3d.Zhat.Cross(Normal);
+            U_UnitVector = u.Magnitude < 1e-9 ? Vector3d.Xhat : u.Normalised;
+            V_UnitVector = Normal.Cross(U_UnitVector);
+        }
+
+        public Vector3d U_UnitVector { get; }
+
+        public Vector3d V_UnitVector { get; }
+    }
+
+    public static class PlaneFitting
+    {
+        /// <summary>
+        /// The least-squares plane: through the centroid, normal to the direction of least spread
+        /// (eigenvector of the smallest eigenvalue of the points' covariance).
+        /// </summary>
+        public static Plane FitPlaneToPoints(IEnumerable<I3DCoordinate> points)
+        {
+            Vector3d[] pts = points.Select(pt => pt.AsVector3d()).ToArray();
+            Vector3d centroid = pts.Aggregate(Vector3d.Zero, (sum, pt) => sum + pt) / pts.Length;
+            Matrix<double> covariance = Matrix<double>.Build.Dense(3, 3);
+            foreach (Vector3d pt in pts)
+            {
+                Vector<double> d = Vector<double>.Build.Dense(new[] { pt.X - centroid.X, pt.Y - centroid.Y, pt.Z - centroid.Z });
+                covariance += d.OuterProduct(d);
+            }
+            Vector<double> normal = covariance.Evd(Symmetricity.Symmetric).EigenVectors.Column(0);
+            return new Plane(CoordinateFactory.Create3DCartesian(centroid), new Vector3d(normal[0], normal[1], normal[2]));
+        }
+    }
+}
