@@ -5,6 +5,7 @@ using PointsLib.ControlPoints.TimeAssociation;
 using PointsLib.Geometry;
 using PointsLib.Localisation;
 using PointsLib.Navigation;
+using PointsLib.Targets.ProcessTargetCommands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -22,6 +23,18 @@ namespace PointsLib.ControlPoints
     [KnownType(typeof(CircleShapeData))]
     [KnownType(typeof(RectangleShapeData))]
     [KnownType(typeof(CylinderShapeData))]
+    [KnownType(typeof(ServerControlPointTimeAssociation))]
+    [KnownType(typeof(ProcessTargetSegmentByRange))]
+    [KnownType(typeof(ProcessTargetSegmentByReflectance))]
+    [KnownType(typeof(ProcessTargetSegmentByEcho))]
+    [KnownType(typeof(ProcessTargetSegmentByDeviation))]
+    [KnownType(typeof(ProcessTargetSegmentByNeighbours))]
+    [KnownType(typeof(ProcessTargetCentreFindByMean))]
+    [KnownType(typeof(ProcessTargetCentreFindByWeightedMean))]
+    [KnownType(typeof(ProecesSquareTargetSegmentByLocalStandardDeviation))]
+    [KnownType(typeof(ProcessSquareTargetSegmentByNormals))]
+    [KnownType(typeof(ProcessSquareTargetByInPlaneCorrellation))]
+    [KnownType(typeof(ProcessSquareTargetFacingFindByPlane))]
     [DataContract]
     public class ControlPoint : INotifyPropertyChanged, ILaserScannable, IUniquelyIdentifiable, IDeepCloneable<ControlPoint>
     {
@@ -686,8 +699,9 @@ namespace PointsLib.ControlPoints
             Angle horizontal_start = (Angle)((double)Position.Phi - 0.5 * ShapeData.DefaultScanWidth / ScanRange);
             Angle horizontal_end = (Angle)((double)Position.Phi + 0.5 * ShapeData.DefaultScanWidth / ScanRange);
 
-            Angle vertical_start = (Angle)((double)Position.Phi - 0.5 * ShapeData.DefaultScanHeight / ScanRange);
-            Angle vertical_end = (Angle)((double)Position.Phi + 0.5 * ShapeData.DefaultScanHeight / ScanRange);
+            double elevation = Math.Asin(Position.Z / ScanRange);
+            Angle vertical_start = (Angle)(elevation - 0.5 * ShapeData.DefaultScanHeight / ScanRange);
+            Angle vertical_end = (Angle)(elevation + 0.5 * ShapeData.DefaultScanHeight / ScanRange);
 
             return new ScanFieldOfView(vertical_start, vertical_end, angular_res, horizontal_start, horizontal_end, angular_res);
         }
@@ -703,7 +717,7 @@ namespace PointsLib.ControlPoints
                 _name = _name,
                 _scan_field_of_view = _scan_field_of_view,
                 _scan_point_density = _scan_point_density,
-                _time_asscoations = _time_asscoations.ToDictionary(kvp => kvp.Key, kvp => kvp.Value),
+                _time_asscoations = _time_asscoations.ToDictionary(kvp => kvp.Key, kvp => kvp.Value.DeepClone()),
                 _unique_ref = _unique_ref,
                 _use_for_range_calibration = _use_for_range_calibration,
                 _use_x_motion_limit = _use_x_motion_limit,

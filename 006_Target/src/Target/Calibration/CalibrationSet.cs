@@ -68,6 +68,7 @@ namespace PointsLib.Targets
                     (from tg in _set select tg.CalculatedPosition).ToList(),_guess_rcf,_guess_theta,_guess_phi,_guess_psi,_tollerance);
             match.Match(_max_iterations);
             _calibration = new MatchingCalibration(match.RCF,match.Tilt,true);
+            _calibration_valid = _calibration.IsValid;
         }
         public void CalibateViaHillClimb()
         {
@@ -77,6 +78,7 @@ namespace PointsLib.Targets
                 true, 1);
             basic_hill_climb.CalculateTilt((MathsLib.Angle)0.01, (MathsLib.Angle)0.0001, 0.001, 0.00000001);
             _calibration = new MatchingCalibration(1,basic_hill_climb.TiltMatrix,true);
+            _calibration_valid = _calibration.IsValid;
         }
         public void InvalidateCalibration() { _calibration_valid = false; }
     }

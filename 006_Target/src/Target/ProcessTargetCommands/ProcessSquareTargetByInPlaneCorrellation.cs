@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace PointsLib.Targets.ProcessTargetCommands
 {
+    [DataContract]
     [ApplicationDevelopment("mutilple maxium","if there are multiple maxima then the code will only find the use the first vaule")]
     public class ProcessSquareTargetByInPlaneCorrellation : IProcessTargetCommand
     {
@@ -23,14 +25,14 @@ namespace PointsLib.Targets.ProcessTargetCommands
                 double verticalInc = st.TimeAssocation.ScanFieldOfView.VerticalIncrement * st.TimeAssocation.ScanRange;
                 var raster_image = new Images.RastorisedProjectedDoubleImage<ITargetPoint>(st.Points, oplane, (pt) => ((ILaserPoint)pt).Reflectance,horizontalInc,verticalInc);
                 var model_image = st.CreateModelKernal(horizontalInc, verticalInc);
-                var correl = new Images.DoubleImage(MathsLib.ImageProcessing.NormalisedCorrelation2D(raster_image.ImageArray, model_image.ImageArray),verticalInc,verticalInc);
+                var correl = new Images.DoubleImage(MathsLib.ImageProcessing.NormalisedCorrelation2D(raster_image.ImageArray, model_image.ImageArray),horizontalInc,verticalInc);
                 double overall_max = correl.ImageArray.Cast<double>().ToList().Max();
                 int number_of_u_steps = correl.ImageArray.GetLength(1);
                 int number_of_v_steps = correl.ImageArray.GetLength(0);
                 int index = correl.ImageArray.Cast<double>().ToList().FindIndex( d=> d==overall_max);
                 var calc_loc = raster_image.Origin.AsVector3d()
-                    + raster_image.ImagePlane.U_UnitVector * horizontalInc * (index / number_of_u_steps)
-                    + -1.0 * raster_image.ImagePlane.V_UnitVector * verticalInc * (index % number_of_u_steps)
+                    + raster_image.ImagePlane.U_UnitVector * horizontalInc * (index % number_of_u_steps)
+                    + -1.0 * raster_image.ImagePlane.V_UnitVector * verticalInc * (index / number_of_u_steps)
                     + raster_image.ImagePlane.U_UnitVector*0.5*sd.Length+ -1.0 * raster_image.ImagePlane.V_UnitVector * 0.5 * sd.Length;
                 st.TimeAssocation.CalculatedPosition = CoordinateFactory.Create3DCartesian(calc_loc);
             };

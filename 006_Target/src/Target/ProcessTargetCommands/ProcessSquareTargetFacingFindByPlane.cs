@@ -1,8 +1,10 @@
 using PointsLib.Localisation;
 using System;
+using System.Runtime.Serialization;
 
 namespace PointsLib.Targets.ProcessTargetCommands
 {
+    [DataContract]
     public class ProcessSquareTargetFacingFindByPlane : IProcessTargetCommand
     {
         public Action<Target> CreateTargetProcessingAction()

@@ -86,24 +86,19 @@ namespace PointsLib.ControlPoints.ShapeData
 
             HorizontalFacingAngle = VectorAngleConversion.GetHorizontalFacingAngle(facing, direction_of_scanner);
             VetricalFacingAngle = VectorAngleConversion.GetVerticalFacingAngle(facing, direction_of_scanner);
-            if (IsRotationAboutFacingCalculated)
+            if (axis != null)
             {
-                if (axis == null) throw new ArgumentNullException("axis");
                 RotationAboutFacing = VectorAngleConversion.GetRotationAboutFacingAngle(facing, axis, direction_of_scanner);
             }
         }
 
         public ICalculatedShapeData DeepClone()
         {
-            return new CalculatedAxisFacingShapeData()
-            {
-                HorizontalFacingAngle = this.HorizontalFacingAngle,
-                IsHorizontalFacingAngleCalculated = this.IsHorizontalFacingAngleCalculated,
-                IsRotationAboutFacingCalculated = this.IsRotationAboutFacingCalculated,
-                IsVetricalFacingAngleCalculated = this.IsVetricalFacingAngleCalculated,
-                VetricalFacingAngle = this.VetricalFacingAngle,
-                RotationAboutFacing = this.RotationAboutFacing
-            };
+            CalculatedAxisFacingShapeData clone = new CalculatedAxisFacingShapeData();
+            if (IsHorizontalFacingAngleCalculated) clone.HorizontalFacingAngle = this.HorizontalFacingAngle;
+            if (IsVetricalFacingAngleCalculated) clone.VetricalFacingAngle = this.VetricalFacingAngle;
+            if (IsRotationAboutFacingCalculated) clone.RotationAboutFacing = this.RotationAboutFacing;
+            return clone;
         }
     }
 }

@@ -57,13 +57,10 @@ namespace PointsLib.ControlPoints.ShapeData
 
         public ICalculatedShapeData DeepClone()
         {
-            return new CalculatedFacingShapeData()
-            {
-                HorizontalFacingAngle = this.HorizontalFacingAngle,
-                VetricalFacingAngle = this.VetricalFacingAngle,
-                IsHorizontalFacingAngleCalculated = this.IsHorizontalFacingAngleCalculated,
-                IsVetricalFacingAngleCalculated = this.IsVetricalFacingAngleCalculated
-            };
+            CalculatedFacingShapeData clone = new CalculatedFacingShapeData();
+            if (IsHorizontalFacingAngleCalculated) clone.HorizontalFacingAngle = this.HorizontalFacingAngle;
+            if (IsVetricalFacingAngleCalculated) clone.VetricalFacingAngle = this.VetricalFacingAngle;
+            return clone;
         }
     }
 }

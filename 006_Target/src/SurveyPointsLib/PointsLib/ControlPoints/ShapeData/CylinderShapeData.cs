@@ -118,7 +118,7 @@ namespace PointsLib.ControlPoints.ShapeData
             if (Radius <= 0) throw new InvalidOperationException(locals.RADIUS_MUST_BE_GREATER_THAN_ZERO);
             if (Height <= 0) throw new InvalidOperationException(locals.HEIGHT_MUST_BE_GREATER_THAN_ZERO);
 
-            return Math.Sqrt((Radius / 2) * (Height / 2));
+            return Math.Sqrt(Radius * Radius + (Height / 2) * (Height / 2));
         }
 
         public ITargetShapeData DeepClone()

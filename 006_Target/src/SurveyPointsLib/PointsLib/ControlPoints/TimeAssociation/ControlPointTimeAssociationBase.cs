@@ -22,6 +22,8 @@ namespace PointsLib.ControlPoints.TimeAssociation
     [KnownType(typeof(RectangleShapeData))]
     [KnownType(typeof(CircleShapeData))]
     [KnownType(typeof(CylinderShapeData))]
+    [KnownType(typeof(CalculatedFacingShapeData))]
+    [KnownType(typeof(CalculatedAxisFacingShapeData))]
     [KnownType(typeof(ProcessTargetSegmentByRange))]
     [KnownType(typeof(ProcessTargetSegmentByReflectance))]
     [KnownType(typeof(ProcessTargetSegmentByEcho))]
@@ -31,6 +33,8 @@ namespace PointsLib.ControlPoints.TimeAssociation
     [KnownType(typeof(ProcessTargetCentreFindByWeightedMean))]
     [KnownType(typeof(ProecesSquareTargetSegmentByLocalStandardDeviation))]
     [KnownType(typeof(ProcessSquareTargetSegmentByNormals))]
+    [KnownType(typeof(ProcessSquareTargetByInPlaneCorrellation))]
+    [KnownType(typeof(ProcessSquareTargetFacingFindByPlane))]
     public abstract class ControlPointTimeAssociationBase : IControlPointTimeAssociation
     {
         #region Serialised as aggregated
@@ -107,9 +111,11 @@ namespace PointsLib.ControlPoints.TimeAssociation
             {
                 // all points in target cloud should have been gathered by the same scanner
                 // so the time attribute of one point should be enough
-                return RawPoints.FirstOrDefault().Time;
+                return _time ?? (DateTime)(_time = RawPoints.FirstOrDefault().Time);
             }
+            private set { _time = value; }
         }
+        private DateTime? _time;
 
 
 
@@ -140,6 +146,8 @@ namespace PointsLib.ControlPoints.TimeAssociation
             IsProcessed = false;
             MaxiumumPermittedMovement = control_point.MaxiumumPermittedMovement;
             MinPermittedPoints = control_point.MinPermittedPoints;
+            UseForCalibration = control_point.UseForRangeCalibration;
+            _processing_commands = control_point.ShapeData.ProcessingCommands.Select(pc => pc.DeepClone()).ToList();
 
             _scanner_x = scanner_position.X;
             _scanner_y = scanner_position.Y;
