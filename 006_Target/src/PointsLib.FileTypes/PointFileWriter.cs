@@ -46,11 +46,6 @@ namespace PointsLib.FileTypes
             }, out saved_under, out error);
         }
 
-        public bool TryToCSV<T>(I3DPointSet<T> points, string file_name, out string error) where T : I3DCoordinate
-        {
-            return TryToCSV(points, file_name, out _, out error);
-        }
-
         public bool TryToCSV<T>(I3DPointSet<T> points, string file_name, out string saved_under, out string error) where T : I3DCoordinate
         {
             return tryWrite(file_name, ".csv", stream =>

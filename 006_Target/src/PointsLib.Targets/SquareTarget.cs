@@ -50,7 +50,8 @@ namespace PointsLib.Targets
         /// <summary>
         /// Keeps the points that have at least <paramref name="min_number_of_neighbours"/> other points within
         /// <paramref name="search_radius"/> and lie within <paramref name="local_multiplier_tolerance"/> local
-        /// standard deviations (root mean square distance of those neighbours from their mean) of their mean.
+        /// standard deviations of the plane fitted to those neighbours (the root mean square of the neighbours'
+        /// distances to it): points off the local surface are dropped.
         /// </summary>
         public void SegmentByLocalStandardDeviation(double local_multiplier_tolerance, int min_number_of_neighbours, double search_radius)
         {
@@ -62,9 +63,10 @@ namespace PointsLib.Targets
                 {
                     return false;
                 }
-                Vector3d mean = mean_of(near);
-                double standard_deviation = Math.Sqrt(near.Average(q => (q.AsVector3d() - mean).SqMagnitude));
-                return (pt.AsVector3d() - mean).Magnitude <= local_multiplier_tolerance * standard_deviation;
+                Plane plane = PlaneFitting.FitPlaneToPoints(near);
+                Func<I3DCoordinate, double> distance = q => Math.Abs((q.AsVector3d() - plane.PointOnPlane.AsVector3d()).Dot(plane.Normal));
+                double standard_deviation = Math.Sqrt(near.Average(q => distance(q) * distance(q)));
+                return distance(pt) <= local_multiplier_tolerance * standard_deviation;
             });
         }
 

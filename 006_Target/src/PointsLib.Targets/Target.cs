@@ -150,7 +150,7 @@ namespace PointsLib.Targets
             Points = Points.Where(predicate).AsI3DPointSet();
         }
 
-        protected static Vector3d mean_of(IEnumerable<I3DCoordinate> points)
+        private static Vector3d mean_of(IEnumerable<I3DCoordinate> points)
         {
             return new Vector3d(points.Average(pt => pt.X), points.Average(pt => pt.Y), points.Average(pt => pt.Z));
         }
