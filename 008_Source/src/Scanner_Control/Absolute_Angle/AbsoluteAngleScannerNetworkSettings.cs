@@ -30,23 +30,23 @@ namespace ScannerControl
         public AbsoluteAngleScannerNetworkSettings(XElement xml)
         {
             string hostIP = "";
-            xml.TryGetAttributeAsString(XMLNames.HostIP, out hostIP);
+            xml.TryGetAttributeAsString(XMLNames.HostIP, ref hostIP);
             HostIP = hostIP;
 
             string motorIP = "";
-            xml.TryGetAttributeAsString(XMLNames.MotorIP, out motorIP);
+            xml.TryGetAttributeAsString(XMLNames.MotorIP, ref motorIP);
             MotorIP = motorIP;
 
             ushort motorPort = default(ushort);
-            xml.TryGetAttributeAs<ushort>(XMLNames.MotorPort, ushort.Parse, out motorPort);
+            xml.TryGetAttributeAs<ushort>(XMLNames.MotorPort, ushort.Parse, ref motorPort);
             MotorPort = motorPort;
 
             string scannerIP = "";
-            xml.TryGetAttributeAsString(XMLNames.ScannerIP, out scannerIP);
+            xml.TryGetAttributeAsString(XMLNames.ScannerIP, ref scannerIP);
             ScannerIP = scannerIP;
 
             ushort scannerPort = default(ushort);
-            xml.TryGetAttributeAs<ushort>(XMLNames.ScannerPort, ushort.Parse, out scannerPort);
+            xml.TryGetAttributeAs<ushort>(XMLNames.ScannerPort, ushort.Parse, ref scannerPort);
             ScannerPort = scannerPort;
         }
 
