@@ -29,6 +29,17 @@ namespace UtilitiesLib.DatabaseManager
         }
 
         /// <summary>
+        /// Loads every stored object of the class.
+        /// </summary>
+        public static IList<T> LoadAll()
+        {
+            using (var session = DatabaseManager.OpenSession())
+            {
+                return session.Query<T>().ToList();
+            }
+        }
+
+        /// <summary>
         /// Inserts the object, or updates its row if it was saved or loaded before.
         /// </summary>
         public virtual void Save()
@@ -38,6 +49,20 @@ namespace UtilitiesLib.DatabaseManager
             {
                 session.SaveOrUpdate(this);
                 transaction.Commit();
+            }
+        }
+
+        /// <summary>
+        /// Deletes the object's row (nothing for an object that was never saved).
+        /// </summary>
+        public virtual void Delete()
+        {
+            if (Id == 0)
+                return;
+
+            using (var session = new DatabaseSession())
+            {
+                session.Delete(this);
             }
         }
     }
