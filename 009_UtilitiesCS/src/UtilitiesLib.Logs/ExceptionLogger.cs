@@ -13,15 +13,18 @@ namespace UtilitiesLib.Logs
         /// <summary>
         /// Logs the exception; if <paramref name="report"/> is true it is also reported (written to the trace listeners).
         /// </summary>
-        public static void ReportAndLogException(Exception exception, bool report)
+        /// <returns>The message logged (empty for no exception).</returns>
+        public static string ReportAndLogException(this Exception exception, bool report = true)
         {
             if (exception == null)
-                return;
+                return string.Empty;
 
             Logger.Log(exception.Message, s_LogSource, ApplicationLogType.Exception, exception);
 
             if (report)
                 Trace.TraceError(exception.ToString());
+
+            return exception.Message;
         }
     }
 }

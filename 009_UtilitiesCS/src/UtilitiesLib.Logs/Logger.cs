@@ -12,6 +12,14 @@ namespace UtilitiesLib.Logs
 
         private static readonly string s_LogDirectory = Path.Combine(AppContext.BaseDirectory, "Logs");
 
+        /// <summary>
+        /// Logs the title and version of the running program.
+        /// </summary>
+        public static void LogApplicationVersion(string source)
+        {
+            Log($"{ApplicationInformation.GetExecutingAssemblyTitle()} version {ApplicationInformation.GetExecutingAssemblyVersion()}", source, ApplicationLogType.Info);
+        }
+
         public static void Log(string message, string source, ApplicationLogType logType = ApplicationLogType.Info, Exception exception = null)
         {
             DateTime now = DateTime.Now;
