@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Shotcrete_Acquisition.Tests.Part009
 {
+    [Collection("Part009 database")]
     public class ProjectInfoTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "Part009_" + Guid.NewGuid().ToString("N"));
