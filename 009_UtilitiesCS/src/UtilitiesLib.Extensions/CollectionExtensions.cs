@@ -1,16 +1,22 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace UtilitiesLib.Extensions
 {
-    public static class EnumerableExtensions
+    public static class CollectionExtensions
     {
-        /// <summary>
-        /// A new observable collection holding the items, for a view to bind to.
-        /// </summary>
         public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> items)
         {
             return new ObservableCollection<T>(items);
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
         }
     }
 }
