@@ -139,13 +139,13 @@ namespace ScannerControl.SICK.LMS
 		private IScanFreqState GetFrequencyFromResolution(IScanAngularRes resolution)
 		{
 			IScanFreqState result = null;
-			if (resolution is AngularResPt5)
+			if (resolution is AngularResPt5 || resolution is AngularResPt3333 || resolution is AngularResPt667 || resolution is AngularRes1)
 			{
 				result = ScanFrequencyFactory.CreateScanFreq50Hz();
 			}
 			else
 			{
-				if (resolution is AngularResPt25)
+				if (resolution is AngularResPt25 || resolution is AngularResPt1667)
 				{
 					result = ScanFrequencyFactory.CreateScanFreq25Hz();
 				}
@@ -294,6 +294,7 @@ namespace ScannerControl.SICK.LMS
 				{
 					break;
 				}
+				Thread.Sleep(s_CheckReadyDelay);
 			}
 			if (!flag)
 			{
@@ -333,6 +334,14 @@ namespace ScannerControl.SICK.LMS
 				return getStatusTelegram2.State;
 			});
 			task.Start();
+			try
+			{
+				task.Wait();
+			}
+			catch (AggregateException ex)
+			{
+				throw new SickScannerException(ex.InnerException.Message, ex.InnerException);
+			}
 			if (task.IsFaulted || task.Result != ScannerStatus.MEASUREMENTACTIVE)
 			{
 				throw new SickScannerException("Scanner initialisation did not complete on time.");

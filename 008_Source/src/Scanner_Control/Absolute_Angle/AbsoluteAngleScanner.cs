@@ -98,17 +98,14 @@ namespace ScannerControl
 		{
 			m_PointConverter = new AbsoluteAnglePointConverter();
 
-            IMotorBuilder builder;
-            if (Motor.TryCreateBuilder(motorType, out builder))
-            {
-                m_Motor = builder.SetOrientation(orientation).SetScannerMotorMount(scannerMotorMount)
-                                 .SetParkPositionInDegrees(parkPositionInGUIDegrees)
-                                 .SetCleaningPositionInDegrees(cleaningPositionInGUIDegrees)
-                                 .SetLogParentFolder(logFolderParent)
-                                 .SetMotorEndpoint(networkSettings.MotorIP, networkSettings.MotorPort)
-                                 .SetHostAddress(networkSettings.HostIP)
-                                 .Build();
-            }
+            IMotorBuilder builder = Motor.CreateBuilder(motorType);
+            m_Motor = builder.SetOrientation(orientation).SetScannerMotorMount(scannerMotorMount)
+                             .SetParkPositionInDegrees(parkPositionInGUIDegrees)
+                             .SetCleaningPositionInDegrees(cleaningPositionInGUIDegrees)
+                             .SetLogParentFolder(logFolderParent)
+                             .SetMotorEndpoint(networkSettings.MotorIP, networkSettings.MotorPort)
+                             .SetHostAddress(networkSettings.HostIP)
+                             .Build();
 
 			bool reverseData = AbsolutePositionMotor.ReverseData(orientation);
 			m_Profiler = new ScannerControl.SICK.LMS.SickLMS500(reverseData, networkSettings.ScannerIP, networkSettings.ScannerPort);
@@ -255,7 +252,10 @@ namespace ScannerControl
 		{
 			if (fieldOfView == null) throw new ArgumentNullException("fieldOfView");
 
-            var verticalAngleLimitedFOVValidator = ProfileFiledOfViewValidator.AngleLimited(m_Motor.BackwardLimit, m_Motor.ForwardLimit, fieldOfView.Vertical);
+            // The vertical field of view is in GUI angles: check it against the motor's limits as AcquireScan moves it.
+            ProfileFieldOfView motorVertical = new ProfileFieldOfView(Angle.CreateFromDegrees(m_Motor.ShiftGUIAngleToMotorAngle(fieldOfView.Vertical.Start.InDegrees)),
+                fieldOfView.Vertical.Move, fieldOfView.Vertical.Increment);
+            var verticalAngleLimitedFOVValidator = ProfileFiledOfViewValidator.AngleLimited(m_Motor.BackwardLimit, m_Motor.ForwardLimit, motorVertical);
 			var horizontalFOVValidator = m_Profiler.ValidateFov(fieldOfView.Horizontal);
 
 			return DifferentialFieldOfViewValidator.CreateFromProfiles(verticalAngleLimitedFOVValidator, horizontalFOVValidator);

@@ -180,11 +180,11 @@ namespace ScannerControl.SICK.LMS.LMS500States
 			{
 				throw new ArgumentNullException("telegram_under_construction");
 			}
-			telegram_under_construction.Append("+6670");
+			telegram_under_construction.Append("+6667");
 		}
 		public bool ComparedParseVaule(string value_to_check)
 		{
-			return value_to_check == "6670";
+			return value_to_check == "6667";
 		}
 	}
 	[DataContract]

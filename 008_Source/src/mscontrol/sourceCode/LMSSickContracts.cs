@@ -1,6 +1,7 @@
 using MathsLib;
 using ScannerControl.Localisation;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
@@ -133,7 +134,7 @@ namespace ScannerControl.SICK.LMS.LMS500States
             const double s_SectorMaximumAngle = s_SectorStartAngle + s_SectorRange;
 
             // The default values
-            const double s_DefaultStartAngle = 0;
+            const double s_DefaultStartAngle = s_SectorStartAngle;
             const double s_DefaultRange = s_SectorRange;
 
             /// <summary>
@@ -201,7 +202,7 @@ namespace ScannerControl.SICK.LMS.LMS500States
     
             private string StartAngleFragment
             {
-                get { return Math.Floor(Start.InDegrees * s_AngleScalingFactor).ToString("0."); }
+                get { return Math.Round(Start.InDegrees * s_AngleScalingFactor).ToString("0.", CultureInfo.InvariantCulture); }
             }
 
             private string StartAngleSign
@@ -218,7 +219,7 @@ namespace ScannerControl.SICK.LMS.LMS500States
 
             private string StopAngleFragment
             {
-                get { return Math.Floor((Start.InDegrees + Range.InDegrees) * s_AngleScalingFactor).ToString("0."); }
+                get { return Math.Round((Start.InDegrees + Range.InDegrees) * s_AngleScalingFactor).ToString("0.", CultureInfo.InvariantCulture); }
             }
 
             private string StopAngleSign

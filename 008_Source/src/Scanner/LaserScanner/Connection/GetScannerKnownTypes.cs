@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Utilities.Extensions;
 
 namespace ScannerControl
 {
@@ -18,7 +19,7 @@ namespace ScannerControl
 		/// <returns>Enumeration of types.</returns>
 		public static IEnumerable<Type> GetLaserScannerTypes ()
 		{
-			return Assembly.GetExecutingAssembly ().GetTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (ILaserScanner)));
+			return Assembly.GetExecutingAssembly ().GetLoadableTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (ILaserScanner)));
 		}
 
 		/// <summary>
@@ -27,7 +28,7 @@ namespace ScannerControl
 		/// <returns>Enumeration of types.</returns>
 		public static IEnumerable<Type> Get3DScannerTypes ()
 		{
-			return Assembly.GetExecutingAssembly ().GetTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (I3DScanner)));
+			return Assembly.GetExecutingAssembly ().GetLoadableTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (I3DScanner)));
 		}
 
 		/// <summary>
@@ -36,7 +37,7 @@ namespace ScannerControl
 		/// <returns>Enumeration of types.</returns>
 		public static IEnumerable<Type> GetProfileScannerTypes ()
 		{
-			return Assembly.GetExecutingAssembly ().GetTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (IProfileScanner)));
+			return Assembly.GetExecutingAssembly ().GetLoadableTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (IProfileScanner)));
 		}
 		
 		/// <summary>
@@ -45,7 +46,7 @@ namespace ScannerControl
 		/// <returns>Gets the differential fov types enumeration</returns>
 		public static IEnumerable<Type> GetDifferentialFovTypes ()
 		{
-			return Assembly.GetExecutingAssembly ().GetTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (IDifferentialFieldOfView)));
+			return Assembly.GetExecutingAssembly ().GetLoadableTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (IDifferentialFieldOfView)));
 		}
 
 		/// <summary>
@@ -54,7 +55,7 @@ namespace ScannerControl
 		/// <returns>Gets the profile fov types enumeration</returns>
 		public static IEnumerable<Type> GetProfileFovTypes ()
 		{
-			return Assembly.GetExecutingAssembly ().GetTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (IProfileFieldOfView)));
+			return Assembly.GetExecutingAssembly ().GetLoadableTypes ().Where (tp => tp.GetInterfaces ().Contains (typeof (IProfileFieldOfView)));
 		}
 		#endregion 
 	}

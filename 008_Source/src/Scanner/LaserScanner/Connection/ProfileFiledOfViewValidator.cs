@@ -75,7 +75,7 @@ namespace ScannerControl
 			Max = max;
 			IsStartTooSmall = ( fov.Start < min );
 			IsStartToLarge = ( fov.Start > max );
-			IsMovementTooBig = (fov.Start.InDegrees360 + fov.Move.InDegrees) > (max.InDegrees360) ;
+			IsMovementTooBig = (fov.Start.InDegrees + fov.Move.InDegrees) > (max.InDegrees) ;
 			
 
 		}

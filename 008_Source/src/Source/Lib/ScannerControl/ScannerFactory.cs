@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Utilities.Extensions;
 
 namespace ScannerControl
 {
@@ -143,7 +144,7 @@ namespace ScannerControl
         /// </summary>
         private static void generateTypeDictionary()
         {
-            TypeMapping = (from tp in Assembly.GetExecutingAssembly().GetTypes()
+            TypeMapping = (from tp in Assembly.GetExecutingAssembly().GetLoadableTypes()
                           where tp.GetInterfaces().Contains(typeof(ILaserScanner)) && tp.IsDefined(typeof(LaserScannerAttribute), true)
                           select new { Type = tp, ConstructorInfo = tp.GetConstructor(Type.EmptyTypes) }).
                           Where(kvp => kvp.ConstructorInfo != null).
