@@ -52,6 +52,12 @@ namespace ModbusMotor
             get { lock (m_Lock) { UpdateRegisters(); return Register(s_EncoderPositionRegister); } }
         }
 
+        /// <summary>The mode register: 0 passive (the brake holds the motor), 2 position mode.</summary>
+        public int Mode
+        {
+            get { lock (m_Lock) { return Register(s_ModeRegister); } }
+        }
+
         public static ModbusMotorStandIn Start(int port)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);

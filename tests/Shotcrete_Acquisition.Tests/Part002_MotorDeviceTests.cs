@@ -119,7 +119,8 @@ namespace Shotcrete_Acquisition.Tests.Part002
         }
     }
 
-    // One class: both EC motors drive the one simulated EPOS2 at USB0, node 1.
+    // One class: both EC motors drive the one simulated EPOS2 at USB0, node 1 (as does 008's rotating scanner test).
+    [Collection("EPOS2")]
     public class EposMotorTests
     {
         [Fact]
