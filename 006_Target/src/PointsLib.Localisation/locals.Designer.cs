@@ -45,6 +45,15 @@ namespace PointsLib.Localisation {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Georeferencing was cancelled.
+        /// </summary>
+        public static string GEOREFERENCING_WAS_CANCELLED {
+            get {
+                return ResourceManager.GetString("GEOREFERENCING_WAS_CANCELLED", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to The height must be greater than zero.
         /// </summary>
         public static string HEIGHT_MUST_BE_GREATER_THAN_ZERO {
@@ -59,6 +68,24 @@ namespace PointsLib.Localisation {
         public static string MINIMUM_NEIGHBOURS_MUST_BE_GREATER_THAN_ZERO {
             get {
                 return ResourceManager.GetString("MINIMUM_NEIGHBOURS_MUST_BE_GREATER_THAN_ZERO", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} targets were detected in the scan; at least {1} are needed.
+        /// </summary>
+        public static string NOT_ENOUGH_TARGETS_DETECTED {
+            get {
+                return ResourceManager.GetString("NOT_ENOUGH_TARGETS_DETECTED", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} of the detected targets match the control points; at least {1} are needed.
+        /// </summary>
+        public static string NOT_ENOUGH_TARGETS_MATCHED {
+            get {
+                return ResourceManager.GetString("NOT_ENOUGH_TARGETS_MATCHED", resourceCulture);
             }
         }
 
@@ -95,6 +122,15 @@ namespace PointsLib.Localisation {
         public static string RANGE_THRESHOLD_MUST_BE_GREATER_THAN_ZERO {
             get {
                 return ResourceManager.GetString("RANGE_THRESHOLD_MUST_BE_GREATER_THAN_ZERO", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The scan has no points away from the scanner.
+        /// </summary>
+        public static string SCAN_HAS_NO_POINTS {
+            get {
+                return ResourceManager.GetString("SCAN_HAS_NO_POINTS", resourceCulture);
             }
         }
 
