@@ -14,6 +14,8 @@
 // .csv layout: a header line "X,Y,Z,Intensity,EchoNumber,ScanLine", then one line per point with the same
 // fields, invariant culture; lines of 3 to 6 fields are read (missing fields are 0), a first line that does
 // not start with a number is taken as the header.
+// .txt (a text export of a point cloud): the same fields, separated by commas, semicolons, spaces or tabs.
+// Other point files (.las, .laz) are not read: no package served here reads them.
 //
 // Neither format holds a time: points read from a file take the file's last write time.
 using System;
@@ -25,7 +27,7 @@ using System.Linq;
 namespace PointsLib.FileTypes
 {
     /// <summary>
-    /// A point file (.3dp or .csv) holding one scan.
+    /// A point file (.3dp, .csv or .txt) holding one scan.
     /// </summary>
     public abstract class PointFile
     {
@@ -41,9 +43,9 @@ namespace PointsLib.FileTypes
         public string FilePath { get; }
 
         /// <summary>
-        /// The point file for the file's extension (.3dp or .csv).
+        /// The point file for the file's extension (.3dp, .csv or .txt).
         /// </summary>
-        /// <exception cref="NotSupportedException">The extension is neither.</exception>
+        /// <exception cref="NotSupportedException">The extension is none of them.</exception>
         public static PointFile GetPointFile(FileInfo file)
         {
             switch (file.Extension.ToLowerInvariant())
@@ -51,9 +53,11 @@ namespace PointsLib.FileTypes
                 case ".3dp":
                     return new ThreeDPointFile(file);
                 case ".csv":
-                    return new CSVPointFile(file);
+                    return new CSVPointFile(file, ',');
+                case ".txt":
+                    return new CSVPointFile(file, ',', ';', ' ', '\t');
                 default:
-                    throw new NotSupportedException($"{file.Name} is not a point file (.3dp or .csv).");
+                    throw new NotSupportedException($"{file.Name} is not a point file (.3dp, .csv or .txt).");
             }
         }
 
@@ -118,14 +122,17 @@ namespace PointsLib.FileTypes
 
         private class CSVPointFile : PointFile
         {
-            internal CSVPointFile(FileInfo file) : base(file)
+            private readonly char[] _separators;
+
+            internal CSVPointFile(FileInfo file, params char[] separators) : base(file)
             {
+                _separators = separators;
             }
 
             protected override ScanPoint[] ReadPoints(DateTime time)
             {
                 List<string> lines = File.ReadAllLines(FilePath).Where(line => line.Trim().Length > 0).ToList();
-                if (lines.Count > 0 && !double.TryParse(lines[0].Split(',')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+                if (lines.Count > 0 && !double.TryParse(lines[0].Split(_separators, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault(), NumberStyles.Float, CultureInfo.InvariantCulture, out _))
                 {
                     lines.RemoveAt(0);
                 }
@@ -134,7 +141,7 @@ namespace PointsLib.FileTypes
 
             private ScanPoint parse(string line, int index, DateTime time)
             {
-                string[] fields = line.Split(',');
+                string[] fields = _separators.Length == 1 ? line.Split(_separators) : line.Split(_separators, StringSplitOptions.RemoveEmptyEntries);
                 double[] values = new double[6];
                 if (fields.Length < 3 || fields.Length > 6
                     || fields.Where((f, i) => !double.TryParse(f, NumberStyles.Float, CultureInfo.InvariantCulture, out values[i])).Any())

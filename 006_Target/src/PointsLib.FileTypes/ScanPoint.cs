@@ -6,7 +6,7 @@ namespace PointsLib.FileTypes
     /// <summary>
     /// A point of a scan file: position, intensity, echo and scan line, measured at the file's time.
     /// </summary>
-    public class ScanPoint : PointXYZ, ITargetPoint, ISICKScannerPoint3D
+    public class ScanPoint : PointXYZ, ITargetPoint, ISICKScannerPoint3D, I3DIntenseTaggedPoint
     {
         public ScanPoint(double x, double y, double z, byte intensity, int echo_number, int scan_line, DateTime time)
             : base(x, y, z)
