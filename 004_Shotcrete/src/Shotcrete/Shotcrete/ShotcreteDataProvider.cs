@@ -1189,7 +1189,7 @@ namespace Shotcrete
 				MinimumNumberOfDetectedTargetsRequired = ShotcreteAcquisitonSettings.Current.MinimumNumberOfTargetDetectionsRequired,
 				DetectionOptions = targetDetectionOptions
 			}
-			.TryGeoreferencePointCloud((I3DPointSet<I3DIntensityPoint>)points, controlPoints, cancellationToken, ref georeferencingResults, ref error);
+			.TryGeoreferencePointCloud((I3DPointSet<I3DIntensityPoint>)points, controlPoints, cancellationToken, out georeferencingResults, out error);
 		}
 
 		public bool Georeferencingwrites(GeoreferencingResults georeferencingResults, I3DPointSet<IMonitorable> scanPoints, GeoreferencingMetaData metaData, out string error, CancellationToken cancellationToken, bool debug = false)

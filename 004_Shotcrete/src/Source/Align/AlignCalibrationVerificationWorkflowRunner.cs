@@ -164,7 +164,7 @@ namespace Shotcrete.Align
                 };
 
                 result = georeferencing.TryGeoreferencePointCloud(m_RawLivoxScan, m_GeoreferencedControlPoints,
-                    token, ref georeferencingResults, ref error);
+                    token, out georeferencingResults, out error);
 
                 AlignSharedMethods.ProcessAlignResults(georeferencingResults, m_RawLivoxScan, out m_AlignedLivoxScan,
                     out m_LivoxGeoreferencingMatrix, out m_LivoxRaster);
