@@ -11,6 +11,11 @@ namespace PointsLib.DataStructures
     public interface ISpatialTree<T>
     {
         /// <summary>
+        /// The point nearest to <paramref name="point"/> (default when the tree is empty).
+        /// </summary>
+        T FindClosestPoint(I3DCoordinate point);
+
+        /// <summary>
         /// The points within <paramref name="radius"/> of <paramref name="point"/>.
         /// </summary>
         IEnumerable<T> FindAllNeighboursWithin(I3DCoordinate point, double radius);
@@ -44,6 +49,11 @@ namespace PointsLib.DataStructures
                 Vector3d max = new Vector3d(all.Max(p => p.X), all.Max(p => p.Y), all.Max(p => p.Z));
                 double half = Math.Max(Math.Max(max.X - min.X, max.Y - min.Y), max.Z - min.Z) / 2;
                 return new Octree<T>(new Node((min + max) / 2, half, all, maximum_points_per_leaf));
+            }
+
+            public T FindClosestPoint(I3DCoordinate point)
+            {
+                return FindKNearestNeighboursTo(point, 1).FirstOrDefault();
             }
 
             public IEnumerable<T> FindAllNeighboursWithin(I3DCoordinate point, double radius)

@@ -6,7 +6,7 @@ namespace PointsLib.Monitoring
     /// A point of a scan whose surface is followed over time (3-D scanners return their scans as
     /// such points).
     /// </summary>
-    public interface IMonitorable : I3DCoordinate
+    public interface IMonitorable : IDeepCloneable3DCoordinate<IMonitorable>
     {
     }
 
