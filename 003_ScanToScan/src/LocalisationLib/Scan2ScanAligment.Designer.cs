@@ -46,6 +46,15 @@ namespace LocalisationLib {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Generalised ICP Alignment.
+        /// </summary>
+        public static string GENERALISED_ICP_ALIGNMENT {
+            get {
+                return ResourceManager.GetString("GENERALISED_ICP_ALIGNMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Non-Rigid Spin Image Alignment.
         /// </summary>
         public static string NONE_RIGID_SPIN_IMAGE_ALIGNMENT {
@@ -69,6 +78,15 @@ namespace LocalisationLib {
         public static string SCALE_AND_ROTATE_SPIN_IMAGE_ALIGNMENT {
             get {
                 return ResourceManager.GetString("SCALE_AND_ROTATE_SPIN_IMAGE_ALIGNMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Simple ICP Alignment.
+        /// </summary>
+        public static string SIMPLE_ICP_ALIGNMENT {
+            get {
+                return ResourceManager.GetString("SIMPLE_ICP_ALIGNMENT", resourceCulture);
             }
         }
     }

@@ -1,6 +1,6 @@
 using System.Collections;
 using MathsLib;
-using MathsLib.Iteration;
+using static MathsLib.Iteration;
 using Microsoft.FSharp.Core;
 using PointsLib.Expressions;
 using ScanToScan;

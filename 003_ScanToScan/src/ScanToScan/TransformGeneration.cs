@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using MathsLib;
-using MathsLib.Iteration;
+using static MathsLib.Iteration;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using PointsLib;
+using Maths = PointsLib.Maths;
 
 namespace ScanToScan
 {

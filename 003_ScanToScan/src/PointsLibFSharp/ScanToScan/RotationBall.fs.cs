@@ -4,7 +4,7 @@ namespace ScanToScan
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
     using MathsLib;
-    using MathsLib.Iteration;
+    using static MathsLib.Iteration;
     using Microsoft.FSharp.Collections;
     using Microsoft.FSharp.Core;
     using NeighbourhoodAdapters;

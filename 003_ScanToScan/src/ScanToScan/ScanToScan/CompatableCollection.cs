@@ -26,6 +26,11 @@ namespace ScanToScan
         return combined;
     }
 
+    internal TransformNeighbourhood createSimple(OreienetdCorrespondence cor)
+    {
+        return TransformNeighbourhood.NewSimple(cor, rotationLimit, translationLimit);
+    }
+
     internal double translationLimit;
 
   internal Angle rotationLimit;

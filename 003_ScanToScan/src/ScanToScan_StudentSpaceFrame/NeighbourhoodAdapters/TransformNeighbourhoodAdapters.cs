@@ -17,6 +17,12 @@ namespace NeighbourhoodAdapters
       public int ProgramCounter;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public TransformNeighbourhood current;
+      internal NeighbourhoodSequence(TransformNeighbourhood @this, int programCounter, TransformNeighbourhood current)
+      {
+        this.@this = @this;
+        this.ProgramCounter = programCounter;
+        this.current = current;
+      }
       public override int GenerateNext(ref IEnumerable<TransformNeighbourhood> next)
       {
         switch (this.ProgramCounter)
@@ -84,6 +90,10 @@ namespace NeighbourhoodAdapters
     internal sealed class CreateSimpleFunction : FSharpFunc<OreienetdCorrespondence, TransformNeighbourhood>
     {
       public CompatableCollection @this;
+      internal CreateSimpleFunction(CompatableCollection @this)
+      {
+        this.@this = @this;
+      }
       public override TransformNeighbourhood Invoke(OreienetdCorrespondence cor)
       {
         return this.@this.createSimple(cor);
@@ -99,6 +109,11 @@ namespace ScanToScan
   {
     internal PointsLib.I3DCoordinate second;
     internal PointsLib.I3DCoordinate first;
+    internal Correspondence(PointsLib.I3DCoordinate first, PointsLib.I3DCoordinate second)
+    {
+      this.first = first;
+      this.second = second;
+    }
   }
 
   [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
