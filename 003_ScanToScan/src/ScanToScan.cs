@@ -257,8 +257,8 @@ namespace ScanToScan {
     }
     internal static void addPointAt(SpinImageParameters parameters, double[,] image, double alphabeta_0, double alphabeta_1) {
       FSharpOption<Tuple<int, int>> pixelIndex = (alphabeta_0 >= 0.0 && alphabeta_0 < (parameters.ImageWidth * parameters.BinSize) && alphabeta_1 >= (-0.5 * parameters.ImageWidth * parameters.BinSize) && alphabeta_1 <= (0.5 * parameters.ImageWidth * parameters.BinSize)) ? FSharpOption<Tuple<int, int>>.Some(new Tuple<int, int>((int) (alphabeta_0 / parameters.BinSize), (int) ((alphabeta_1 + 0.5 * parameters.ImageWidth * parameters.BinSize) / parameters.BinSize))) : null;
-      double alphaFraction = alphabeta_0 - Math.Floor(alphabeta_0);
-      double betaFraction = alphabeta_1 - Math.Floor(alphabeta_1);
+      double alphaFraction = alphabeta_0 / parameters.BinSize - Math.Floor(alphabeta_0 / parameters.BinSize);
+      double betaFraction = (alphabeta_1 + 0.5 * parameters.ImageWidth * parameters.BinSize) / parameters.BinSize - Math.Floor((alphabeta_1 + 0.5 * parameters.ImageWidth * parameters.BinSize) / parameters.BinSize);
       if (pixelIndex != null) {
         new BilinearSplatAtPoint(parameters, image, pixelIndex, alphaFraction, betaFraction).Invoke(null);
       }
@@ -343,8 +343,8 @@ namespace ScanToScan {
         double alpha = PointsLib.Lines.distance<PointsLib.I3DCoordinate>(new PointsLib.Line(centre.coordinate, centre.normalVector), this.point);
         double beta = PointsLib.CoordinateExtensionsFSharp.DisplacementToPoint(centre.coordinate, this.point).Dot(centre.normalVector);
         FSharpOption<Tuple<int, int>> pixelIndex = (alpha >= 0.0 && alpha < (this.parameters.ImageWidth * this.parameters.BinSize) && beta >= (-0.5 * this.parameters.ImageWidth * this.parameters.BinSize) && beta <= (0.5 * this.parameters.ImageWidth * this.parameters.BinSize)) ? FSharpOption<Tuple<int, int>>.Some(new Tuple<int, int>((int) (alpha / this.parameters.BinSize), (int) ((beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize))) : null;
-        double alphaFraction = alpha - Math.Floor(alpha);
-        double betaFraction = beta - Math.Floor(beta);
+        double alphaFraction = alpha / this.parameters.BinSize - Math.Floor(alpha / this.parameters.BinSize);
+        double betaFraction = (beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize - Math.Floor((beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize);
         if (pixelIndex != null) {
             return new BilinearSplatFromSop(this.parameters, image, pixelIndex, alphaFraction, betaFraction).Invoke(null);
         }
@@ -534,8 +534,8 @@ namespace ScanToScan {
         double alpha = PointsLib.Lines.distance<PointsLib.I3DCoordinate>(new PointsLib.Line(this.centre.coordinate, this.centre.normalVector), this.point);
         double beta = PointsLib.CoordinateExtensionsFSharp.DisplacementToPoint(this.centre.coordinate, this.point).Dot(this.centre.normalVector);
         FSharpOption<Tuple<int, int>> pixelIndex = (alpha >= 0.0 && alpha < (this.parameters.ImageWidth * this.parameters.BinSize) && beta >= (-0.5 * this.parameters.ImageWidth * this.parameters.BinSize) && beta <= (0.5 * this.parameters.ImageWidth * this.parameters.BinSize)) ? FSharpOption<Tuple<int, int>>.Some(new Tuple<int, int>((int) (alpha / this.parameters.BinSize), (int) ((beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize))) : null;
-        double alphaFraction = alpha - Math.Floor(alpha);
-        double betaFraction = beta - Math.Floor(beta);
+        double alphaFraction = alpha / this.parameters.BinSize - Math.Floor(alpha / this.parameters.BinSize);
+        double betaFraction = (beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize - Math.Floor((beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize);
         if (pixelIndex != null) {
             return new BilinearSplatFromCentre(this.parameters, image, pixelIndex, alphaFraction, betaFraction).Invoke(null);
         }
@@ -686,8 +686,8 @@ namespace ScanToScan {
         double alpha = PointsLib.Lines.distance<PointsLib.I3DCoordinate>(new PointsLib.Line(this.centre.coordinate, this.centre.normalVector), this.point);
         double beta = PointsLib.CoordinateExtensionsFSharp.DisplacementToPoint(this.centre.coordinate, this.point).Dot(this.centre.normalVector);
         FSharpOption<Tuple<int, int>> pixelIndex = (alpha >= 0.0 && alpha < (this.parameters.ImageWidth * this.parameters.BinSize) && beta >= (-0.5 * this.parameters.ImageWidth * this.parameters.BinSize) && beta <= (0.5 * this.parameters.ImageWidth * this.parameters.BinSize)) ? FSharpOption<Tuple<int, int>>.Some(new Tuple<int, int>((int) (alpha / this.parameters.BinSize), (int) ((beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize))) : null;
-        double alphaFraction = alpha - Math.Floor(alpha);
-        double betaFraction = beta - Math.Floor(beta);
+        double alphaFraction = alpha / this.parameters.BinSize - Math.Floor(alpha / this.parameters.BinSize);
+        double betaFraction = (beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize - Math.Floor((beta + 0.5 * this.parameters.ImageWidth * this.parameters.BinSize) / this.parameters.BinSize);
         if (pixelIndex != null) {
             return new BilinearSplatForDictionary(this.parameters, image, pixelIndex, alphaFraction, betaFraction).Invoke(null);
         }

@@ -65,7 +65,7 @@ namespace ScanToScan
         public class RigidSpinImageScan2ScanMethodology<T> : IScanToScanAlignmentMethodology<T> where T: IDeepCloneable3DCoordinate<T>
         {
             [DataMember(Name="Parameters")]
-            internal SpinImageAlignmentParams parameters;
+            internal SpinImageAlignmentParams parameters = SpinImageAlignment.DefaultParameters;
 
             public I3DCalibratedPointSet<b> AlignPointsWithReference<a, b>(IEnumerable<a> model, IEnumerable<b> data) where a: I3DCoordinate where b: IDeepCloneable3DCoordinate<b>
             {
@@ -223,7 +223,7 @@ namespace ScanToScan
             }
 
             public override S2SMethodologies.RigidSpinImageScan2ScanMethodology<T> Invoke(string paraStr) => 
-                new S2SMethodologies.RigidSpinImageScan2ScanMethodology<T>();
+                new S2SMethodologies.RigidSpinImageScan2ScanMethodology<T> { parameters = SpinImageAlignmentParams.CreateFromString(paraStr) };
 
             internal static readonly S2SMethodologies.MethodologyFactory<T> Instance = new S2SMethodologies.MethodologyFactory<T>();
         }

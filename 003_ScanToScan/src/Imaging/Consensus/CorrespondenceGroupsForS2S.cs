@@ -136,8 +136,8 @@ namespace ScanToScan
             {
                 fSharpOption = null;
             }
-            dRadius = radius - Math.Floor(radius);
-            dHeight = height - Math.Floor(height);
+            dRadius = radius / spinImageParams.binWidth - Math.Floor(radius / spinImageParams.binWidth);
+            dHeight = (height + 0.5 * spinImageParams.pixelCount * spinImageParams.binWidth) / spinImageParams.binWidth - Math.Floor((height + 0.5 * spinImageParams.pixelCount * spinImageParams.binWidth) / spinImageParams.binWidth);
             if (fSharpOption != null)
             {
                 AccumulateBilinear(spinImageParams, image, fSharpOption, dRadius, dHeight, null);

@@ -58,7 +58,7 @@ namespace ScanToScan
             }
         }
 
-        internal SpinImageAlignmentParams parameters;
+        internal SpinImageAlignmentParams parameters = SpinImageAlignment.DefaultParameters;
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         internal IterationResult<RigidTimesScaling, Tuple<double, int>, double> align(IEnumerable<I3DCoordinate> model, IEnumerable<I3DCoordinate> scene)
         {
@@ -125,7 +125,7 @@ namespace ScanToScan
             }
         }
 
-        internal SpinImageAlignmentParams parameters;
+        internal SpinImageAlignmentParams parameters = SpinImageAlignment.DefaultParameters;
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         internal IterationResult<ScaleAndRotate, Tuple<double, int>, double> align(IEnumerable<I3DCoordinate> model, IEnumerable<I3DCoordinate> scene)
         {

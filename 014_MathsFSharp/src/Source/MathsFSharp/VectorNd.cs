@@ -86,7 +86,7 @@ public sealed partial class VectorNd {
     }
     public bool IsValidTransformationDefinition {
         get {
-            return (this.components.Length == 6) && System.Math.Pow(this.components[0], 2f) + System.Math.Pow(this.components[1], 2f) + System.Math.Pow(this.components[2], 2f) <= 1;
+            return (this.components.Length >= 3) && System.Math.Pow(this.components[0], 2f) + System.Math.Pow(this.components[1], 2f) + System.Math.Pow(this.components[2], 2f) <= 1;
         }
     }
     public static MathsLib.VectorNd operator +(MathsLib.VectorNd vec1, MathsLib.VectorNd vec2) {

@@ -219,7 +219,7 @@ namespace ScanToScan
                         double item2 = converged.Item2.Item1;
                         return Iteration.IterationResult<a, Tuple<double, int>, double>.NewConverged(
                             FSharpFunc<a, a>.InvokeFast<a>(transformtype.Compose, item, transformaccumulator),
-                            new Tuple<double, int>((item2 + residualaccumulator) / (double)lengthOfConvergenceCheckSequence,
+                            new Tuple<double, int>((item2 + residualaccumulator) / (double)(lengthOfConvergenceCheckSequence + 1),
                             converged.Item2.Item2 + 1));
                     }
                     item3 = converged.Item1;
@@ -232,7 +232,7 @@ namespace ScanToScan
                         a item5 = timedOut.Item1;
                         double item6 = timedOut.Item2;
                         return Iteration.IterationResult<a, Tuple<double, int>, double>.NewTimedOut(FSharpFunc<a, a>.InvokeFast<a>(transformtype.Compose, item5, transformaccumulator),
-                            (item6 + residualaccumulator) / (double)lengthOfConvergenceCheckSequence);
+                            (item6 + residualaccumulator) / (double)(lengthOfConvergenceCheckSequence + 1));
                     }
                     item3 = timedOut.Item1;
                     item4 = timedOut.Item2;
