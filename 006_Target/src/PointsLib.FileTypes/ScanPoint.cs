@@ -25,6 +25,12 @@ namespace PointsLib.FileTypes
 
         public DateTime Time { get; }
 
+        public byte Red { get; set; }
+
+        public byte Green { get; set; }
+
+        public byte Blue { get; set; }
+
         /// <summary>
         /// The intensity on a 0-1 scale.
         /// </summary>

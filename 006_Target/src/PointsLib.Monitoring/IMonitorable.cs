@@ -1,12 +1,13 @@
 using MathsLib;
+using PointsLib.Rendering;
 
 namespace PointsLib.Monitoring
 {
     /// <summary>
     /// A point of a scan whose surface is followed over time (3-D scanners return their scans as
-    /// such points).
+    /// such points), with the colour it is shown in.
     /// </summary>
-    public interface IMonitorable : IDeepCloneable3DCoordinate<IMonitorable>
+    public interface IMonitorable : IDeepCloneable3DCoordinate<IMonitorable>, I3DIntensityPoint, IColourable3DPoint
     {
     }
 
@@ -23,6 +24,14 @@ namespace PointsLib.Monitoring
                 : base(x, y, z)
             {
             }
+
+            public byte Intensity { get; }
+
+            public byte Red { get; set; }
+
+            public byte Green { get; set; }
+
+            public byte Blue { get; set; }
         }
     }
 }

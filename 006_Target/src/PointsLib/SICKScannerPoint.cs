@@ -59,5 +59,11 @@ namespace PointsLib
         public int EchoNumber { get; }
 
         public int ScanLine { get; }
+
+        public byte Red { get; set; }
+
+        public byte Green { get; set; }
+
+        public byte Blue { get; set; }
     }
 }
