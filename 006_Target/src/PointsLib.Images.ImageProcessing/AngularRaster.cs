@@ -137,39 +137,7 @@ namespace PointsLib.Images.ImageProcessing
                 }
             }
 
-            int stride = (3 * Width + 3) / 4 * 4;
-            var bmp = new byte[54 + stride * Height];
-            using (var writer = new BinaryWriter(new MemoryStream(bmp)))
-            {
-                writer.Write((byte)'B');
-                writer.Write((byte)'M');
-                writer.Write(bmp.Length);
-                writer.Write(0);
-                writer.Write(54);
-                writer.Write(40);
-                writer.Write(Width);
-                writer.Write(Height);
-                writer.Write((short)1);
-                writer.Write((short)24);
-                writer.Write(0);
-                writer.Write(stride * Height);
-                writer.Write(2835);
-                writer.Write(2835);
-                writer.Write(0);
-                writer.Write(0);
-            }
-            for (int row = 0; row < Height; row++)
-            {
-                int line = 54 + (Height - 1 - row) * stride;
-                for (int column = 0; column < Width; column++)
-                {
-                    int i = 3 * (row * Width + column);
-                    bmp[line + 3 * column] = rgb[i + 2];
-                    bmp[line + 3 * column + 1] = rgb[i + 1];
-                    bmp[line + 3 * column + 2] = rgb[i];
-                }
-            }
-            return bmp;
+            return BmpFile.Encode(Width, Height, rgb);
         }
 
         /// <summary>
