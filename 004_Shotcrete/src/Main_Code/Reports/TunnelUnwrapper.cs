@@ -1,5 +1,4 @@
 using MathsLib;
-using MathsLib.Trigonometry;
 using PointsLib;
 using PointsLib.Monitoring;
 using PointsLib.MonitorableExtensions;
@@ -45,6 +44,7 @@ namespace Shotcrete
         private I3DViewerSettablePointProvider<IMonitorable> m_UpwardView;
         private bool m_PerformFaceCrop;
         private bool m_Downsample;
+        private int m_DecimationRatio;
         private ReportTypes m_ReportType;
 
         #endregion
@@ -259,6 +259,7 @@ namespace Shotcrete
         public TunnelUnwrapper(IProjectionCreationProvider provider, ReportTypes reportType, int decimationRatio)
         {
             m_ReportType = reportType;
+            m_DecimationRatio = decimationRatio;
             if (m_ReportType == ReportTypes.StandardReport)
             {
                 m_PerformFaceCrop = true;
@@ -299,7 +300,7 @@ namespace Shotcrete
                 I3DPointSet<IMonitorable> cropped = m_Provider.DataPointProvider.PointSource.Where(x => x.X > tunnelCutOff).AsI3DPointSet();
                 if (m_Downsample)
                 {
-                    cropped = Downsampler.DownsamplePointCloud(cropped, 2);
+                    cropped = Downsampler.DownsamplePointCloud(cropped, m_DecimationRatio);
                 }
                 TunnelPointClassification classification = m_PerformFaceCrop ? TunnelPointClassification.WallPoint : TunnelPointClassification.FaceOfTheTunnel;
                 m_CroppedData = cropped.GenerateNormals(.1).ClassifyTunnelPoints(m_PerformFaceCrop)
@@ -329,7 +330,7 @@ namespace Shotcrete
 
                 if(m_Downsample)
                 {
-                    m_DataToUnwrap = Downsampler.DownsamplePointCloud(m_Provider.DataPointProvider.PointSource, 2);
+                    m_DataToUnwrap = Downsampler.DownsamplePointCloud(m_Provider.DataPointProvider.PointSource, m_DecimationRatio);
                 }
                 else
                 {
