@@ -10,7 +10,7 @@ namespace TechnicalMonitoringAreas
     using System.Diagnostics;
     using Microsoft.FSharp.Quotations;
     using Microsoft.FSharp.Reflection;
-    static class SSHSurveyAreaHeader
+    static partial class SSHSurveyAreaHeader
     {
         internal static SiteMonitorIO.FileVersion currentVersion
         {
@@ -156,7 +156,7 @@ namespace TechnicalMonitoringAreas
             return hash;
         }
     }
-    static class SSHSurveyArea
+    static partial class SSHSurveyArea
     {
         static SSHSurveyArea()
         {
@@ -173,7 +173,7 @@ namespace TechnicalMonitoringAreas
         }
         internal static SSHSurveyAreaHeaderData.SSHData removeDisplacementDataFromSSH(DateTime datetime, SSHSurveyAreaHeaderData.SSHData data)
         {
-            File.Delete(data.DisplacementFiles[datetime]);
+            File.Delete(Path.Combine(Path.GetDirectoryName(data.FilePath), data.DisplacementFiles[datetime]));
             return new SSHSurveyAreaHeaderData.SSHData(data.FilePath, data.SurveyGuid, data.ScanFieldOfView, data.ColourMapOption, data.ReferenceSet, data.SlopeDetector, data.DisplacementFiles.Remove(datetime));
         }
         internal static SSHSurveyAreaHeaderData.SSHData updateColourMap(PointsLib.Rendering.IColourMap colourMap, SSHSurveyAreaHeaderData.SSHData data)
@@ -374,7 +374,7 @@ namespace TechnicalMonitoringAreas
 {
     using Microsoft.FSharp.Core;
     using Microsoft.FSharp.Collections;
-    public static class SiteMonitorSurveyAreaFactory
+    public static partial class SiteMonitorSurveyAreaFactory
     {
         public static Tuple<PointsLib.Monitoring.SurveyAreaMetadata, ISiteMonitorSurveyArea> CreateInDirectory(PointsLib.I3DCalibratedPointSet<PointsLib.Monitoring.IMonitorable> referenceSet, string directory, string name)
         {

@@ -18,11 +18,17 @@ namespace PointsLib.Monitoring
             return new MonitorablePoint(position.X, position.Y, position.Z);
         }
 
-        private class MonitorablePoint : PointXYZ, IMonitorable
+        internal class MonitorablePoint : PointXYZ, IMonitorable
         {
             public MonitorablePoint(double x, double y, double z)
                 : base(x, y, z)
             {
+            }
+
+            public MonitorablePoint(double x, double y, double z, byte intensity)
+                : base(x, y, z)
+            {
+                Intensity = intensity;
             }
 
             public byte Intensity { get; }

@@ -16,5 +16,27 @@ namespace PointsLib.Utility
             FSharpOption<Tuple<object, Type, string>> named = PatternsModule.ValueWithNamePattern(expression);
             throw new ArgumentException(message, named == null ? expression.ToString() : named.Value.Item3);
         }
+
+        /// <summary>
+        /// Raises an ArgumentNullException naming the argument that the quotation holds.
+        /// </summary>
+        public static T raiseReflectiveArgumentNullException<T>(FSharpExpr expression)
+        {
+            FSharpOption<Tuple<object, Type, string>> named = PatternsModule.ValueWithNamePattern(expression);
+            throw new ArgumentNullException(named == null ? expression.ToString() : named.Value.Item3);
+        }
+
+        /// <summary>
+        /// The name of the property that the quotation gets (<c>&lt;@ this.Property @&gt;</c>).
+        /// </summary>
+        public static string getPropertyNameFromExpression(FSharpExpr expression)
+        {
+            var propertyGet = PatternsModule.PropertyGetPattern(expression);
+            if (propertyGet == null)
+            {
+                throw new ArgumentException("The expression does not get a property.", nameof(expression));
+            }
+            return propertyGet.Value.Item2.Name;
+        }
     }
 }

@@ -11,6 +11,19 @@ namespace PointsLib
     public interface I3DCalibratedPointSet<T> : I3DPointSet<T> where T : I3DCoordinate
     {
         RealMatrix TransformationMatrix { get; set; }
+
+        /// <summary>
+        /// The points as measured, without the transform.
+        /// </summary>
+        I3DPointSet<T> UncalibratedSet { get; }
+    }
+
+    /// <summary>
+    /// A calibrated point set whose points are also reached by their index (their place in the set).
+    /// </summary>
+    public interface I3DIndexedCalibratedPointSet<T> : I3DCalibratedPointSet<T> where T : I3DCoordinate
+    {
+        T this[int index] { get; }
     }
 
     public static class CalibratedPointSet
@@ -23,7 +36,31 @@ namespace PointsLib
             return new Calibrated<T>(points);
         }
 
-        private sealed class Calibrated<T> : I3DCalibratedPointSet<T> where T : I3DCoordinate
+        /// <summary>
+        /// The points, indexed in their order, with the identity transform.
+        /// </summary>
+        public static I3DIndexedCalibratedPointSet<T> CreateIndexedCalibratedPointSet<T>(I3DPointSet<T> points) where T : I3DCoordinate
+        {
+            return new IndexedCalibrated<T>(points as IndexedPointSet3D<T> ?? IndexedPointSet3D.ofSeq(points));
+        }
+
+        private sealed class IndexedCalibrated<T> : Calibrated<T>, I3DIndexedCalibratedPointSet<T> where T : I3DCoordinate
+        {
+            private readonly IndexedPointSet3D<T> _indexed;
+
+            internal IndexedCalibrated(IndexedPointSet3D<T> points)
+                : base(points)
+            {
+                _indexed = points;
+            }
+
+            public T this[int index]
+            {
+                get { return _indexed[index]; }
+            }
+        }
+
+        private class Calibrated<T> : I3DCalibratedPointSet<T> where T : I3DCoordinate
         {
             private readonly I3DPointSet<T> _points;
 
@@ -34,6 +71,11 @@ namespace PointsLib
             }
 
             public RealMatrix TransformationMatrix { get; set; }
+
+            public I3DPointSet<T> UncalibratedSet
+            {
+                get { return _points; }
+            }
 
             public int Count
             {

@@ -13,5 +13,23 @@ namespace PointsLib
         {
             return new PointXYZ(vector.X, vector.Y, vector.Z);
         }
+
+        public static I2DCoordinate Create2DCartesian(double x, double y)
+        {
+            return new Cartesian2D(x, y);
+        }
+
+        private sealed class Cartesian2D : I2DCoordinate
+        {
+            internal Cartesian2D(double x, double y)
+            {
+                X = x;
+                Y = y;
+            }
+
+            public double X { get; }
+
+            public double Y { get; }
+        }
     }
 }

@@ -17,14 +17,14 @@ namespace TechnicalMonitoringAreas
     public partial class SiteMonitorSurveyArea : BaseSurveyArea, ISiteMonitorSurveyArea
     {
         #region Fields
-        string name = null;
+        internal string name = null;
         FSMonitoringSite.ISlopeChangeDetector changeDetector;
         DateTime refTime;
 
         // Cache of displacement data
         FSUtility.MemoryCache<DateTime, FSMonitoringSite.IDisplacedPointSet<FSMonitoringSite.IDisplacedPoint>> displacementDataCache;
 
-        SurveyAreaSequentialUpdater<SAHSurveyAreaHeaderData.SAHData> saSequentialUpdater;
+        internal SurveyAreaSequentialUpdater<SAHSurveyAreaHeaderData.SAHData> saSequentialUpdater;
         #endregion
         #region Properties
         public IEnumerable<FSMonitoringSite.Alarming.IAlarm> Alarms => 

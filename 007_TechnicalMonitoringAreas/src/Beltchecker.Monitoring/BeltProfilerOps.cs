@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace TechnicalMonitoringAreas
 {
-    static class BeltProfilerOps
+    static partial class BeltProfilerOps
     {
         internal static ProfileData advanceLine(ProfileData curData, IEnumerable<I2DCoordinate> newData)
         {

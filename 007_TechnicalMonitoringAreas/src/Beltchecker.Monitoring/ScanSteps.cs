@@ -146,7 +146,7 @@ namespace FileFormat
             public ProfileData profData;
             public override FSharpAsync<Unit> Invoke(Unit unitValue)
             {
-                if (this.profiler.status.IsEnabled)
+                if (this.profiler.status.IsRunning)
                 {
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IProfileScanContext, Unit>(this.profiler.scanner2d.CreateScanContext(), new ScanOnceStep(this.profiler, this.profData));
                 }

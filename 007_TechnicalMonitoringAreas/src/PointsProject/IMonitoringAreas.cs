@@ -32,7 +32,7 @@ namespace TechnicalMonitoringAreas {
         /// </summary>
         public abstract IColourMap ColourMap { get; set; }
 
-        internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> propertyChanged;
+        internal FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs> propertyChanged = new FSharpEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>();
 
         /// <summary>
         /// A guid to uniquely represent the Survey Area.
@@ -109,7 +109,7 @@ namespace TechnicalMonitoringAreas {
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    internal class SurveyAreaSequentialUpdater<T> {
+    internal partial class SurveyAreaSequentialUpdater<T> {
 
         internal Microsoft.FSharp.Control.FSharpMailboxProcessor<Tuple<SequentialDataCommand<T>,
                                         Microsoft.FSharp.Control.FSharpAsyncReplyChannel<T>>> fileUpdateQueue;

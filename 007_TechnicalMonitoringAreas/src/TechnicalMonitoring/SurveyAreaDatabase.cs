@@ -11,7 +11,7 @@ using PointsLib.Monitoring;
 
 namespace FileFormat
 {
-    internal static class SurveyAreaFunctions2
+    internal static partial class SurveyAreaFunctions2
     {
         [global::System.Serializable]
         internal sealed class SahFileWriter : OptimizedClosures.FSharpFunc<SAHSurveyAreaHeaderData.SAHData, string, Microsoft.FSharp.Core.Unit>
@@ -180,9 +180,9 @@ namespace FileFormat
 
             public override bool Invoke(DateTime dt)
             {
-                if (LanguagePrimitives.HashCompare.GenericGreaterOrEqualIntrinsic(dt, startTime))
+                if (LanguagePrimitives.HashCompare.GenericGreaterOrEqualIntrinsic(dt.ToUniversalTime(), startTime.ToUniversalTime()))
                 {
-                    return LanguagePrimitives.HashCompare.GenericLessOrEqualIntrinsic(dt, endTime);
+                    return LanguagePrimitives.HashCompare.GenericLessOrEqualIntrinsic(dt.ToUniversalTime(), endTime.ToUniversalTime());
                 }
 
                 return false;
@@ -190,7 +190,7 @@ namespace FileFormat
         }
 
         [global::System.Serializable]
-        internal sealed class DisplacementStatisticsByDate : FSharpFunc<DateTime, FSharpOption<global::System.Tuple<DateTime, DisplacementStatistics>>>
+        internal sealed partial class DisplacementStatisticsByDate : FSharpFunc<DateTime, FSharpOption<global::System.Tuple<DateTime, DisplacementStatistics>>>
         {
             public TechnicalMonitoringAreas.SiteMonitorSurveyArea @this;
             public ISet<IMonitorable> chRefSet;

@@ -6,9 +6,8 @@ using PointsLib;
 using PointsLib.Monitoring;
 using PointsLib.Monitoring.Alarming;
 using PointsLib.Rendering;
-using PointsLib.Rendering.Spatial;
 using PointsLib.Utility;
-using TechnicalMonitoringAreas.SiteMonitorIO;
+using static TechnicalMonitoringAreas.SiteMonitorIO;
 using static TechnicalMonitoringAreas.SAHSurveyAreaHeaderData;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
@@ -16,7 +15,7 @@ using Microsoft.FSharp.Quotations;
 namespace TechnicalMonitoringAreas
 {
 	[CompilationMapping(SourceConstructFlags.Module)]
-	internal static class SAHSurveyArea
+	internal static partial class SAHSurveyArea
 	{
 		[CompilationArgumentCounts(new int[]
 		{
@@ -61,7 +60,7 @@ namespace TechnicalMonitoringAreas
 		})]
 		internal static SAHData removeDisplacementDataFromSAH(DateTime datetime, SAHData data)
 		{
-			File.Delete(data.DisplacementFileMap[datetime]);
+			File.Delete(Path.Combine(Path.GetDirectoryName(data.Path), data.DisplacementFileMap[datetime]));
 			return new SAHData(data.Path, data.UniqueID, data.ScanFOV, data.ColourMap, data.ReferencePoints, data.ChangeDetector, data.DisplacementFileMap.Remove(datetime), data.Alarms);
 		}
 

@@ -3,16 +3,15 @@ using PointsLib;
 using PointsLib.Monitoring;
 using PointsLib.Monitoring.Alarming;
 using PointsLib.Rendering;
-using PointsLib.Rendering.Spatial;
 using PointsLib.Utility;
-using TechnicalMonitoringAreas.SiteMonitorIO;
+using static TechnicalMonitoringAreas.SiteMonitorIO;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Quotations;
 namespace TechnicalMonitoringAreas
 {
 	[CompilationMapping(SourceConstructFlags.Module)]
-	internal static class SAHSurveyAreaHeader
+	internal static partial class SAHSurveyAreaHeader
 	{
 		[CompilationMapping(SourceConstructFlags.Value)]
 		internal static FileVersion currentVersion

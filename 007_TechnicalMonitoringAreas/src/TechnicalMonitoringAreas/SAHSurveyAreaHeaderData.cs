@@ -6,7 +6,6 @@ using System.Diagnostics;
 using PointsLib;
 using PointsLib.Monitoring;
 using PointsLib.Monitoring.Alarming;
-using PointsLib.Rendering.Spatial;
 using MathsLib;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;

@@ -1,14 +1,12 @@
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using PointsLib;
-using PointsLib.IO;
 using PointsLib.Rendering;
-using PointsLib.Rendering.Spatial;
 using PointsLib.Utility;
 using PointsLib.Monitoring;
 using PointsLib.Monitoring.Alarming;
 using ScannerControl;
-using TechnicalMonitoringAreas.SiteMonitorIO;
+using static TechnicalMonitoringAreas.SiteMonitorIO;
 using MathsLib;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
@@ -19,7 +17,7 @@ using FSharp.Collections.ParallelSeq;
 namespace TechnicalMonitoringAreas
 {
 	[CompilationMapping(SourceConstructFlags.Module)]
-	internal static class SARDisplacementData
+	internal static partial class SARDisplacementData
 	{
 		[CompilationMapping(SourceConstructFlags.Value)]
 		internal static FileVersion currentVersion
@@ -38,6 +36,6 @@ namespace FileFormat
 	internal static class VersionState
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal static readonly FileVersion CurrentVersion = new FileVersion(1, 0);
+		internal static readonly FileVersion CurrentVersion = new FileVersion(1, 1);
 	}
 }

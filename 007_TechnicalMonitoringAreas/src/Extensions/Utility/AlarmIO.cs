@@ -5,7 +5,7 @@ using PointsLib;
 using PointsLib.Monitoring;
 
 namespace TechnicalMonitoringAreas {
-    public static class AlarmIO {
+    public static partial class AlarmIO {
         internal static Microsoft.FSharp.Collections.FSharpList<PointsLib.Monitoring.Alarming.IAlarm> readAlarmsV1(PointsLib.I3DCalibratedPointSet<PointsLib.Monitoring.IMonitorable> refPoints, string directory, System.IO.BinaryReader reader) {
             return Microsoft.FSharp.Collections.ListModule.Initialize<PointsLib.Monitoring.Alarming.IAlarm>(reader.ReadInt32(), new AlarmIO.AlarmReader(refPoints, directory, reader));
         }

@@ -4,14 +4,14 @@ using PointsLib.Monitoring;
 using Microsoft.FSharp.Core;
 
 namespace TechnicalMonitoringAreas {
-    public static class ColourMapIO {
+    public static partial class ColourMapIO {
 
         internal static FSharpOption<T> readColourMapV1<T>(System.IO.BinaryReader reader) where T : class {
             if (reader.ReadBoolean()) {
                 string colourName = reader.ReadString();
                 double minScale = reader.ReadDouble();
                 double maxScale = reader.ReadDouble();
-                var colourMap = default(T);
+                var colourMap = createColourMap(colourName, minScale, maxScale) as T;
                 return FSharpOption<T>.Some(colourMap);
             }
             return null;

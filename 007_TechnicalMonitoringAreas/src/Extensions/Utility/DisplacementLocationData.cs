@@ -8,7 +8,7 @@ using PointsLib.Monitoring;
 using PointsLib.Monitoring.Technical;
 
 namespace TechnicalMonitoringAreas {
-    internal static class DisplacementLocationData {
+    internal static partial class DisplacementLocationData {
 
         internal static void writeDisplacementFileLocations(
             IDictionary<DateTime, string> fileMap, 

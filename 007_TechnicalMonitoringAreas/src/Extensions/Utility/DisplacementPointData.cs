@@ -75,12 +75,11 @@ namespace TechnicalMonitoringAreas {
                 var reference = fullReference[i];
                 // create a non-NAN displacement based on input
                 var monitoringDirection = new MathsLib.Vector3d(x, y, z);
-                var originalPosition = fullReference[i].AsVector3d();
 
                 return FSharpOption<IDisplacedPoint>.Some(
                     (IDisplacedPoint)MonitoringPointFactory.CreateDisplacedPoint(
                         reference,
-                        monitoringDirection - originalPosition));
+                        monitoringDirection));
             }
         }
 
@@ -156,9 +155,10 @@ namespace TechnicalMonitoringAreas {
                         writer.Write(mPoint.OffsetY);
                         writer.Write(mPoint.OffsetZ);
                     } else {
-                        writer.Write(point.X);
-                        writer.Write(point.Y);
-                        writer.Write(point.Z);
+                        var displacement = point.GetThinknessVector();
+                        writer.Write(displacement.X);
+                        writer.Write(displacement.Y);
+                        writer.Write(displacement.Z);
                     }
                 } else {
                     writer.Write(double.NaN);

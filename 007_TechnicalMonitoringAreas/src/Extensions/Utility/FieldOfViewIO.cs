@@ -2,12 +2,11 @@ using System.IO;
 using MathsLib;
 using PointsLib;
 using PointsLib.Acquisition;
-using PointsLib.Calibration;
 using PointsLib.Monitoring;
 using PointsLib.Monitoring.Technical;
 
 namespace TechnicalMonitoringAreas {
-    public static class FieldOfViewIO {
+    public static partial class FieldOfViewIO {
         internal static void writeFieldOfView(ScanFieldOfViewInfo fovi, System.IO.BinaryWriter writer) {
             if (fovi is ScanFieldOfViewInfo._NonScannable) {
                 writer.Write(false);

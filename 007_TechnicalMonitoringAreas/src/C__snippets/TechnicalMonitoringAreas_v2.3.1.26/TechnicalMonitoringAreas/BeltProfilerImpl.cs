@@ -8,7 +8,7 @@ namespace TechnicalMonitoringAreas
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class BeltProfiler
+    public partial class BeltProfiler
     {
         internal ScannerControl.IProfileScanner scanner2d;
         internal ProfilerStatus status;
