@@ -63,7 +63,7 @@ namespace TechnicalMonitoringAreas
             IColourMap colourMap = kinds.Select(k => k.Create(name, minimum, maximum)).FirstOrDefault(map => map != null);
             if (colourMap == null)
             {
-                throw new FileFormatException("Unknown colour map " + name);
+                throw new InvalidDataException("Unknown colour map " + name);
             }
             return colourMap;
         }

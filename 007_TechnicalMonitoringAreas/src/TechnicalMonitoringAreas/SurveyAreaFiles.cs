@@ -152,7 +152,7 @@ namespace TechnicalMonitoringAreas
             FileVersion version = new FileVersion(reader.ReadInt32(), reader.ReadInt32());
             if (version.Major != 1 || version.Minor > 1)
             {
-                throw new FileFormatException("Unsupported file version " + version.Major + "." + version.Minor);
+                throw new InvalidDataException("Unsupported file version " + version.Major + "." + version.Minor);
             }
             return version;
         }
