@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using MonitoringArea = PointCloudDraw.Settings.MonitoringArea;
 using UtilitiesLib;
 using UtilitiesLib.Extensions;
 using PointsLib.Rendering;

@@ -1,7 +1,6 @@
 using System.Xml.Linq;
 using PointsLib;
 using UtilitiesLib.Extensions;
-using PointCloudDraw.Settings;
 using ScanToScan;
 
 namespace Shotcrete.Settings

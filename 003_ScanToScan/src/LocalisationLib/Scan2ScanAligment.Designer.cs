@@ -82,6 +82,15 @@ namespace LocalisationLib {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to No Alignment.
+        /// </summary>
+        public static string NO_ALIGNMENT {
+            get {
+                return ResourceManager.GetString("NO_ALIGNMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Simple ICP Alignment.
         /// </summary>
         public static string SIMPLE_ICP_ALIGNMENT {

@@ -178,7 +178,7 @@ namespace Shotcrete.Align
         /// <param name="transformationMatrix">The transformation matrix to which the calibration matrix will be applied.</param>
         /// <param name="calbrationMatrix">The calibration matrix that will be applied to the transformation matrix.</param>
         /// <returns>The resulting transformation matrix after the calibration matrix has been applied.</returns>
-        public static RealMatrix ApplyCalibrationMatrix(RealMatrix transformationMatrix, RealMatrix calbrationMatrix)
+        public static RealMatrix ApplyCalibrationMatrix(this RealMatrix transformationMatrix, RealMatrix calbrationMatrix)
         {
             return transformationMatrix * calbrationMatrix;
         }
@@ -199,7 +199,7 @@ namespace Shotcrete.Align
         /// <param name="georeferencingTransformationMatrix">The georeferencing transformation matrix.</param>
         /// <param name="calbrationMatrix">The calibration matrix.</param>
         /// <returns>The recovered alignment matrix.</returns>
-        public static RealMatrix RecoverAlignMatrix(RealMatrix georeferencingTransformationMatrix, RealMatrix calbrationMatrix)
+        public static RealMatrix RecoverAlignMatrix(this RealMatrix georeferencingTransformationMatrix, RealMatrix calbrationMatrix)
         {
             return georeferencingTransformationMatrix * calbrationMatrix.Pseudoinverse().TidyLastRowIn4x4();
         }
@@ -211,7 +211,7 @@ namespace Shotcrete.Align
         /// <param name="reference">The I3D point set of reference points.</param>
         /// <param name="matches"> An array of the matches, with the reference points and comparison points</param>
         /// <returns> A complete list of reference and comparison points </returns>
-        public static IEnumerable<MatchedPointDTO> AddTheUnmatchedReferencePoints<T>(I3DPointSet<I3DNamedMonitoringPoint> reference, IList<T> matches) where T : IMatchedPoint
+        public static IEnumerable<MatchedPointDTO> AddTheUnmatchedReferencePoints<T>(this I3DPointSet<I3DNamedMonitoringPoint> reference, IList<T> matches) where T : IMatchedPoint
         {
             return reference.Select(referencePoint =>
             {

@@ -544,13 +544,13 @@ namespace Shotcrete
         {
             m_RawData = new RawScanList<IComparableScan>(
                 new System.Collections.ObjectModel.ObservableCollection<IComparableScan>(
-                    m_UnprocessedDataForSerialisation.Select(x => new RawScan(x)).ToList()
+                    (m_UnprocessedDataForSerialisation ?? new List<DataMetaData>()).Select(x => new RawScan(x)).ToList()
                 )
             );
 
             m_ChangeData = new ChangeMapList(
                 new System.Collections.ObjectModel.ObservableCollection<IChangeMap>(
-                    m_ThicknessMapInfoForSerialisation
+                    m_ThicknessMapInfoForSerialisation ?? new List<ThicknessMapInfo>()
                 )
             );
 
@@ -621,7 +621,7 @@ namespace Shotcrete
 
             if (!Directory.Exists(directory))
             {
-                throw new ArgumentException("directory", ErrorStrings.DIRECTORY_DOES_NOT_EXIST);
+                throw new ArgumentException(ErrorStrings.DIRECTORY_DOES_NOT_EXIST, "directory");
             }
             
             if (projectInfo == null)
@@ -654,16 +654,16 @@ namespace Shotcrete
                 m_ProjectPath = Path.Combine(path, name + s_ShotcreteProjectExtension);
 
                 // Create all the generic directories.
-                Directory.CreateDirectory((ProjectDirectory).AppendIfNotAppended(@"\") + s_UnprocessedFolder);
-                Directory.CreateDirectory((ProjectDirectory).AppendIfNotAppended(@"\") + s_ProcessedFolder);
-                Directory.CreateDirectory((ProjectDirectory).AppendIfNotAppended(@"\") + s_MatrixFolder);
+                Directory.CreateDirectory(Path.Combine(ProjectDirectory, s_UnprocessedFolder));
+                Directory.CreateDirectory(Path.Combine(ProjectDirectory, s_ProcessedFolder));
+                Directory.CreateDirectory(Path.Combine(ProjectDirectory, s_MatrixFolder));
 
                 // Do if georeferencing active.
                 if (ShotcreteAcquisitonSettings.Current.GeoreferencingEnabled)
                 {
                     // Define and create project directories if they are not present.
-                    Directory.CreateDirectory((ProjectDirectory).AppendIfNotAppended(@"\") + s_RawAlignScanFolder);
-                    Directory.CreateDirectory((ProjectDirectory).AppendIfNotAppended(@"\") + s_TargetControlFiles);
+                    Directory.CreateDirectory(Path.Combine(ProjectDirectory, s_RawAlignScanFolder));
+                    Directory.CreateDirectory(Path.Combine(ProjectDirectory, s_TargetControlFiles));
                 }
 
                 Save();
@@ -739,7 +739,7 @@ namespace Shotcrete
                 throw new ArgumentNullException("info");
             }
             
-            var subDirectory = directory + @"\" + name;
+            var subDirectory = Path.Combine(directory, name);
             if (!Directory.Exists(subDirectory))
             {
                 Directory.CreateDirectory(subDirectory);
@@ -1223,13 +1223,13 @@ namespace Shotcrete
             }
 
             // Move new file to target control directory.
-            if (!UtilitiesLib.Files.Files.MoveFile(new FileInfo(newFilePathCopy), TargetControlFilesDirectory.FullName, UtilitiesLib.Files.FileAlreadyExistsWriteAction.Increment, out string innerError))
+            if (!UtilitiesLib.Files.Files.MoveFile(new FileInfo(newFilePathCopy), TargetControlFilesDirectory.FullName, fileInfo.Name, UtilitiesLib.Files.FileAlreadyExistsWriteAction.Increment, out string movedPath, out string innerError))
             {
                 throw new IOException(innerError);
             }
 
             // Assign new file names.
-            Settings.Project.TargetControlFileName = fileInfo.Name;
+            Settings.Project.TargetControlFileName = Path.GetFileName(movedPath);
             Save();
         }
 
@@ -1254,7 +1254,6 @@ namespace Shotcrete
             }
 
             m_AlignData.RemoveScan(scan);
-            Save();
 
             // Check if align scan is given as active align scan.
             if (IsActiveAlignScan(scan))
@@ -1262,6 +1261,8 @@ namespace Shotcrete
                 Settings.Project.ActiveAlignScanUniqueID = Guid.Empty;
                 ArchiveGeoreferencingFolders(false);
             }
+
+            Save();
 
             error = string.Empty;
             return true;
@@ -1308,7 +1309,7 @@ namespace Shotcrete
         public static bool LoadProject(DirectoryInfo directory, out ShotcreteProject project, out string error)
         {
             var directoryFiles = directory.GetFiles("*.smp");
-            return LoadProject($@"{directory.FullName}\{directoryFiles.FirstOrDefault().Name}", out project, out error);
+            return LoadProject(Path.Combine(directory.FullName, directoryFiles.FirstOrDefault().Name), out project, out error);
         }
 
         /// <summary>

@@ -83,6 +83,27 @@ namespace PointsLib.ScanToScan
         }
     }
 
+    /// <summary>
+    /// No alignment: the data is handed back with the identity matrix (a calibrated set with its own matrix).
+    /// </summary>
+    public class NoAlignmentScan2ScanMethodology : IScanToScanAlignmentMethodology<IMonitorable>
+    {
+        public string DescriptionString
+        {
+            get { return LocalisationLib.Scan2ScanAligment.NO_ALIGNMENT; }
+        }
+
+        public string SerialiseToString()
+        {
+            return "#" + GetType().AssemblyQualifiedName + "#";
+        }
+
+        public I3DCalibratedPointSet<IMonitorable> AlignPointsWithReference(I3DPointSet<IMonitorable> model, I3DPointSet<IMonitorable> data)
+        {
+            return data as I3DCalibratedPointSet<IMonitorable> ?? CalibratedPointSet.CreateCalibratedPointSet(data);
+        }
+    }
+
     internal static class IterativeClosestPoint
     {
         internal const int DefaultMaxIterations = 500;

@@ -57,7 +57,7 @@ namespace PointsLib
     /// A point of a SICK scanner's 3-D scan (e.g. the SR50's): the intensity, the echo that gave it
     /// (1 for the first) and the scan line (profile) it was measured in.
     /// </summary>
-    public interface ISICKScannerPoint3D : PointsLib.Monitoring.IMonitorable
+    public interface ISICKScannerPoint3D : PointsLib.Monitoring.IMonitorable, IDeepCloneable3DCoordinate<ISICKScannerPoint3D>
     {
         int EchoNumber { get; }
 

@@ -22,7 +22,7 @@ namespace PointsLib
     /// <summary>
     /// A point with the intensity of its return, as a scan gives it (the Livox lidar's points, the points of a scan file).
     /// </summary>
-    public interface I3DIntenseTaggedPoint : I3DIntensityPoint
+    public interface I3DIntenseTaggedPoint : I3DIntensityPoint, IDeepCloneable3DCoordinate<I3DIntenseTaggedPoint>
     {
     }
 }

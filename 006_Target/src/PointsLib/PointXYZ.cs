@@ -15,11 +15,23 @@ namespace PointsLib
             Z = z;
         }
 
-        public double X { get; }
+        public double X { get; private set; }
 
-        public double Y { get; }
+        public double Y { get; private set; }
 
-        public double Z { get; }
+        public double Z { get; private set; }
+
+        /// <summary>
+        /// A copy of this point, with all it carries, at another place.
+        /// </summary>
+        internal PointXYZ MovedTo(double x, double y, double z)
+        {
+            var copy = (PointXYZ)MemberwiseClone();
+            copy.X = x;
+            copy.Y = y;
+            copy.Z = z;
+            return copy;
+        }
 
         public double R
         {

@@ -23,7 +23,10 @@ namespace MotorControl
         /// <summary>  A version 1 motor type. </summary>
         [TranslatableDescription("VERSION_1")]
         [Description("Version 1")]
-        Version1
+        Version1,
+
+        /// <summary> The names 004's settings give these motors. </summary>
+        None = Undefined, Unknown = Undefined, R2000i = Version2OrHigher, Optech = Version1
     }
 
     /// <summary>  Represents the mounting type of the scanner motor. </summary>
@@ -43,7 +46,10 @@ namespace MotorControl
         /// <summary> The motor is mounted reversed IOC special. </summary>
         [TranslatableDescription("REVERSED")]
         [Description("Reversed")]
-        ReversedIOCSpecial
+        ReversedIOCSpecial,
+
+        /// <summary> The mountings 004 and 012 name: none of them is reversed. </summary>
+        Normal = Standard, Vertical = Standard, Horizontal = Standard, Quadruple = Standard, RampBed = Standard, External = Standard
     }
 
     /// <summary>  Represents the orientations available for the Scanner. </summary>
@@ -77,7 +83,10 @@ namespace MotorControl
 
         /// <summary>  The scanner is ceiling mounted at 0° (used by AbsolutePositionMotor.GetVerticalAngleDefaults). </summary>
         [Description("0° (Ceiling Mount)")]
-        ZeroDegreesCeillingMount
+        ZeroDegreesCeillingMount,
+
+        /// <summary> The orientations 004's settings name (a drum scanner's); the upright one is the floor mount. </summary>
+        NormalDown, LeftMatrixDown, RightMatrixDown, InvertedDown, NotSet = Undefined, Unknown = Undefined, NormalUp = ZeroDegreesFloorMount
     }
 
     // Motor connection contexts are special to a particular stepper motor.  They are created in order to connect to a stepper motor.  

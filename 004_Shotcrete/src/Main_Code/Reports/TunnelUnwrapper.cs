@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UserInterfaceLibrary._3DViewer;
-using UserInterfaceLibrary.Projections;
 using UtilitiesLib;
 using UtilitiesLib.Logs;
 

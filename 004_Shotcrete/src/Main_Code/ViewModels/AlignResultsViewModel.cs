@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Input;
-using UserInterfaceLibrary.WindowRasters;
 using UserInterfaceLibrary.WindowServices;
 using UtilitiesLib;
-using UtilitiesLib.FileParsers.ShotcreteAlignParser;
 using UtilitiesLib.Logs;
 
 namespace Shotcrete.ViewModels

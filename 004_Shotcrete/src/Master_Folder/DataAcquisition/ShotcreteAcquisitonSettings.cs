@@ -4,26 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Linq;
-using DataModel.ColourMaps;
 using MotorControl;
 using PointsLib.ColourMaps;
 using Shotcrete.DatabaseObjects;
-using Shotcrete.Models;
 using UtilitiesLib.DatabaseManager;
 using UtilitiesLib.Extensions;
 using UtilitiesLib.Files;
-using UserInterfaceLibrary.Language;
-using UserInterfaceLibrary.Reporting;
 using PointSizes = Shotcrete.Settings.PointSizes;
 using ScannerControl;
-using ScannerControl.ScannerAlignRequest;
-using PointsLib.Coloring;
 using UserInterfaceLibrary.ColourMaps;
 using Shotcrete.Settings;
 using UtilitiesLib;
-using Shotcrete.Models.ControlFileHandlers;
-using UtilitiesLib.Networking.Overview;
-using UtilitiesLib.NetworkingSettings;
 
 namespace Shotcrete
 {
@@ -333,6 +324,13 @@ namespace Shotcrete
             ParkPosition = GetDefaultParkPosition(ScannerOrientation, MotorType);
 
             MatrixRequired = s_MatrixRequired;
+        }
+
+        /// <summary> Sets the scanner orientation found for a settings file written before it was a setting, and writes it to the file. </summary>
+        public void OverrideScannerOrientation(ScannerOrientations orientation)
+        {
+            ScannerOrientation = orientation;
+            ToXML().Save(s_FullSettingsFilePath);
         }
 
         /// <summary> Reloads the current settings from the XML settings file. </summary>
@@ -647,11 +645,11 @@ namespace Shotcrete
             }
             else
             {
-                // save default values
-                Save();
+                // save default values (not through Save, which would reload the settings while they load)
+                ToXML().Save(s_FullSettingsFilePath);
             }
 
-            return this;
+            return SettingsManager.Loaded(this);
         }
 
         #endregion

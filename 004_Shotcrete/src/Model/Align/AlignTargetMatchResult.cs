@@ -1,12 +1,8 @@
-using ScannerAccessPrototype;
 using ScanToScan;
 using System;
-using MathsFSharp;
 using MathsLib;
 using PointsLib;
 using UserInterfaceLibrary.MVVMComponents;
-using MathsLib.Linear.VectorOperations;
-using static MathsFSharp.Operators;
 
 namespace Shotcrete.Align
 {

@@ -1,5 +1,4 @@
 using Shotcrete.Align;
-using Shotcrete.ToBeShared.OperatorIOLib;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

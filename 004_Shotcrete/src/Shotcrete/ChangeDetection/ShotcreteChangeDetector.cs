@@ -11,7 +11,7 @@ using PointsLib.Monitoring;
 using PointsLib.PointCloudManipulation;
 using PointsLib.Rendering;
 using PointsLib.ScanToScan;
-using ScanToScan.S2SMethodologies;
+using static ScanToScan.S2SMethodologies;
 using Shotcrete.Localisation;
 using TechnicalMonitoringAreas;
 using UtilitiesLib;
@@ -41,8 +41,8 @@ namespace Shotcrete.ChangeDetection
             var reference = FilterAbnormalPoints(GetPointFromFile(options.ReferenceScan.Metadata.Filename, options.Project));
             I3DCalibratedPointSet<IMonitorable> comparison = FilterAbnormalPoints(GetPointFromFile(options.ComparisonScan.Metadata.Filename, options.Project));
 
-            if (reference.Count == 0) throw new ArgumentException("ReferenceScan", ErrorStrings.SET_IS_EMPTY);
-            if (comparison.Count == 0) throw new ArgumentException("ComparisonScan", ErrorStrings.SET_IS_EMPTY);
+            if (reference.Count == 0) throw new ArgumentException(ErrorStrings.SET_IS_EMPTY, "ReferenceScan");
+            if (comparison.Count == 0) throw new ArgumentException(ErrorStrings.SET_IS_EMPTY, "ComparisonScan");
 
             var project = options.Project;
 

@@ -20,7 +20,7 @@ namespace Shotcrete.ScanLists
 
         public T SelectedReference
         {
-            get => Scans.Single(x => x.IsReference);
+            get => Scans.SingleOrDefault(x => x.IsReference);
         }
 
         public RawScanList()

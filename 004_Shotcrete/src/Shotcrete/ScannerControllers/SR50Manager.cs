@@ -5,7 +5,6 @@ using System.Collections.Concurrent;
 
 using Orientation = System.Windows.Controls.Orientation;
 
-using MathNet.Spatial.Euclidean;
 
 using UtilitiesLib.Logs;
 using UserInterfaceLibrary.WindowServices;
@@ -16,7 +15,6 @@ using PointsLib.FileTypes;
 
 using DataModel;
 using DataModel.Scans;
-using DataModel.FileTypes;
 using MotorControl;
 
 using ScannerControl;

@@ -618,6 +618,7 @@ namespace Shotcrete
 
             if (RawDataScans.Count() > 1)
 			{
+                ClearSelectedComparisons();
                 RawDataScans.Last().IsComparison = true;
 
                 // generate a suggested name for the new change map
@@ -1144,7 +1145,14 @@ namespace Shotcrete
 
 				Logger.Log("Starting georeferencing of scan: " + scan.Metadata.Filename, s_LogSource, ApplicationLogType.Information);
 
-				bool georeferenceSucceed = this.GeoreferenceScan(scanPoints, targetDetectionOptions, out georeferencingResults, out _, cancellationToken);
+				bool georeferenceSucceed = this.GeoreferenceScan(scanPoints, targetDetectionOptions, out georeferencingResults, out string georeferenceError, cancellationToken);
+				if (georeferencingResults == null)
+				{
+					error = georeferenceError;
+					this.IsProcessing = false;
+					return false;
+				}
+
 				GeoreferencingMetaData metaData = new GeoreferencingMetaData(scan.Metadata.UniqueReference, scan.Metadata.Filename, DateTime.Now);
 				if (IsCancelled(cancellationToken, out error) || !this.Georeferencingwrites(georeferencingResults, scanPoints, metaData, out error, cancellationToken, debug))
 				{
@@ -1460,7 +1468,7 @@ namespace Shotcrete
 		private void OnChangeCropped(string obj)
 		{
 			UInt64 index = Convert.ToUInt64(obj);
-			double percentage = ((index * 100) / m_MaxPointsForProcessing);
+			double percentage = ((index * 100.0) / m_MaxPointsForProcessing);
 			Application.Current.Dispatcher.Invoke(() =>
 			{
 				this.StatusMessage = string.Format("{0} {1:0}%", UIStrings.PROCESSING_CHANGE_CROP, percentage);
@@ -1472,13 +1480,15 @@ namespace Shotcrete
 		{
 			if (!cancellationToken.IsCancellationRequested)
 			{
-				if (Project.Settings.MonitoringAreas.Count == 0)
+				// Only areas that the viewer has given a selector can mask points.
+				var monitoringAreas = Project.Settings.MonitoringAreas.Where(area => area.MonitoringArea.Selector != null).ToList();
+				if (monitoringAreas.Count == 0)
 				{
 					return pointSet.Average(x => x.GetThickness());
 				}
 				else
 				{
-					IEnumerable<IDisplacedPoint> pointsInMask = pointSet.Where(point => Project.Settings.MonitoringAreas.Any(area => area.IsPointMaskedInArea(point)));
+					IEnumerable<IDisplacedPoint> pointsInMask = pointSet.Where(point => monitoringAreas.Any(area => area.IsPointMaskedInArea(point)));
 
 					if (pointsInMask != null && pointsInMask.Count() > 0)
 					{
@@ -1505,6 +1515,7 @@ namespace Shotcrete
 		{
 			if (!String.IsNullOrEmpty(Project.DataFolder) && StringExtensions.IsExistingFolderName(Project.DataFolder))
 			{
+				m_AutomaticDataProcessor?.Stop();
 				m_AutomaticDataProcessor = new FolderListener(Project.DataFolder, null, null, null, ProcessIncomingData, null, null, null, null);
 				m_AutomaticDataProcessor.Start();
 			}
@@ -1810,7 +1821,7 @@ namespace Shotcrete
 			this.TidyProjectEventHandlers();
 			Project = null;
 
-			this.m_IsProjectSet = this.Project != null;
+			this.IsProjectSet = this.Project != null;
 		}
 
 		public void TidyProjectEventHandlers()

@@ -121,7 +121,7 @@ namespace Shotcrete
             m_Filename = filename;
             m_CreationTime = creationDate;
             m_Id = Guid.NewGuid();
-            m_ParentScanID = parentScan;
+            m_ParentScanID = parentScan == Guid.Empty ? null : parentScan;
         }
     }
 }

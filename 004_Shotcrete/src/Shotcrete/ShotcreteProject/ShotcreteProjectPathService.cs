@@ -23,7 +23,7 @@ namespace Shotcrete
 
         public string FullPath
         {
-            get { return DirectoryString + @"//" + Name + @"//" + Name + ShotcreteProject.FileNameSuffix; }
+            get { return Path.Combine(DirectoryString, Name, Name + ShotcreteProject.FileNameSuffix); }
         }
 
         public string Description { get; set; }
@@ -72,7 +72,7 @@ namespace Shotcrete
                 }
                 catch (Exception)
                 {
-                    if (Directory.Exists(DirectoryString + "\\" + Name))
+                    if (Directory.Exists(Path.Combine(DirectoryString, Name)))
                     {
                         //An error about information
                         UserInterfaceLibrary.WindowServices.InformationDialogBox.Show(ErrorStrings.PROJECT_DIRECTORY_ALREADY_EXISTS, UIStrings.PROJECT_VALIDATION, MessageType.Error);

@@ -11,9 +11,9 @@ namespace Shotcrete.ScanLists
     {
         #region Properties
 
-        public T SelectedScan => Scans.Single(x => x.IsSelected);
+        public T SelectedScan => Scans.SingleOrDefault(x => x.IsSelected);
 
-        public IReadOnlyCollection<T> SelectedScans => new List<T>() { SelectedScan }.AsReadOnly(); //for the alignscanlist, only one scan can be selected, so this is just easy
+        public IReadOnlyCollection<T> SelectedScans => Scans.Where(x => x.IsSelected).ToList().AsReadOnly(); //for the alignscanlist, only one scan can be selected, so this is just easy
 
         #endregion
 

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.IO;
 using MathsLib;
-using PointsInterface;
 using PointsLib;
 using PointsLib.FileTypes;
 using Shotcrete.Localisation;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using MathsLib;
 using MotorControl;
-using PointsInterface;
 using PointsLib;
 using PointsLib.Extensions;
 using PointsLib.Images.ImageProcessing;
@@ -274,9 +273,9 @@ namespace Shotcrete.Align
             }
 
             RealMatrix[] matrices =
-                (run1Included ? new[] {m_Run1CalibrationMatrix} : Array.Empty<RealMatrix>())
-                .Concat(run2Included ? new[] {m_Run2CalibrationMatrix} : Array.Empty<RealMatrix>())
-                .Concat(run3Included ? new[] {m_Run3CalibrationMatrix} : Array.Empty<RealMatrix>())
+                (run1Included ? new[] {m_Run1CalibrationMatrix} : System.Array.Empty<RealMatrix>())
+                .Concat(run2Included ? new[] {m_Run2CalibrationMatrix} : System.Array.Empty<RealMatrix>())
+                .Concat(run3Included ? new[] {m_Run3CalibrationMatrix} : System.Array.Empty<RealMatrix>())
                 .ToArray();
 
             meanCalibrationMatrix = matrices.Mean();

@@ -33,9 +33,9 @@ namespace Shotcrete.Services
                 string selectedFile = string.Empty;
 
                 var fileService = WindowsServiceFactory.CreateFileDialogService(WindowsServiceConfigFactory.CreateFileDialogConfig(
-                    showFileDialogAsSave: true,
-                    setOverwritePrompt: true,
-                    setRestoreDirectory: false,
+                    checkFileExists: true,
+                    checkPathExists: true,
+                    multiSelect: false,
                     s_CSVFileFilter), path =>
                     {
                         selectedFile = path;

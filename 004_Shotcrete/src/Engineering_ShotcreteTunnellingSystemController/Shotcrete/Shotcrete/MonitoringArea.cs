@@ -2,7 +2,6 @@ using PointsLib;
 using PointsLib.Rendering;
 using UserInterfaceLibrary;
 using UserInterfaceLibrary._3DViewer;
-using LixRenderer;
 using System.Xml.Serialization;
 using UtilitiesLib.Files;
 using MathsLib;

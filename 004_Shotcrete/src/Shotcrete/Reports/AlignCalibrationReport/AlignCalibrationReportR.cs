@@ -1,12 +1,8 @@
 using System;
 using System.Drawing;
 using UserInterfaceLibrary.MVVMComponents;
-using Shotcrete.Utilities;
-using Shotcrete.Utilities.DataModel.File;
-using Shotcrete.Utilities.DataModel;
 using Shotcrete.Localisation;
 using Shotcrete.Align;
-using Shotcrete.Application.Settings;
 
 namespace Shotcrete.Reports.AlignCalibrationReport
 {
@@ -138,7 +134,7 @@ namespace Shotcrete.Reports.AlignCalibrationReport
         /// This will generate the rasters for livox and sr50 and embed them into the class.
         /// </summary>
         /// <param name="step">The calibration step</param>
-        public AlignCalibrationReportContents(AlignCalibrationStepFileManager step) : base(strictChecking: false)
+        public AlignCalibrationReportContents(AlignCalibrationStepFileManager step) : base(validate: false)
         {
             LivoxCaptureImage = step.GetLivoxRaster();
             SmartscanCaptureImage = step.GetSR50Raster();
@@ -149,7 +145,7 @@ namespace Shotcrete.Reports.AlignCalibrationReport
         /// This will construct all the report values from the given alignment file results.
         /// </summary>
         /// <param name="calibrationResults">The calibration results</param>
-        public AlignCalibrationReportContents(AlignCalibrationResultsFileManager calibrationResults) : base(strictChecking : false)
+        public AlignCalibrationReportContents(AlignCalibrationResultsFileManager calibrationResults) : base(validate : false)
         {
             calibrationResults.Load();
 

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using UserInterfaceLibrary.MVVMComponents;
 using PointsLib.Rendering;
 using LiveCharts.Wpf;
-using UtilitiesLib.Maths;
 using UtilitiesLib.Extensions;
 using PointsLib;
 using LiveCharts.Configurations;
@@ -13,7 +12,6 @@ using Utilities.Maths;
 using System.Collections.Generic;
 using Shotcrete.Align;
 using PointsLib.Monitoring.Colour;
-using PointsLib.Monitoring.Technical;
 using System.Windows.Threading;
 using PointsLib.Monitoring;
 
@@ -52,7 +50,7 @@ namespace Shotcrete.Reports.ShotcreteReport
         /// Construct a shotcrete report contents
         /// </summary>
         public ShotcreteReportContents()
-            : base(strictChecking: false) { /* none yet */ }
+            : base(validate: false) { /* none yet */ }
 
         /// <summary>
         /// The color map
@@ -269,7 +267,7 @@ namespace Shotcrete.Reports.ShotcreteReport
         /// </summary>
         public void CalculateThicknessDistribution(I3DPointSet<MonitoringPsuedoPoint> points)
         {
-            App.Current.Dispatcher.Invoke(new Action(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
             {
                 //Collection of BinGroups whos distribution will be additvley combined. 
                 var binGroups = new List<BinGroup>();

@@ -1,12 +1,8 @@
 using System;
 using PointsLib.Rendering;
-using UtilitiesLib.Extensions.Collections.Generic;
 using UserInterfaceLibrary.MVVMComponents;
-using Shotcrete.Utilities.DataModel.ModelProcessors;
 using PointsLib.Monitoring;
-using UtilitiesLib.ColourMaps;
 using PointsLib.Monitoring.Colour;
-using PointsLib.Monitoring.Technical;
 using PointsLib;
 using Shotcrete.Align;
 using Utilities.Maths;

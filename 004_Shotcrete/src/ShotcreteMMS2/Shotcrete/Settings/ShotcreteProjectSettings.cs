@@ -4,21 +4,7 @@ using Microsoft.Win32;
 using PointsLib;
 using PointsLib.ColourMaps;
 using PointsLib.Rendering;
-using PointsLib.Scanners.ScanOffsets;
-using Shotcrete.AlignTargetControlledVirtualMachine;
-using Shotcrete.ChangeDetectionOutput;
-using Shotcrete.ChangeDetectionVirtualMachine;
-using Shotcrete.FineRegistrationVirtualMachine;
 using Shotcrete.Localisation;
-using Shotcrete.Misc;
-using Shotcrete.PointsLibExtensions;
-using Shotcrete.Points;
-using Shotcrete.Rendering;
-using Shotcrete.SerializerControl;
-using Shotcrete.TunnelProgressOutput;
-using ShotcreteMMS2;
-using ShotcreteMMS2.Presentation;
-using ShotcreteMMS2.Service;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,12 +12,9 @@ using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
 using UserInterfaceLibrary;
-using UserInterfaceLibrary.DialogBoxes;
-using UserInterfaceLibrary.ProgressBar;
 using UtilitiesLib;
 using UtilitiesLib.Extensions;
 using UtilitiesLib.Parsers;
-using UtilitiesLib.XMLConfigurationFiles;
 
 namespace Shotcrete.Settings
 {
@@ -124,6 +107,11 @@ namespace Shotcrete.Settings
             XElement settingsNode = new XElement(s_XMLName);
 
             settingsNode.SetAttributeValue(XMLNames.Version, s_XMLVersion);
+            settingsNode.SetAttributeValue(nameof(IsCoarseRegistration), IsCoarseRegistration);
+            settingsNode.SetAttributeValue(nameof(IsFineRegistration), IsFineRegistration);
+            settingsNode.SetAttributeValue(nameof(IsChangeDetection), IsChangeDetection);
+            settingsNode.SetAttributeValue(nameof(GraphDays), GraphDays);
+            settingsNode.SetAttributeValue(nameof(ShowAllGraphData), ShowAllGraphData);
 
             settingsNode.Add(Project.ToXML());
             settingsNode.Add(Scanner.ToXML());
@@ -147,6 +135,11 @@ namespace Shotcrete.Settings
 
         public void Load(XElement projectSettings)
         {
+            IsCoarseRegistration = (bool?)projectSettings.Attribute(nameof(IsCoarseRegistration)) ?? IsCoarseRegistration;
+            IsFineRegistration = (bool?)projectSettings.Attribute(nameof(IsFineRegistration)) ?? IsFineRegistration;
+            IsChangeDetection = (bool?)projectSettings.Attribute(nameof(IsChangeDetection)) ?? IsChangeDetection;
+            GraphDays = (int?)projectSettings.Attribute(nameof(GraphDays)) ?? GraphDays;
+            ShowAllGraphData = (bool?)projectSettings.Attribute(nameof(ShowAllGraphData)) ?? ShowAllGraphData;
             Scanner = new ShotcreteScannerNode(projectSettings.Element("Scanner"));
             Project = new ShotcreteProjectNode(projectSettings.Element("Project"));
             this.MonitoringAreas = new List<MonitoringAreaNode>();
@@ -190,6 +183,8 @@ namespace Shotcrete.Settings
             copy.IsChangeDetection = IsChangeDetection;
             copy.IsFineRegistration = IsFineRegistration;
             copy.IsCoarseRegistration = IsCoarseRegistration;
+            copy.GraphDays = GraphDays;
+            copy.ShowAllGraphData = ShowAllGraphData;
             return copy;
         }
     }
@@ -598,6 +593,8 @@ namespace Shotcrete.Settings
                 AlignTargetIntensityUpperLimit = AlignTargetIntensityUpperLimit,
 
                 ActiveAlignScanUniqueID = this.ActiveAlignScanUniqueID,
+                AlignCalibrationMatrixMRSE = AlignCalibrationMatrixMRSE,
+                LatestAlignResult = LatestAlignResult,
 
                 ICPAlignmentType = ICPAlignmentType,
                 ScanEnvironmentType = ScanEnvironmentType

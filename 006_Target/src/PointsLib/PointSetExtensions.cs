@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MathsLib;
+
+namespace PointsLib
+{
+    public static class PointSetExtensions
+    {
+        /// <summary>
+        /// The points moved by the 4x4 homogeneous transform, each a copy that keeps what the point carries (intensity,
+        /// colour, name...). Points of the <see cref="PointXYZ"/> family are copied as they are; a plain coordinate becomes a <see cref="PointXYZ"/>.
+        /// </summary>
+        /// <exception cref="NotSupportedException">A point of another family, which cannot be copied as a <typeparamref name="T"/>.</exception>
+        public static IEnumerable<T> TransformBy<T>(this IEnumerable<T> points, RealMatrix transformationMatrix) where T : I3DCoordinate
+        {
+            return points.Select(p =>
+            {
+                double x = transformationMatrix[0, 0] * p.X + transformationMatrix[0, 1] * p.Y + transformationMatrix[0, 2] * p.Z + transformationMatrix[0, 3];
+                double y = transformationMatrix[1, 0] * p.X + transformationMatrix[1, 1] * p.Y + transformationMatrix[1, 2] * p.Z + transformationMatrix[1, 3];
+                double z = transformationMatrix[2, 0] * p.X + transformationMatrix[2, 1] * p.Y + transformationMatrix[2, 2] * p.Z + transformationMatrix[2, 3];
+                object moved = p is PointXYZ point ? point.MovedTo(x, y, z) : new PointXYZ(x, y, z);
+                return moved is T copy ? copy : throw new NotSupportedException($"A {p.GetType().Name} cannot be moved as a {typeof(T).Name}.");
+            }).ToList();
+        }
+
+        /// <summary>
+        /// The points whose distance from the scanner (the origin) lies within [minimum, maximum]; points with no
+        /// finite distance are dropped.
+        /// </summary>
+        public static I3DPointSet<T> FilterPointsOutOfRange<T>(this IEnumerable<T> points, float minimum, float maximum) where T : I3DCoordinate
+        {
+            return points.Where(p => p.R >= minimum && p.R <= maximum).AsI3DPointSet();
+        }
+    }
+
+    /// <summary>
+    /// Compares points by their coordinates alone.
+    /// </summary>
+    public sealed class Coordinate3DEqualityComparer<T> : IEqualityComparer<T> where T : I3DCoordinate
+    {
+        public static Coordinate3DEqualityComparer<T> Create()
+        {
+            return new Coordinate3DEqualityComparer<T>();
+        }
+
+        public bool Equals(T a, T b)
+        {
+            return ReferenceEquals(a, b) || (a != null && b != null && a.X == b.X && a.Y == b.Y && a.Z == b.Z);
+        }
+
+        public int GetHashCode(T point)
+        {
+            return HashCode.Combine(point.X, point.Y, point.Z);
+        }
+    }
+}
