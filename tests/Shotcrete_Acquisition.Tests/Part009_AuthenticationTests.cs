@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Shotcrete_Acquisition.Tests.Part009
 {
+    [Collection("ProductTerminologies")]
     public class AuthenticationTests
     {
         [Fact]

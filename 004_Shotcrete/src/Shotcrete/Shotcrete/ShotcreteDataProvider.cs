@@ -696,7 +696,7 @@ namespace Shotcrete
 			}
 
 			// add the new data to the project (and it should pick up the metadata from the scan itself)
-            DataMetaData metaData = new DataMetaData(Path.GetFileNameWithoutExtension(fileSavedUnder), fileSavedUnder, originalScanID);
+            DataMetaData metaData = new DataMetaData(Path.GetFileNameWithoutExtension(fileSavedUnder), Path.GetFileName(fileSavedUnder), originalScanID);
 			Project.AddUnprocessedData(metaData);
 			SelectedRawData = Project.GetScanByFileName(metaData);
 		}
@@ -718,7 +718,7 @@ namespace Shotcrete
 			}
 
 			// add the new data to the project (and it should pick up the metadata from the scan itself)
-			DataMetaData metaData = new DataMetaData(Path.GetFileNameWithoutExtension(fileSavedUnder), fileSavedUnder, originalScanID);
+			DataMetaData metaData = new DataMetaData(Path.GetFileNameWithoutExtension(fileSavedUnder), Path.GetFileName(fileSavedUnder), originalScanID);
 			Project.AddNewAlignScan(metaData);
 			ISelectableScan scan = Project.GetAlignScanByFilename(metaData);
 			SelectedAlignData = scan;
