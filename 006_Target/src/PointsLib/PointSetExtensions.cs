@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MathsLib;
+using PointsLib.Monitoring;
 
 namespace PointsLib
 {
@@ -9,7 +10,8 @@ namespace PointsLib
     {
         /// <summary>
         /// The points moved by the 4x4 homogeneous transform, each a copy that keeps what the point carries (intensity,
-        /// colour, name...). Points of the <see cref="PointXYZ"/> family are copied as they are; a plain coordinate becomes a <see cref="PointXYZ"/>.
+        /// colour, name...). Points of the <see cref="PointXYZ"/> family are copied as they are; a displaced point is its
+        /// reference point moved with its displacement turned; a plain coordinate becomes a <see cref="PointXYZ"/>.
         /// </summary>
         /// <exception cref="NotSupportedException">A point of another family, which cannot be copied as a <typeparamref name="T"/>.</exception>
         public static IEnumerable<T> TransformBy<T>(this IEnumerable<T> points, RealMatrix transformationMatrix) where T : I3DCoordinate
@@ -19,9 +21,16 @@ namespace PointsLib
                 double x = transformationMatrix[0, 0] * p.X + transformationMatrix[0, 1] * p.Y + transformationMatrix[0, 2] * p.Z + transformationMatrix[0, 3];
                 double y = transformationMatrix[1, 0] * p.X + transformationMatrix[1, 1] * p.Y + transformationMatrix[1, 2] * p.Z + transformationMatrix[1, 3];
                 double z = transformationMatrix[2, 0] * p.X + transformationMatrix[2, 1] * p.Y + transformationMatrix[2, 2] * p.Z + transformationMatrix[2, 3];
-                object moved = p is PointXYZ point ? point.MovedTo(x, y, z) : new PointXYZ(x, y, z);
+                object moved = p is IDisplacedPoint displaced
+                    ? MonitoringPointFactory.CreateDisplacedPoint(new[] { displaced.ReferencePoint }.TransformBy(transformationMatrix).Single(), Turn(transformationMatrix, displaced.GetThinknessVector()))
+                    : p is PointXYZ point ? point.MovedTo(x, y, z) : new PointXYZ(x, y, z);
                 return moved is T copy ? copy : throw new NotSupportedException($"A {p.GetType().Name} cannot be moved as a {typeof(T).Name}.");
             }).ToList();
+        }
+
+        private static Vector3d Turn(RealMatrix m, Vector3d v)
+        {
+            return new Vector3d(m[0, 0] * v.X + m[0, 1] * v.Y + m[0, 2] * v.Z, m[1, 0] * v.X + m[1, 1] * v.Y + m[1, 2] * v.Z, m[2, 0] * v.X + m[2, 1] * v.Y + m[2, 2] * v.Z);
         }
 
         /// <summary>

@@ -259,7 +259,7 @@ namespace Shotcrete
         {
             m_ReportType = reportType;
             m_DecimationRatio = decimationRatio;
-            if (m_ReportType == ReportTypes.StandardReport)
+            if (m_ReportType == ReportTypes.TunnelReport)
             {
                 m_PerformFaceCrop = true;
             }
