@@ -12,6 +12,7 @@ using Utilities.Maths;
 using System.Collections.Generic;
 using Shotcrete.Align;
 using PointsLib.Monitoring.Colour;
+using PointsLib.Monitoring.Technical;
 using System.Windows.Threading;
 using PointsLib.Monitoring;
 

@@ -3,6 +3,7 @@ using PointsLib.Rendering;
 using UserInterfaceLibrary.MVVMComponents;
 using PointsLib.Monitoring;
 using PointsLib.Monitoring.Colour;
+using PointsLib.Monitoring.Technical;
 using PointsLib;
 using Shotcrete.Align;
 using Utilities.Maths;
