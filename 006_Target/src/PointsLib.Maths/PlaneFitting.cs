@@ -17,9 +17,26 @@ namespace PointsLib.Maths
             Normal = normal.Normalised;
         }
 
+        /// <summary>
+        /// The plane through three points (not on one line), through the first.
+        /// </summary>
+        public Plane(I3DCoordinate point1, I3DCoordinate point2, I3DCoordinate point3)
+            : this(point1, (point2.AsVector3d() - point1.AsVector3d()).Cross(point3.AsVector3d() - point1.AsVector3d()))
+        {
+        }
+
         public I3DCoordinate PointOnPlane { get; }
 
         public Vector3d Normal { get; }
+
+        /// <summary>
+        /// Where the line through the point along the direction crosses the plane (a line parallel to it: NaNs).
+        /// </summary>
+        public I3DCoordinate CrossingPoint(I3DCoordinate point, Vector3d direction)
+        {
+            double along = (PointOnPlane.AsVector3d() - point.AsVector3d()).Dot(Normal) / direction.Dot(Normal);
+            return CoordinateFactory.Create3DCartesian(point.AsVector3d() + direction * along);
+        }
     }
 
     /// <summary>

@@ -10,5 +10,13 @@ namespace PointsLib.Rendering
         byte Green { get; set; }
 
         byte Blue { get; set; }
+
+        /// <summary>
+        /// Opacity (0-255); a point that does not say is opaque, and one of opacity 0 is not drawn.
+        /// </summary>
+        byte Alpha
+        {
+            get { return 255; }
+        }
     }
 }

@@ -16,6 +16,19 @@ namespace PointsLib
         double MeanY { get; }
 
         double MeanZ { get; }
+
+        // The bounds of the set (a set that does not hold them computes them; an empty set has none).
+        double MinX => this.Min(pt => pt.X);
+
+        double MinY => this.Min(pt => pt.Y);
+
+        double MinZ => this.Min(pt => pt.Z);
+
+        double MaxX => this.Max(pt => pt.X);
+
+        double MaxY => this.Max(pt => pt.Y);
+
+        double MaxZ => this.Max(pt => pt.Z);
     }
 
     /// <summary>

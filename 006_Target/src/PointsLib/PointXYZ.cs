@@ -8,6 +8,11 @@ namespace PointsLib
     /// </summary>
     public class PointXYZ : I3DCoordinate
     {
+        public PointXYZ(Vector3d vector)
+            : this(vector.X, vector.Y, vector.Z)
+        {
+        }
+
         public PointXYZ(double x, double y, double z)
         {
             X = x;
