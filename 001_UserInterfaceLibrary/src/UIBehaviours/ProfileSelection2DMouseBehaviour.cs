@@ -3,7 +3,6 @@ using System.Collections.Generic ;
 using PointsLib ;
 using System.Drawing ;
 using System.Drawing.Drawing2D ;
-using PointsLib.CAD;
 using Colour = System.Drawing.Color;
 using UserInterfaceLibrary.Graphics;
 

@@ -78,5 +78,14 @@ namespace UserInterfaceLibrary.Localisation {
                 return ResourceManager.GetString("NAME_CANNOT_BE_EMPTY", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to import the data.
+        /// </summary>
+        public static string FAILED_TO_IMPORT_DATA {
+            get {
+                return ResourceManager.GetString("FAILED_TO_IMPORT_DATA", resourceCulture);
+            }
+        }
     }
 }

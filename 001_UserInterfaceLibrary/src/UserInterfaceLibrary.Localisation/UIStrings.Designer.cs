@@ -141,5 +141,68 @@ namespace UserInterfaceLibrary.Localisation {
                 return ResourceManager.GetString("YES", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Custom.
+        /// </summary>
+        public static string CUSTOM {
+            get {
+                return ResourceManager.GetString("CUSTOM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Range (mm).
+        /// </summary>
+        public static string RANGE_MM {
+            get {
+                return ResourceManager.GetString("RANGE_MM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target thickness (mm).
+        /// </summary>
+        public static string TARGET_THICKNESS_MM {
+            get {
+                return ResourceManager.GetString("TARGET_THICKNESS_MM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} to {1}.
+        /// </summary>
+        public static string X_TO_Y {
+            get {
+                return ResourceManager.GetString("X_TO_Y", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes to all.
+        /// </summary>
+        public static string YES_TO_ALL {
+            get {
+                return ResourceManager.GetString("YES_TO_ALL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Global shift.
+        /// </summary>
+        public static string GLOBAL_SHIFT {
+            get {
+                return ResourceManager.GetString("GLOBAL_SHIFT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The coordinates are far from the origin. Shift them by the offsets below?.
+        /// </summary>
+        public static string GLOBAL_SHIFT_MESSAGE {
+            get {
+                return ResourceManager.GetString("GLOBAL_SHIFT_MESSAGE", resourceCulture);
+            }
+        }
     }
 }

@@ -11,17 +11,14 @@ using System.Windows;
 using System.Windows.Media.Media3D;
 using UserInterfaceLibrary._3DViewer.UIBehaviours;
 using PointsLib.Rendering;
-using PointsLib.FSharpTypeExtensions;
 using UserInterfaceLibrary._3DViewer.Layers;
 using System.Drawing;
 using PointsLib.Shapes;
 using PointsLib.Monitoring;
 using System.Windows.Controls.Primitives;
 using PointsLib.Maths;
-using PointsLib.CAD;
 using UserInterfaceLibrary.Enumerations;
 using UserInterfaceLibrary.Styles;
-using UserInterfaceLibrary.MCA_Wrapper;
 
 
 namespace UserInterfaceLibrary._3DViewer
@@ -70,7 +67,7 @@ namespace UserInterfaceLibrary._3DViewer
         /// <summary>
         /// Private Constructor to prevent direct instantiation. Use factory method Create() instead.
         /// </summary>
-        Viewer3DViewModel() : base(commit:false)
+        Viewer3DViewModel() : base(validate: false)
         {
             ContextMenuItems = new List<WPFMenuItem>(Enumerable.Empty<WPFMenuItem>());
             

@@ -6,7 +6,6 @@ using PointsLib.Rendering;
 using PointsLib.Monitoring;
 
 using UtilitiesLib;
-using UtilitiesLib.Geometry.Extensions;
 using MathsLib;
 
 using UserInterfaceLibrary.Graphics;

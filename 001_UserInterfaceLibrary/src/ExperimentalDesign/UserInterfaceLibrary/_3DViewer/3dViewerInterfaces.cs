@@ -1,23 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OpenTK;
 using PointsLib;
-using PointsLib.Cache;
-using PointsLib.Events;
 using PointsLib.Monitoring;
 using PointsLib.Rendering;
 using PointsLib.Shapes;
-using PointsLib.Cache.AttributeCache;
-using PointsLib.Attributes.NamedAttribute;
-using PointsLib.Algorithms;
-using PointsLib.Algorithms.LossCalibration;
-using PointsLib.Algorithms.Vanishing_Points;
 using UserInterfaceLibrary.MVVMComponents;
-using UserInterfaceLibrary.Commands;
-using PointsLib.Monitoring.Attributes;
 using UserInterfaceLibrary.Graphics;
-using UserInterfaceLibrary.Helpers;
 
 namespace UserInterfaceLibrary._3DViewer
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using UserInterfaceLibrary.Services;
 using timer = System.Timers;
 using mouse = System.Windows.Forms;
 using threed = UserInterfaceLibrary._3DViewer;

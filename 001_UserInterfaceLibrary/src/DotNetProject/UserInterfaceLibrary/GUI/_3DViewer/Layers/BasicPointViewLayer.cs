@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using LiveCharts;
 using PointsLib;
 using PointsLib.Monitoring;
-using PointsLib.Monitoring.Technical;
 using PointsLib.Rendering;
 using UserInterfaceLibrary.Extensions;
 using UserInterfaceLibrary.Graphics;
@@ -207,12 +206,6 @@ namespace UserInterfaceLibrary._3DViewer.Layers
             I3DCoordinate p,
             Color c)
         {
-            // Determine what to display for the point location etc.
-            if (p is MonitoringPsuedoPoint pseudoPoint)
-            {
-                p = pseudoPoint;
-            }
-
             point = new PointDataContainer(
                     (float)p.X,
                     (float)p.Y,

@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Linq;
 using UserInterfaceLibrary.Extensions;
 using UserInterfaceLibrary.Graphics;
-using UserInterfaceLibrary.Views;
 
 namespace UserInterfaceLibrary._3DViewer.Layers
 {
