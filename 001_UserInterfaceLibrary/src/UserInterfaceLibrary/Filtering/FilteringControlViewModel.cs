@@ -163,7 +163,7 @@ namespace UserInterfaceLibrary.Filtering
         // Closes the filtering window.
         private void discardFilterChanges()
         {
-            Application.Current.Windows.OfType<Window>().Where(wnd => wnd.IsActive).SingleOrDefault().Close();
+            Application.Current.Windows.OfType<Window>().Where(wnd => wnd.IsActive).SingleOrDefault()?.Close();
         }
 
         // Moves a selected filter up one away from the head of the list.
@@ -218,7 +218,7 @@ namespace UserInterfaceLibrary.Filtering
         private void saveFilters()
         {
             _filter_provider.PointFilters = PointFilters;
-            Application.Current.Windows.OfType<Window>().Where(wnd => wnd.IsActive).SingleOrDefault().Close();
+            Application.Current.Windows.OfType<Window>().Where(wnd => wnd.IsActive).SingleOrDefault()?.Close();
         }
 
         // Sets the current filter control to the control associated w/ the given filter name.

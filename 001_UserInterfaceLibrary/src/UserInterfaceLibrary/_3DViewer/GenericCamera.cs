@@ -64,7 +64,7 @@ namespace UserInterfaceLibrary._3DViewer
 
         #region Camera Params
 
-        private readonly ProjectionType s_DefaultProjectionMode;
+        private readonly ProjectionType s_DefaultProjectionMode = ProjectionType.Perspective;
 
         #region Axis and Directions
 
@@ -161,7 +161,7 @@ namespace UserInterfaceLibrary._3DViewer
         /// </summary>
         public double FieldOfViewWidthAtTarget
         {
-            get { return 2 * Math.Atan(FieldOfViewY / 2) * OffsetToCamera(Target).Magnitude; }
+            get { return 2 * Math.Tan(FieldOfViewY / 2) * OffsetToCamera(Target).Magnitude; }
         }
 
         public double FarClipDistance
@@ -489,7 +489,7 @@ namespace UserInterfaceLibrary._3DViewer
 
         public void SetPosition(Vector3d position)
         {
-            if (TargetFocused && position != Target)
+            if (TargetFocused && !position.Equals(Target))
             {
                 m_CameraDirection = OffsetToCamera(Target).Normalised;
                 CameraPosition = position.CorrectWhenZAligned(m_CameraDirection);

@@ -600,7 +600,7 @@ namespace UserInterfaceLibrary._3DViewer
 
         public System.Drawing.Bitmap GetScreenshot()
         {
-            return m_view?.TakeScreenShot() ?? new System.Drawing.Bitmap(m_view.Width, m_view.Height);
+            return m_view == null ? null : m_view.TakeScreenShot() ?? new System.Drawing.Bitmap(m_view.Width, m_view.Height);
         }
 
         public void RectangularSelectionModeOn(bool fixView = false)

@@ -187,7 +187,7 @@ namespace UserInterfaceLibrary._3DViewer.Layers
         }
         public override List<I3DCoordinate> GetSelectionFromPolygonSelector(PolygonalSelector selector)
         {
-            if (IsSelectionEnabled == false) return null;
+            if (IsSelectionEnabled == false) return new List<I3DCoordinate>();
 
             selector = new PolygonalSelector(selector);
 

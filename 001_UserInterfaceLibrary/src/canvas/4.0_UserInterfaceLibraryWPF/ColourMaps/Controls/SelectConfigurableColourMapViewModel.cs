@@ -56,10 +56,13 @@ namespace UserInterfaceLibrary.ColourMaps.Controls
 
         public string SelectedColourMapType
         {
-            get => m_ColourMapTypeOptions.FirstOrDefault(x => x.EnumerationEquals(m_SelectedColourMapType)).Description;
+            get => m_ColourMapTypeOptions.FirstOrDefault(x => x.EnumerationEquals(m_SelectedColourMapType))?.Description;
             set
             {
-                var colourMapType = (ColourMapTypes) m_ColourMapTypeOptions.FirstOrDefault(x => x.DescriptionEquals(value)).Enumeration;
+                var option = m_ColourMapTypeOptions.FirstOrDefault(x => x.DescriptionEquals(value));
+                if (option == null)
+                    return;
+                var colourMapType = (ColourMapTypes) option.Enumeration;
 
                 if (colourMapType == ColourMapTypes.ShotcreteThicknessColourMapMax)
                     colourMapType = ColourMapTypes.Strain;

@@ -31,7 +31,7 @@ namespace UserInterfaceLibrary._3DViewer.Layers
         public bool IsHighlighted { get;set;}
         public ExtrudedPolygon3DViewerLayer(string layerName, I3DViewerPointProvider<T> pointProvider, ILayerUpdateBehaviour updateBehaviour = null) : base(
                     layerName: layerName,
-                    updateBehaviour: null)
+                    updateBehaviour: updateBehaviour)
         {
             this.SetProvider(pointProvider);
             this.m_Polygon = ShapeFactory.Create2DPolygon(pointProvider.PointSource.Select(x=> CoordinateFactory2D.make2DCoordinate(x.X, x.Y)));
@@ -90,7 +90,7 @@ namespace UserInterfaceLibrary._3DViewer.Layers
                 newPoints[index] = replacementPoint;
                 SelectedVertex = replacementPoint;
 
-                this.PointProvider = GenericPointProviderFactory.CreateGenericPointProvider(newPoints.AsI3DPointSet<T>());
+                this.DisposePointProvider(); this.SetProvider(GenericPointProviderFactory.CreateGenericPointProvider(newPoints.AsI3DPointSet<T>()));
                 m_Polygon = ShapeFactory.Create2DPolygon(PointProvider.PointSource.Select(x => new PointXY(x.X, x.Y)));
 
                 this.UpdatePointSource();
@@ -114,7 +114,7 @@ namespace UserInterfaceLibrary._3DViewer.Layers
             }
             m_Polygon = ShapeFactory.Create2DPolygon(newLines);
 
-            this.PointProvider = GenericPointProviderFactory.CreateGenericPointProvider(m_Polygon.Vertices.Select(x => (T)(object)CoordinateFactory.CreateColourable3DCartesian(x.X, x.Y, 0, 0, 0, 0)).AsI3DPointSet<T>());
+            this.DisposePointProvider(); this.SetProvider(GenericPointProviderFactory.CreateGenericPointProvider(m_Polygon.Vertices.Select(x => (T)(object)CoordinateFactory.CreateColourable3DCartesian(x.X, x.Y, 0, 0, 0, 0)).AsI3DPointSet<T>()));
 
             this.UpdatePointSource();
         }
@@ -168,7 +168,7 @@ namespace UserInterfaceLibrary._3DViewer.Layers
                 var newPoints = selectedVertex.Except(pointsToRemove).ToList();                
                 SelectedVertex = s_DefaultVertexSelection;
                 
-                this.PointProvider = GenericPointProviderFactory.CreateGenericPointProvider(newPoints.AsI3DPointSet<T>());
+                this.DisposePointProvider(); this.SetProvider(GenericPointProviderFactory.CreateGenericPointProvider(newPoints.AsI3DPointSet<T>()));
                 m_Polygon = ShapeFactory.Create2DPolygon(PointProvider.PointSource.Select(x => CoordinateFactory2D.make2DCoordinate(x.X, x.Y)));
 
                 this.UpdatePointSource();

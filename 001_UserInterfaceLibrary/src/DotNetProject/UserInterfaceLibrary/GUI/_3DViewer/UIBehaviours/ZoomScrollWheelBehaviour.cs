@@ -7,7 +7,6 @@ namespace UserInterfaceLibrary._3DViewer.UIBehaviours
     public class ZoomScrollWheelBehaviour : IScrollWheelBehaviour
     {
         private readonly IViewable<IViewModel> m_View;
-        private int m_WheelDelta = SystemInformation.MouseWheelScrollDelta;
 
         internal ZoomScrollWheelBehaviour(IViewable<IViewModel> view)
         {
@@ -26,7 +25,7 @@ namespace UserInterfaceLibrary._3DViewer.UIBehaviours
 
         private void DoZoom(int delta)
         {
-            m_View.Camera.MoveForwardAndBackward(delta / m_WheelDelta);
+            m_View.Camera.MoveForwardAndBackward((double)delta / SystemInformation.MouseWheelScrollDelta);
         }
 
         public void Interrupt()
