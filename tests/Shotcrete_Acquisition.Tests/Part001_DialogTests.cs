@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using PointsLib;
+using UserInterfaceLibrary.Dialog;
 using UserInterfaceLibrary.Localisation;
 using UserInterfaceLibrary.MVVMComponents;
 using UserInterfaceLibrary.WindowServices;
@@ -301,6 +303,33 @@ namespace Shotcrete_Acquisition.Tests.Part001
             progress.PropertyChanged += (sender, e) => names.Add(e.PropertyName + "=" + progress.Progress);
             progress.Progress = 50;
             Assert.Equal("Progress=50", names.Last());
+        }
+
+        // SetGlobalShiftDialog shows SetGlobalShiftView on this view model, then reads SelectedResponse and the offsets
+        // (its TranslationVector), after PerformResponseCheck when the window closed without an answer.
+        [Fact]
+        public void GlobalShift_OffersOffsetsToTheOrigin_YesKeepsThemNoOrClosingGivesNone()
+        {
+            var yes = new SetGlobalShiftViewModel(new PointXYZ(654321.2, 7012345.6, 312.4));
+            Assert.Equal((-654000.0, -7012000.0, 0.0), (yes.OffsetX, yes.OffsetY, yes.OffsetZ));
+            int closes = 0;
+            yes.CloseRequested += (sender, e) => closes++;
+            yes.OffsetZ = -300;
+            yes.YesToAllCommand.Execute(null);
+            Assert.Equal(1, closes);
+            Assert.True(yes.DidThisWindowCloseGracefully);
+            Assert.Equal(SetGlobalShiftDialog.GlobalShiftResponses.YesToAll, yes.SelectedResponse);
+            Assert.Equal((-654000.0, -7012000.0, -300.0), (yes.OffsetX, yes.OffsetY, yes.OffsetZ));
+
+            var no = new SetGlobalShiftViewModel(new PointXYZ(-2500, 10, 0));
+            no.NoCommand.Execute(null);
+            Assert.Equal((SetGlobalShiftDialog.GlobalShiftResponses.No, 0.0, 0.0), (no.SelectedResponse, no.OffsetX, no.OffsetY));
+
+            var closed = new SetGlobalShiftViewModel(new PointXYZ(-2500, 10, 0));
+            Assert.Equal(2000.0, closed.OffsetX);
+            closed.PerformResponseCheck();
+            Assert.False(closed.DidThisWindowCloseGracefully);
+            Assert.Equal((SetGlobalShiftDialog.GlobalShiftResponses.No, 0.0), (closed.SelectedResponse, closed.OffsetX));
         }
     }
 }
