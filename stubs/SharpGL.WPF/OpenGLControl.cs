@@ -1,6 +1,6 @@
 // STAND-IN for SharpGL.WPF's OpenGLControl (see OpenGL.cs): a blank control that owns an OpenGL, sets its viewport
 // to the control's size, and raises OpenGLInitialized when loaded, Resized when its size changes and OpenGLDraw on
-// DoRender (each time the control is rendered).
+// DoRender.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -35,12 +35,6 @@ namespace SharpGL
         public void DoRender()
         {
             OpenGLDraw?.Invoke(this, new OpenGLEventArgs(OpenGL));
-        }
-
-        protected override void OnRender(DrawingContext drawingContext)
-        {
-            base.OnRender(drawingContext);
-            DoRender();
         }
     }
 }

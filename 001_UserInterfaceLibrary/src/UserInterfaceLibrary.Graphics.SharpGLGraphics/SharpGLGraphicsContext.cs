@@ -22,6 +22,7 @@ namespace UserInterfaceLibrary.Graphics.SharpGLGraphics
         private OpenGL m_GL;
         private ICamera m_Camera;
 
+        /// <param name="gl">The OpenGL to draw with until a control gives its own (<see cref="SetViewerControl"/>).</param>
         internal SharpGLGraphicsContext(OpenGL gl = null)
         {
             m_GL = gl;
