@@ -1,4 +1,5 @@
 using MathsLib;
+using PointsLib.Rendering;
 
 namespace PointsLib
 {
@@ -16,20 +17,12 @@ namespace PointsLib
 
         public static I2DCoordinate Create2DCartesian(double x, double y)
         {
-            return new Cartesian2D(x, y);
+            return new PointXY(x, y);
         }
 
-        private sealed class Cartesian2D : I2DCoordinate
+        public static IColourable3DPoint CreateColourable3DCartesian(double x, double y, double z, byte red, byte green, byte blue)
         {
-            internal Cartesian2D(double x, double y)
-            {
-                X = x;
-                Y = y;
-            }
-
-            public double X { get; }
-
-            public double Y { get; }
+            return new ColourablePointXYZ(x, y, z) { Red = red, Green = green, Blue = blue };
         }
     }
 }
