@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Linq;
 
 namespace UserInterfaceLibrary.ColourMaps
 {
@@ -19,6 +20,25 @@ namespace UserInterfaceLibrary.ColourMaps
             Enabled = enabled;
         }
 
+        /// <summary>
+        /// A range saved by <see cref="ToXML"/> (a ColourMapPresetRange element of the acquisition settings).
+        /// </summary>
+        public ColourMapRange(XElement xml)
+            : this((double)xml.Attribute(XMLNames.Minimum), (double)xml.Attribute(XMLNames.Maximum), (double)xml.Attribute(XMLNames.NeutralZone), (bool)xml.Attribute(XMLNames.Enabled))
+        {
+            DisplayName = (string)xml.Attribute(XMLNames.DisplayName);
+        }
+
+        private static class XMLNames
+        {
+            public const string Element = "ColourMapPresetRange";
+            public const string Minimum = "Minimum";
+            public const string Maximum = "Maximum";
+            public const string NeutralZone = "NeutralZone";
+            public const string Enabled = "Enabled";
+            public const string DisplayName = "DisplayName";
+        }
+
         public double Minimum { get; set; }
 
         public double Maximum { get; set; }
@@ -28,6 +48,16 @@ namespace UserInterfaceLibrary.ColourMaps
         public bool Enabled { get; set; }
 
         public string DisplayName { get; set; }
+
+        public XElement ToXML()
+        {
+            return new XElement(XMLNames.Element,
+                new XAttribute(XMLNames.Minimum, Minimum),
+                new XAttribute(XMLNames.Maximum, Maximum),
+                new XAttribute(XMLNames.NeutralZone, NeutralZone),
+                new XAttribute(XMLNames.Enabled, Enabled),
+                DisplayName == null ? null : new XAttribute(XMLNames.DisplayName, DisplayName));
+        }
 
         public ColourMapRange Clone()
         {

@@ -44,6 +44,8 @@ namespace PointsLib.ColourMaps
                     return new ColourMapDynamicGradients();
                 case ColourMapTypes.ShotcreteThicknessColourMap:
                     return new ColourMapShotcreteThickness();
+                case ColourMapTypes.summerCool:
+                    return new ColourMapSummerCool();
                 case ColourMapTypes.grey:
                     return new ColourMapGreyScale(0, 255);
                 default:

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using PointsLib.ColourMaps;
 using PointsLib.Rendering;
 
@@ -98,6 +99,47 @@ namespace PointsLib.Monitoring.Colour
         protected override double MinimumForRange(double range) => 0;
 
         protected override double MaximumForRange(double range) => 2 * range;
+    }
+
+    /// <summary>
+    /// The shotcrete-thickness map as the scanner settings know it (blocks of colour centred on the target thickness),
+    /// with its default target and presets in millimetres.
+    /// </summary>
+    public class ColourMapBlockedTargetCentered : ColourMapShotcreteThickness
+    {
+        public static double DefaultMM => new ColourMapShotcreteThickness().NominalRange * 1000;
+
+        public static bool IsAPreset(double millimetres)
+        {
+            return new ColourMapShotcreteThickness().Presets.Any(p => System.Math.Abs(p * 1000 - millimetres) < 1e-6);
+        }
+    }
+
+    /// <summary>
+    /// Thickness from the minimum (0 for a nominal range) to the maximum, in the summer colours (green to yellow) and
+    /// then the cool ones (cyan to magenta); values within the neutral zone above the minimum are neutral. Its presets
+    /// are the ranges the colour-map selectors offer by default (0 to 50, 100, 150, 200 and 300 mm).
+    /// </summary>
+    public class ColourMapSummerCool : ColourMap
+    {
+        private static readonly double[] s_Presets = { 0.05, 0.1, 0.15, 0.2, 0.3 };
+        private static readonly Color[] s_Stops = { Color.FromArgb(0, 128, 102), Color.FromArgb(255, 255, 102), Color.Cyan, Color.Magenta };
+
+        public ColourMapSummerCool()
+            : base(ColourMapTypes.summerCool, CustomColourMapTypes.MIN_MAX_RANGE, s_Presets, 0.2)
+        {
+        }
+
+        public override Color GetColor(double value)
+        {
+            if (value < Minimum + NeutralZone)
+            {
+                return NeutralColour;
+            }
+            return Ramp(Fraction(value, Minimum + NeutralZone, Maximum), s_Stops);
+        }
+
+        protected override double MinimumForRange(double range) => 0;
     }
 
     /// <summary>

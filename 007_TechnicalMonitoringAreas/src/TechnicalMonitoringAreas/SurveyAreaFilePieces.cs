@@ -5,6 +5,7 @@ using MathsLib;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using PointsLib.Acquisition;
+using PointsLib.ColourMaps;
 using PointsLib.Monitoring.Alarming;
 using PointsLib.Monitoring.Colour;
 using PointsLib.Rendering;
@@ -40,6 +41,7 @@ namespace TechnicalMonitoringAreas
         private static readonly ColourMapKind[] kinds =
         {
             ColourMapKind.Of<ColourMapPPL>(map => "PPL", map => map.Minimum, map => map.Maximum, (name, minimum, maximum) => name == "PPL" ? new ColourMapPPL(minimum, maximum) : null),
+            ColourMapKind.Of<ColourMap>(map => map.Type.ToString(), map => map.Minimum, map => map.Maximum, CreateColourMap),
         };
 
         internal static void writeColourMap(FSharpOption<IColourMap> colourMap, BinaryWriter writer)
@@ -65,6 +67,20 @@ namespace TechnicalMonitoringAreas
             {
                 throw new InvalidDataException("Unknown colour map " + name);
             }
+            return colourMap;
+        }
+
+        /// <summary>
+        /// A map of PointsLib's colour-map kinds (the name is its ColourMapTypes member) with the range; null for another name.
+        /// </summary>
+        private static IColourMap CreateColourMap(string name, double minimum, double maximum)
+        {
+            if (!Enum.TryParse(name, out ColourMapTypes type) || !Enum.IsDefined(type))
+            {
+                return null;
+            }
+            ColourMap colourMap = ColourMapFactory.CreateColourMap(type);
+            colourMap.ChangeLimits(minimum, maximum);
             return colourMap;
         }
 
