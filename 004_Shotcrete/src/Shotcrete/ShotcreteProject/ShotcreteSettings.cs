@@ -46,7 +46,7 @@ namespace Shotcrete
                 case ScanEnvironmentTypes.OpenTunnel:
                     return projectSettings.Project.RegistrationSettings.OpenTunnel;
                 default:
-                    throw new ArgumentException(string.Format("ICP alignment type is unrecognised: {0}",projectSettings.Project.ICPAlignmentType));
+                    throw new ArgumentException(string.Format("Scan environment is unrecognised: {0}", scanEnvironment));
             }
         }
     }
