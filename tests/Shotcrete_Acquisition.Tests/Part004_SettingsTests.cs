@@ -1,8 +1,11 @@
 using System.Globalization;
 using System.Xml.Linq;
 using MotorControl;
+using PointsLib.ColourMaps;
+using PointsLib.Monitoring.Colour;
 using Shotcrete;
 using Shotcrete.Settings;
+using UserInterfaceLibrary.ColourMaps;
 using Xunit;
 using static Shotcrete_Acquisition.Tests.Part004.Part004Setup;
 
@@ -34,6 +37,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 first.ParkPosition = 12.5;
                 first.AlignCalibrationMatrixMRSE = 0.0125;
                 first.NetworkSettings.ScannerIP = "127.0.0.1";
+                first.SetColourMapRangePresets(new List<ColourMapRange> { new ColourMapRange(0, 0.12, 0.004, false) { DisplayName = "120" } });
                 first.Save();
 
                 CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -47,6 +51,10 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 Assert.Equal(12.5, reloaded.ParkPosition);
                 Assert.Equal(0.0125, reloaded.AlignCalibrationMatrixMRSE);
                 Assert.Equal("127.0.0.1", reloaded.NetworkSettings.ScannerIP);
+                var preset = Assert.Single(reloaded.ColourMapRangePresets);
+                Assert.Equal(new ColourMapRange(0, 0.12, 0.004, true), preset);
+                Assert.False(preset.Enabled);
+                Assert.Equal("120", preset.DisplayName);
 
                 // a settings file from before the scanner orientation was a setting: it is found from the park position and written back
                 var old = XDocument.Load(SettingsFile);
@@ -86,6 +94,12 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 settings.Scanner.MaxRange = 42.5;
                 settings.Scanner.ScanToScanMethod = DataModel.Settings.ScannerProcessingMethod.Fine;
                 settings.GetGeneralisedICPSettings().MaxSeparation = 0.75;
+                // a new project's default map (summer-cool, 0 to 0.2 m) is made; another is kept with its range and neutral zone
+                Assert.Equal((ColourMapTypes.summerCool, 0.0, 0.2), (settings.Project.GetColourMap().Type, settings.Project.GetColourMap().Minimum, settings.Project.GetColourMap().Maximum));
+                var thickness = ColourMapFactory.CreateColourMap(ColourMapTypes.ShotcreteThicknessColourMap);
+                thickness.ChangeRange(0.075);
+                thickness.SetNeutralZone(0.01);
+                settings.Project.SetColourMap(thickness);
                 project.Save();
 
                 Assert.True(ShotcreteProject.LoadProject(project.ProjectPath, out var loaded, out string error), error);
@@ -101,6 +115,8 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 Assert.Equal(42.5, read.Scanner.MaxRange);
                 Assert.Equal(DataModel.Settings.ScannerProcessingMethod.Fine, read.Scanner.ScanToScanMethod);
                 Assert.Equal(0.75, read.GetGeneralisedICPSettings().MaxSeparation);
+                var colourMap = Assert.IsType<ColourMapShotcreteThickness>(read.Project.GetColourMap());
+                Assert.Equal((0.0, 0.15, 0.01), (colourMap.Minimum, colourMap.Maximum, colourMap.NeutralZone));
 
                 // a copy (as the settings screens edit one) keeps all of it
                 var copy = read.Copy();
