@@ -7,6 +7,15 @@ namespace PointsLib.Rendering
     /// </summary>
     public interface IColourMap
     {
+        double Minimum { get; }
+
+        double Maximum { get; }
+
+        /// <summary>
+        /// Values this close to the map's neutral value are shown in its neutral colour (none by default).
+        /// </summary>
+        double NeutralZone => 0;
+
         Color GetColor(double value);
     }
 }
