@@ -241,6 +241,61 @@ namespace Shotcrete_Acquisition.Tests.Part001
             }
         }
 
+        // As 012's AlignVMTSettingsViewModel: the VMT exchange folders are checked only while VMT is enabled.
+        private class VMTFolderRules : ValidationViewModel
+        {
+            private string m_InputVMTPath;
+            private bool m_AlignVMTEnabled;
+
+            public VMTFolderRules() : base(validate: false)
+            {
+            }
+
+            public bool AlignVMTEnabled
+            {
+                get => m_AlignVMTEnabled;
+                set { m_AlignVMTEnabled = value; ValidateProperty(m_InputVMTPath, nameof(InputVMTPath)); }
+            }
+
+            [IsValidFolderName(nameof(AlignVMTEnabled), ErrorMessage = "The input folder name is invalid")]
+            [DirectoryExists(true, null, null, nameof(AlignVMTEnabled), ErrorMessage = "The input folder does not exist")]
+            [DoesDirectoryHaveWritePermissions(nameof(AlignVMTEnabled), ErrorMessage = "The input folder cannot be written")]
+            public string InputVMTPath
+            {
+                get => m_InputVMTPath;
+                set { m_InputVMTPath = value; ValidateProperty(value, nameof(InputVMTPath)); }
+            }
+        }
+
+        [Fact]
+        public void VMTFolders_NameExistenceAndWritingAreCheckedOnlyWhileEnabled()
+        {
+            string root = Directory.CreateTempSubdirectory("part001-").FullName;
+            try
+            {
+                var settings = new VMTFolderRules { InputVMTPath = Path.Combine(root, "in|put") };
+                Assert.False(settings.HasErrors);
+
+                settings.AlignVMTEnabled = true;
+                Assert.Equal(new[] { "The input folder name is invalid", "The input folder does not exist" }, Errors(settings, nameof(VMTFolderRules.InputVMTPath)));
+
+                settings.InputVMTPath = Directory.CreateDirectory(Path.Combine(root, "input")).FullName;
+                Assert.False(settings.HasErrors);
+                Assert.Empty(Directory.GetFiles(settings.InputVMTPath));
+
+                if (OperatingSystem.IsLinux())
+                {
+                    // No file can be made in /proc, whoever asks.
+                    settings.InputVMTPath = "/proc";
+                    Assert.Equal(new[] { "The input folder cannot be written" }, Errors(settings, nameof(VMTFolderRules.InputVMTPath)));
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         [Fact]
         public void FileDialogConfig_FilterIsTheStringOrTheFunctionsValueWhenRead()
         {

@@ -40,6 +40,10 @@ namespace UserInterfaceLibrary.Dialog
                 Red, 
                 Orange,
                 Blue,
+                // The names the acquisition program gives the colours of its choices.
+                Neutral = Blue,
+                Positive = Green,
+                Negative = Red,
             }
 
             public Bitmap Image { get; }

@@ -10,6 +10,21 @@ namespace UserInterfaceLibrary.MVVMComponents
     public class IsValidFolderNameAttribute : ValidationAttribute
     {
         private static readonly char[] s_InvalidCharacters = { '<', '>', '"', '|', '?', '*' };
+        private readonly string m_ConditionPropertyName;
+
+        /// <param name="conditionPropertyName">A bool property: the rule applies only while it is true (none: always).</param>
+        public IsValidFolderNameAttribute(string conditionPropertyName = null)
+        {
+            m_ConditionPropertyName = conditionPropertyName;
+        }
+
+        protected override ValidationResult IsValid(object value, ValidationContext validationContext)
+        {
+            if ((m_ConditionPropertyName != null && !(bool)ValidatedProperties.GetValue(validationContext.ObjectInstance, m_ConditionPropertyName)) || IsValid(value))
+                return ValidationResult.Success;
+
+            return new ValidationResult(FormatErrorMessage(validationContext.DisplayName));
+        }
 
         public override bool IsValid(object value)
         {

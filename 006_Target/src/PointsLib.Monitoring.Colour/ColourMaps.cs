@@ -8,7 +8,7 @@ namespace PointsLib.Monitoring.Colour
     /// Displacements from red (the minimum, a loss) through yellow, green (none), cyan to blue (the maximum, a gain),
     /// symmetric about zero; values within the neutral zone of zero are neutral.
     /// </summary>
-    public class ColourMapGradients : ColourMap
+    public class ColourMapGradients : ColourMap, IGradientColourMap
     {
         private static readonly double[] s_Presets = { 0.01, 0.025, 0.05, 0.1, 0.2 };
         private const double s_DefaultRange = 0.05;

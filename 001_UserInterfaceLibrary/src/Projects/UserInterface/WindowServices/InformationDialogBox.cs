@@ -7,7 +7,7 @@ namespace UserInterfaceLibrary.WindowServices
     {
         static InformationDialogControl m_Window;
 
-        public static void Show(string message, string caption, MessageType type, string buttonText = null)
+        public static void Show(string message, string caption, MessageType type = MessageType.Information, string buttonText = null)
         {
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
             {
