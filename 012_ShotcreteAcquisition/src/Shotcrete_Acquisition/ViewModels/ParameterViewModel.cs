@@ -163,11 +163,7 @@ namespace Shotcrete_Acquisition.ViewModels
             CMapControl = new SelectConfigurableColourMapView
             {
                 DataContext = new SelectConfigurableColourMapViewModel(Settings.Project.GetColourMap(),
-                settings.ColourMapRangePresets,
-                showRefreshSubsets: true,
-                showRefreshIntensity: false,
-                showOverlayControls: true,
-                showIntensityImage: false),
+                settings.ColourMapRangePresets),
             };
 
             if (IsNewProject)

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Shotcrete.Raster;
 
 namespace Shotcrete_Acquisition.Views
 {

@@ -3,16 +3,12 @@ using System.Windows;
 
 using UserInterfaceLibrary;
 
-#region Type Aliases
-using ScanTypes = Shotcrete.AcquisitionTrigger.BreakScanMethod;
-#endregion
-
 namespace Shotcrete_Acquisition.ViewModels
 {
     /// <summary>
     /// Viewmodel class for scan type data of particular scan
     /// </summary>
-    public class ScanTypeViewModel : MVVMComponents.ViewModel
+    public class ScanTypeViewModel : UserInterfaceLibrary.MVVMComponents.ViewModel
     {
 
         #region Fields

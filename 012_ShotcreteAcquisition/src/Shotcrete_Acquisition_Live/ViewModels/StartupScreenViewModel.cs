@@ -16,8 +16,6 @@ using UtilitiesLib;
 using UtilitiesLib.Extensions;
 using UtilitiesLib.Logs;
 
-using Shotcrete_Acquisition.Extensions;
-using Shotcrete_Acquisition.Models;
 using Shotcrete_Acquisition.Services;
 using UtilitiesLib.UserManagement;
 using System.Drawing;
@@ -26,7 +24,7 @@ using Shotcrete_Acquisition.Localisation;
 
 namespace Shotcrete_Acquisition.ViewModels
 {
-    public class StartupScreenViewModel : MVVMComponents.ViewModel
+    public class StartupScreenViewModel : UserInterfaceLibrary.MVVMComponents.ViewModel
     {
         #region Constants
         private const string s_LogSource = "StartupScreenVM";

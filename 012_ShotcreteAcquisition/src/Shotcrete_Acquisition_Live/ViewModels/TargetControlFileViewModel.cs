@@ -6,7 +6,7 @@ using UtilitiesLib;
 
 namespace Shotcrete_Acquisition.ViewModels
 {
-    public class TargetControlFileViewModel : MVVMComponents.ViewModel
+    public class TargetControlFileViewModel : UserInterfaceLibrary.MVVMComponents.ViewModel
     {
         private TargetControlFile m_TargetControlFile;
         public TargetControlFileViewModel(TargetControlFile targetControlFile) : base(false)

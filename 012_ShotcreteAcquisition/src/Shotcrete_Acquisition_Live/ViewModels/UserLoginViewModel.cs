@@ -17,7 +17,7 @@ namespace Shotcrete_Acquisition.ViewModels
     /// Login screen accesed by the user when they want to login, or when they are forced to login after violation of auto-logoff.
     /// User is presented with screen which includes a username and password field, a confirm login button, and cancel login button.
     /// </summary>
-    public class UserLoginViewModel : MVVMComponents.ViewModel
+    public class UserLoginViewModel : UserInterfaceLibrary.MVVMComponents.ViewModel
     {
         public event EventHandler<bool> LoginChanged;
 

@@ -9,7 +9,7 @@ using UtilitiesLib.UserManagement;
 
 namespace Shotcrete_Acquisition.ViewModels
 {
-    public class UserViewModel : MVVMComponents.ViewModel
+    public class UserViewModel : UserInterfaceLibrary.MVVMComponents.ViewModel
     {
         public User UserDbObject;
         public new event EventHandler UserChanged

@@ -1,10 +1,7 @@
-using Flexera.Licensing.Extensions;
 using Shotcrete;
-using Shotcrete.Helper;
 using Shotcrete.Settings;
 using Shotcrete_Acquisition.Localisation;
 using Shotcrete_Acquisition.Service;
-using Shotcrete_Acquisition.ViewModels.GNSS;
 using Shotcrete_Acquisition.Services;
 using System;
 using System.Collections.Generic;

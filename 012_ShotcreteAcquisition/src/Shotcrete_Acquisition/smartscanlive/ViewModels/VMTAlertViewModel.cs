@@ -1,4 +1,3 @@
-using Flexera.Licensing.Extensions;
 using Shotcrete;
 using Shotcrete.Settings;
 using Shotcrete_Acquisition;

@@ -7,7 +7,7 @@ namespace Shotcrete_Acquisition.ViewModels
     /// <summary>
     /// A viewmodel class for the ShotcreteAquisitionSettings model
     /// </summary>
-    public class ShotcreteAquisitionSettingsViewModel : MVVMComponents.ViewModel
+    public class ShotcreteAquisitionSettingsViewModel : UserInterfaceLibrary.MVVMComponents.ViewModel
     {
         private ShotcreteAcquisitonSettings m_AdvancedSettings;
 

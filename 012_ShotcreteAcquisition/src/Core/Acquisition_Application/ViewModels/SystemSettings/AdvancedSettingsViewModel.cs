@@ -407,7 +407,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
         /// <param name="advancedSettings">The advanced settings.</param>
         /// <param name="defaultProjectSettings">The default project.</param>
         public AdvancedSettingsViewModel(ShotcreteAcquisitonSettings advancedSettings, ShotcreteProjectSettings defaultProjectSettings)
-            : base(useErrorCollection: true)
+            : base(validate: true)
         {
             Logger.Log("Initialising " + s_LogSource,
                         s_LogSource,

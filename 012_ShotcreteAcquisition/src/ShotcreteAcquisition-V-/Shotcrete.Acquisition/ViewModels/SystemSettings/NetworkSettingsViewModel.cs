@@ -2,12 +2,14 @@ using System;
 using UserInterfaceLibrary.MVVMComponents;
 using UserInterfaceLibrary.WindowServices;
 using UtilitiesLib.Extensions;
-using Utilities = UtilitiesLib;
 using ShotcreteSettings = Shotcrete.ShotcreteAcquisitonSettings;
 using Localisation = Shotcrete_Acquisition.Localisation;
 
 namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 {
+    // Inside the namespace, so that it is found before the Utilities namespace.
+    using Utilities = UtilitiesLib;
+
     /// <summary>
     /// The <see cref="ViewModel"/> managing the UI for network settings.
     /// </summary>
@@ -17,7 +19,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
         /// <summary>
         /// Creates a new instance of <see cref="NetworkSettingsViewModel"/>.
         /// </summary>
-        public NetworkSettingsViewModel(ShotcreteSettings systemSettings) : base(logAllPropertyChanges: true)
+        public NetworkSettingsViewModel(ShotcreteSettings systemSettings) : base(validate: true)
         {
             Utilities.Logs.Logger.Log("Initialising NetworkSettingsVM.", s_LogSource);
             m_SystemSettings = systemSettings;

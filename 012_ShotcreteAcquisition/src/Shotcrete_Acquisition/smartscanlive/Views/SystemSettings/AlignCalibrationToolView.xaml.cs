@@ -1,4 +1,3 @@
-using Flexera.Licensing.Extensions;
 using Shotcrete_Acquisition.Services;
 using System.Windows;
 using System.Windows.Controls;

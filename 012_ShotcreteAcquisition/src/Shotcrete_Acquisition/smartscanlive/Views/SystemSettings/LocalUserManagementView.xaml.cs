@@ -1,5 +1,3 @@
-using Flexera.Licensing.Extensions;
-using Shotcrete_Acquisition.Database;
 using Shotcrete_Acquisition.ViewModels;
 using Shotcrete_Acquisition.ViewModels.SystemSettings;
 using System.Windows;

@@ -1,8 +1,5 @@
-using Shotcrete_Acquisition.Database;
-using Shotcrete_Acquisition.Databases;
 using Shotcrete_Acquisition.ViewModels;
 using Shotcrete_Acquisition.ViewModels.SystemSettings;
-using Shotcrete_Acquisition.Views.GNSS;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using System.Windows;
 using Shotcrete;
 using Shotcrete.Settings;
 using Shotcrete.Align;
-using Shotcrete.PointCloud;
 using Shotcrete_Acquisition.ViewModels;
 using CustomWPFControls = UserInterfaceLibrary.CustomWPFControls;
 

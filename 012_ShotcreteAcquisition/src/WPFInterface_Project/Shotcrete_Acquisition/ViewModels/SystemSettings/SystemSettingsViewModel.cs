@@ -1,7 +1,6 @@
 using MotorControl;
 using Shotcrete;
 using Shotcrete.Align;
-using Shotcrete.Align.AlignVMT;
 using Shotcrete.Settings;
 using Shotcrete_Acquisition;
 using Shotcrete_Acquisition.Localisation;

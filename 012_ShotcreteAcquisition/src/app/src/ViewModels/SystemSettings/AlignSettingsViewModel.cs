@@ -166,7 +166,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 
         private bool ShowSavingAliasError()
         {
-            _ = InformationDialogBox.Show(Localisation.ErrorStrings.ERROR_SAVING_TARGET_CONTROL_FILES_ALIASES_MUST_BE_UNIQUE_AND_NOT_BLANK, UIS.TARGET_CONTROL_FILES, MessageType.Warning);
+            InformationDialogBox.Show(Localisation.ErrorStrings.ERROR_SAVING_TARGET_CONTROL_FILES_ALIASES_MUST_BE_UNIQUE_AND_NOT_BLANK, UIS.TARGET_CONTROL_FILES, MessageType.Warning);
             return false;
         }
 
@@ -201,12 +201,12 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
                     FlexibleCSVFactory<NamedPoint>.NewTargetControlCSVFile(file.FullName).WriteFile(points, newTargetControlFileName);
                     RefreshFiles();
                 }, out string errorMessage))
-                { _ = InformationDialogBox.Show(errorMessage, Localisation.ErrorStrings.ERROR, MessageType.Warning); }
+                { InformationDialogBox.Show(errorMessage, Localisation.ErrorStrings.ERROR, MessageType.Warning); }
             }
             catch (IOException ioEx)
             {
                 _ = ExceptionLogger.ReportAndLogException(ioEx, true);
-                _ = InformationDialogBox.Show(Localisation.ErrorStrings.TARGET_CONTROL_FILE_FAILED_TO_IMPORT, Localisation.ErrorStrings.ERROR, MessageType.Warning);
+                InformationDialogBox.Show(Localisation.ErrorStrings.TARGET_CONTROL_FILE_FAILED_TO_IMPORT, Localisation.ErrorStrings.ERROR, MessageType.Warning);
             }
         }
 
@@ -223,7 +223,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
                 dialogue.IgnoreCase = true;
                 dialogue.CharacterLimit = AliasCharacterLimit;
 
-                _ = dialogue.ShowDialog();
+                dialogue.ShowDialog();
                 if (dialogue.Result)
                 {
                     file.Alias = dialogue.ObjectName;
@@ -251,7 +251,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
                 catch (IOException e)
                 {
                     _ = ExceptionLogger.ReportAndLogException(e, true);
-                    _ = InformationDialogBox.Show(Localisation.ErrorStrings.COULD_NOT_DELETE_THE_TARGET_CONTROL_FILE, Localisation.ErrorStrings.ERROR, MessageType.Warning);
+                    InformationDialogBox.Show(Localisation.ErrorStrings.COULD_NOT_DELETE_THE_TARGET_CONTROL_FILE, Localisation.ErrorStrings.ERROR, MessageType.Warning);
                 }
             }
         }

@@ -158,7 +158,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             if (errorMessage != string.Empty)
             {
                 Logger.Log($"Validation failed. Error: {logErrorMesssage}", s_LogSource, ApplicationLogType.Exception);
-                _ = InformationDialogBox.Show(errorMessage, UIS.VMT_SETTINGS_VALIDATION, MessageType.Warning);
+                InformationDialogBox.Show(errorMessage, UIS.VMT_SETTINGS_VALIDATION, MessageType.Warning);
                 return false;
             }
             Logger.Log($"Validation successful.", s_LogSource, ApplicationLogType.Info);

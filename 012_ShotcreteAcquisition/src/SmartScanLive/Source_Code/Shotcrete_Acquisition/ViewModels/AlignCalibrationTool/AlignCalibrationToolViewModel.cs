@@ -1,6 +1,5 @@
 using Shotcrete;
 using Shotcrete.Align;
-using Shotcrete.Data_Model;
 using Shotcrete.DTO;
 using Shotcrete.Reports.AlignCalibrationReport;
 using Shotcrete.Settings;
@@ -12,8 +11,6 @@ using System.Windows.Input;
 using UserInterfaceLibrary;
 using UserInterfaceLibrary.MVVMComponents;
 using UserInterfaceLibrary.WindowServices;
-using UserInterfaceLibrary.WindowServices.WindowsServices;
-using UserInterfaceLibrary.WindowServices.WindowsServices.UserControlServices;
 using UtilitiesLib;
 using UtilitiesLib.Threading;
 using ShotcreteResources = Shotcrete_Acquisition.Properties.Resources;
@@ -352,7 +349,7 @@ namespace Shotcrete_Acquisition.ViewModels.AlignCalibrationTool
             {
                 InformationDialogBox.Show(ShotcreteMessageStrings.SELECT_THE_LOCATION_FOR_THE_ALIGN_CALIBRATION_PROJECT_FROM_THE_FOLLOWING_DIALOG, ShotcreteUIStrings.ALIGN_CALIBRATION);
                 string candidateDirectory = string.Empty;
-                WindowsServiceFactory.CreateDirectoryDialogService(WindowsServiceConfigFactory.CreateDirectoryDialogConfig(showFolderPath: true),
+                WindowsServiceFactory.CreateDirectoryDialogService(WindowsServiceConfigFactory.CreateDirectoryDialogConfig(true),
                                                                                                                 pth => candidateDirectory = pth).ShowDialog();
                 if (string.IsNullOrEmpty(candidateDirectory))
                     return false;

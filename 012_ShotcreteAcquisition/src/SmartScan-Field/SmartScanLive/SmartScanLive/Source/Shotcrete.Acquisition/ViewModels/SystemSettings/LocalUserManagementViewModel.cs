@@ -12,11 +12,13 @@ using UtilitiesLib.Extensions;
 using UserManagement = UtilitiesLib.UserManagement;
 using DatabaseManagement = UtilitiesLib.DatabaseManager;
 
-using Utilities = UtilitiesLib;
 using Localisation = Shotcrete_Acquisition.Localisation;
 
 namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 {
+    // Inside the namespace, so that it is found before the Utilities namespace.
+    using Utilities = UtilitiesLib;
+
     /// <summary>
     /// This class handles the user management UI.
     /// </summary>
@@ -26,7 +28,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
         /// <summary>
         /// Creates a new instance of <see cref="LocalUserManagementViewModel"/>.
         /// </summary>
-        public LocalUserManagementViewModel() : base(logAllPropertyChanges: false)
+        public LocalUserManagementViewModel() : base(validate: false)
         {
             Utilities.Logs.Logger.Log("Initialising LocalUserManagementVM.", s_LogSource);
 
