@@ -1,5 +1,4 @@
 using Shotcrete.ViewModels;
-using ShotcreteMeasurementVisualisationCore.Visualisation;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -10,7 +9,6 @@ using UtilitiesLib.Files;
 using UtilitiesLib.Logs;
 using UtilitiesLib.UserManagement;
 using UserInterfaceLibrary.MVVMComponents;
-using UserInterfaceLibrary.Utilities;
 using UserInterfaceLibrary.WindowServices;
 using Utilities;
 using Shotcrete;
@@ -41,8 +39,11 @@ namespace Shotcrete_Acquisition.ViewModels
         {
             SetupDatabase();
 
-            // Run startup applicaiton code.
-            (Application.Current as App).ApplicationStartup();
+            // Run startup applicaiton code; stop here when the program closes.
+            if (!(Application.Current as App).ApplicationStartup())
+            {
+                return;
+            }
 
             if (App.CanUseAlignVMT)
             {

@@ -10,6 +10,8 @@ namespace Shotcrete_Acquisition
         public MainWindow()
         {
             InitializeComponent();
+            // The main view model sets up the database and users and runs the licence check (App.ApplicationStartup).
+            DataContext = new ViewModels.MainViewModel();
         }
 
         protected override void OnInitialized(EventArgs e)

@@ -40,6 +40,12 @@ namespace Shotcrete_Acquisition
 
                 CreateMainWindow().Show();
             }
+            else
+            {
+                // Closed other than for a language change (Alt+F4, the window's close button): with OnExplicitShutdown
+                // nothing else would end the process.
+                Application.Current.Shutdown();
+            }
         }
 
         private static MainWindow CreateMainWindow()

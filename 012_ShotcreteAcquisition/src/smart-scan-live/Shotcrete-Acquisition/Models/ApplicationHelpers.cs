@@ -11,11 +11,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using UserInterfaceLibrary.MVVMComponents;
 using UserInterfaceLibrary.WindowServices;
-using UserInterfaceLibrary.WPFServices;
 using UtilitiesLib.Extensions;
-using UtilitiesLib.FilesAndDirectories;
 using UtilitiesLib.Logs;
-using UtilitiesLib.Settings;
 using Shotcrete;
 using Shotcrete_Acquisition.Localisation;
 using Utilities;
@@ -119,7 +116,8 @@ namespace Shotcrete_Acquisition
             return !string.Equals(string.Format("{0}.{1}.{2}", v.Major, v.Minor, v.Build), assemblyVersion);
         }
 
-        public static void ValidateLicence()
+        /// <returns>False when the program is not licensed and closes.</returns>
+        public static bool ValidateLicence()
         {
             DisplayInternalUseWarning();
             if(!LicenceCheck())
@@ -130,10 +128,12 @@ namespace Shotcrete_Acquisition
                 {
                     Current.Shutdown(0);
                 }));
+                return false;
             }
             else
             {
                 SetAlignStatus();
+                return true;
             }        
         }
 
@@ -187,17 +187,22 @@ namespace Shotcrete_Acquisition
             Environment.Exit(1);
         }
 
-        public void ApplicationStartup()
+        /// <returns>False when the program closes (another instance runs, an old hub licence, no licence): the caller stops.</returns>
+        public bool ApplicationStartup()
         {
             Logger.LogApplicationVersion(s_LogSource);
-            ShutdownIfRunning();
+            if (ShutdownIfRunning())
+            {
+                return false;
+            }
             if(Licence.HasHubClash())
             {
                 Logger.Log("Old Hub licence found. Closing program.", "", ApplicationLogType.Error);
                 ExitApplication(ErrorStrings.INCOMPATIBLE_VERSION_OF_HUB_DETECTED);
+                return false;
             }
 
-            ValidateLicence();
+            return ValidateLicence();
         }
 
         void ExitApplication(string message)
@@ -275,10 +280,14 @@ namespace Shotcrete_Acquisition
             InformationDialogBox.Show(message, ProductTerminologies.SoftwareName, MessageType.Information);
         }
 
-        private void ShutdownIfRunning()
+        private bool ShutdownIfRunning()
         {
             if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length > 1)
+            {
                 Shutdown();
+                return true;
+            }
+            return false;
         }
 
         private LanguageDefinition LoadLanguage()
