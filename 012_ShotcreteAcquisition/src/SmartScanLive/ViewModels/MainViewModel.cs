@@ -176,7 +176,8 @@ namespace Shotcrete_Acquisition.ViewModels
         {
             Logger.Log("Initialising database.", s_LogSource, ApplicationLogType.Info);
 
-            DatabaseManager.SetupDefaultDatabase(s_DatabaseName, System.Reflection.Assembly.GetExecutingAssembly());
+            // In the program's data folder beside its settings (a bare name would land in whatever folder it was started from).
+            DatabaseManager.SetupDefaultDatabase(System.IO.Path.Combine(ShotcreteProject.ProgramDataFolder, s_DatabaseName), System.Reflection.Assembly.GetExecutingAssembly());
 
             Logger.Log("Initialising default users.", s_LogSource, ApplicationLogType.Info);
             UserManager.InitialiseDefaultUsers();
