@@ -41,6 +41,13 @@ namespace PdfSharp.Xps.XpsModel
             return document;
         }
 
+        /// <summary>
+        /// Ends the use of the document (its pages were read by Open; nothing stays open).
+        /// </summary>
+        public void Close()
+        {
+        }
+
         private static XElement ReadXml(ZipArchiveEntry entry)
         {
             if (entry == null)

@@ -98,7 +98,7 @@ namespace Shotcrete.Reports.AlignCalibrationReport
         writer.Write(reportDocument);
         // Was having issues with the generated files not opening. by closing and reopening the
         // document before creating the pdf, the problem was resolved
-        doc.Close();
+        ((IDisposable)doc).Dispose();
         package.Close();
 
         var xpsDocument = PdfSharp.Xps.XpsModel.XpsDocument.Open(memoryStream);

@@ -84,7 +84,7 @@ namespace Shotcrete.Reports.ShotcreteReport
                 XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(doc);
                 writer.Write(reportDocument);
 
-                doc.Close();
+                ((IDisposable)doc).Dispose();
                 p.Close();
 
                 var filedoc = PdfSharp.Xps.XpsModel.XpsDocument.Open(ms);
