@@ -91,6 +91,15 @@ namespace Shotcrete.Localisation {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Report saved to {0}.
+        /// </summary>
+        internal static string REPORT_SAVED_TO {
+            get {
+                return ResourceManager.GetString("REPORT_SAVED_TO", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Scanning is already in progress..
         /// </summary>
         internal static string SCANNING_IS_ALREADY_IN_PROGRESS {
