@@ -37,6 +37,9 @@ namespace SickScannerStandIn
         /// <summary>Transparency in percent of the six segments of the front window, as CMContLvlM reports it (100: clean).</summary>
         public int[] Window { get; set; } = { 100, 100, 100, 100, 100, 100 };
 
+        /// <summary>The 3-D scene of the scanner on the SR50's motor; null for the fixed scan plane of Tunnel.</summary>
+        public MotorScene Scene { get; set; }
+
         public SopasScanner(bool lms5xx, int port)
         {
             this.lms5xx = lms5xx;
@@ -207,8 +210,9 @@ namespace SickScannerStandIn
             scanCounter++;
             var cfg = scanDataConfig.Split(' ');
             bool remission = cfg[2] == "1", sixteenBits = cfg[3] == "1";
-            string dist = Channel("DIST1", degrees => Tunnel.Range(degrees) * 1000);
-            string rssi = Channel("RSSI1", degrees => Tunnel.Remission(degrees) * (sixteenBits ? 65535 : 255));
+            var measure = Scene?.AtMotorAngle() ?? (degrees => (Tunnel.Range(degrees), Tunnel.Remission(degrees)));
+            string dist = Channel("DIST1", degrees => measure(degrees).Range * 1000);
+            string rssi = Channel("RSSI1", degrees => measure(degrees).Remission * (sixteenBits ? 65535 : 255));
             // LMS5xx: version tokens "0 1", as 008's LMS500 code checks them
             var sb = new StringBuilder(lms5xx ? "sRA LMDscandata 0 1 10A3B2C" : "sRA LMDscandata 1 1 1234567").Append(" 0 0 ");
             sb.Append(Hex(telegramCounter)).Append(' ').Append(Hex(scanCounter)).Append(" 0 0 0 0 0 0 0 ");
