@@ -34,7 +34,7 @@ namespace Shotcrete.ScannerControllers
 
         private const string s_LogSource = "SR50Manager";
         private const int s_StopTimeout = 2000;
-        private readonly AutoResetEvent m_WaitUntilStopCompleted = new AutoResetEvent(false);
+        private readonly ManualResetEvent m_WaitUntilStopCompleted = new ManualResetEvent(true);
 
         private Action<double> m_ProgressUpdate;
         private bool m_EnableScheduledTransparencyReading = false;

@@ -68,7 +68,7 @@ namespace Shotcrete.ScannerControllers
             ShotcreteAcquisitonSettings shotcreteAcquisitionSettings = ShotcreteAcquisitonSettings.Current;
             m_SICKScanner = new ScannerControl.SICK.LMS.SickLMS500(false, shotcreteAcquisitionSettings.NetworkSettings.ScannerIP, shotcreteAcquisitionSettings.NetworkSettings.ScannerPort);
             TransparencyState = TransparencyStates.Connecting;
-            Task.Factory.StartNew(() =>
+            var connecting = Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -93,6 +93,10 @@ namespace Shotcrete.ScannerControllers
                     Dispose();
                 }
             });
+            if (!startTimer)
+            {
+                connecting.Wait(); /*a single reading needs the connection*/
+            }
         }
 
         public void StopReadingTransparency()

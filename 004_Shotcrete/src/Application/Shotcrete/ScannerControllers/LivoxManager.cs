@@ -122,7 +122,7 @@ namespace Shotcrete.ScannerControllers
                 var endTime = startTime + TimeSpan.FromSeconds(ScanTimeSeconds);
                 double taskDurationTotalTicks = endTime.Ticks - startTime.Ticks;
 
-                while (DateTime.Now < endTime && !cancellationToken.IsCancellationRequested)
+                while (DateTime.Now < endTime)
                 {
                     var taskDurationCompletedTicks = DateTime.Now.Ticks - startTime.Ticks;
 
@@ -142,6 +142,7 @@ namespace Shotcrete.ScannerControllers
                     if (cancellationToken.IsCancellationRequested)
                     {
                         Logger.Log("Scan stopped because cancellation was requested.", s_LogSource);
+                        m_LivoxScanner.Stop();
                         error = ErrorStrings.SCAN_CANCELLED;
 
                         var cancelledPoints = m_LivoxScanner.GetPoints();
@@ -154,6 +155,8 @@ namespace Shotcrete.ScannerControllers
                         errorReason = LivoxErrorReason.ScanError;
                         return false;
                     }
+
+                    cancellationToken.WaitHandle.WaitOne(100);
                 }
 
                 // Stop collecting points
@@ -257,7 +260,7 @@ namespace Shotcrete.ScannerControllers
                     {
                         if (scanner.ScannerConnected || testMode)
                         {
-                            return scanner.TryTakeScan(token, out points, out error, out LivoxErrorReason _, ShotcreteAcquisitonSettings.Current.TestModeEnabled);
+                            return scanner.TryTakeScan(token, out points, out error, out LivoxErrorReason _, testMode);
                         }
                         else
                         {
