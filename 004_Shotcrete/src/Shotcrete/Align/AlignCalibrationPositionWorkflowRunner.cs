@@ -191,10 +191,9 @@ namespace Shotcrete.Align
         {
             Logger.Log("Starting calculate matrix", s_Source, ApplicationLogType.Trace);
 
-            CalibrationMatrix = AlignSharedMethods.CreateCalibrationMatrix(LivoxGeoreferencingMatrix, SR50GeoreferencingMatrix);
-
-            bool success = true;
-            string message = string.Empty;
+            bool success = LivoxGeoreferencingMatrix != null && SR50GeoreferencingMatrix != null;
+            string message = success ? string.Empty : ErrorStrings.GEOREFERENCING_FAILED;
+            CalibrationMatrix = success ? AlignSharedMethods.CreateCalibrationMatrix(LivoxGeoreferencingMatrix, SR50GeoreferencingMatrix) : null;
 
             MatrixCalculationComplete?.Invoke(this, new CalibrationStepFinishedEventArgs(success, token.IsCancellationRequested ? ErrorStrings.REQUESTED_BY_USER : message));
         }

@@ -185,8 +185,8 @@ namespace Shotcrete.Align
         public void CalculateMatrix(bool run1Included, bool run2Included, bool run3Included, CancellationToken token)
         {
             Logger.Log("Starting calculate matrix", s_Source, ApplicationLogType.Data);
-            bool result = true;
-            string error = string.Empty;
+            bool result = m_ControlPointMatching != null && LivoxGeoreferencingMatrix != null;
+            string error = result ? string.Empty : Localisation.ErrorStrings.GEOREFERENCING_FAILED;
 
             if (m_Run1DiffMatrix == null & result && !token.IsCancellationRequested)
             {
