@@ -43,7 +43,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
         }
 
         /// <summary>A calibration project made from the surveyor's target-control CSV (Name,X,Y,Z in the survey).</summary>
-        private static AlignCalibrationProject CalibrationProject()
+        internal static AlignCalibrationProject CalibrationProject()
         {
             string file = Path.Combine(NewFolder(), "Survey.csv");
             var surveyed = s_LivoxTargets.Select((t, i) => { var p = Apply(s_LivoxInSurvey, LivoxTarget(t)); return new NamedPoint { Name = "T" + i, X = p[0], Y = p[1], Z = p[2] }; }).ToList();

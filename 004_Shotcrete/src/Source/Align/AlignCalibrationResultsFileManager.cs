@@ -44,7 +44,7 @@ namespace Shotcrete.Align
 
         public AlignCalibrationRunInclusionStatus GetRunInclusionStatus()
         {
-            return AlignCalibrationRunInclusionStatus.Load(m_InclusionStatusFullPath);
+            return File.Exists(m_InclusionStatusFullPath) ? AlignCalibrationRunInclusionStatus.Load(m_InclusionStatusFullPath) : new AlignCalibrationRunInclusionStatus();
         }
 
         public void SaveRunInclusionStatus(AlignCalibrationRunInclusionStatus status)
@@ -104,7 +104,10 @@ namespace Shotcrete.Align
 
         private void Save(int run, DiffMatrix matrix)
         {
-            File.WriteAllText(GetFilePath(run), matrix.ToString());
+            if (matrix != null)
+            {
+                File.WriteAllText(GetFilePath(run), matrix.ToString());
+            }
         }
 
         private string GetFilePath(int run)

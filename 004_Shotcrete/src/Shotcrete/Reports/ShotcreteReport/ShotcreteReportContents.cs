@@ -460,7 +460,10 @@ namespace Shotcrete.Reports.ShotcreteReport
             {
                 pngImage.Save(memoryStream);
 
-                return new Bitmap(memoryStream);
+                using (var image = new Bitmap(memoryStream))
+                {
+                    return new Bitmap(image);
+                }
             }
         }
 

@@ -36,11 +36,13 @@ namespace Shotcrete.Reports.ShotcreteReport
         private const double s_GoodMRSELimit = 0.025;
         private const string s_ReportTimeFormat = "yyyy-MM-dd_HH-mm-ss";
 
-        private readonly ShotcreteDataProvider m_DataProvider;
+        // the data provider, taken by its interface: its class holds WPF types, which a headless caller of CreateContents cannot load
+        private readonly DataModel.IDataProvider m_DataProvider;
         private readonly Action<string, string> m_OnError;
         private bool m_IsWorking;
 
-        public ShotcreteReportGenerator(ShotcreteDataProvider dataProvider, Action<string, string> onError)
+        /// <param name="dataProvider">The program's <see cref="ShotcreteDataProvider"/>.</param>
+        public ShotcreteReportGenerator(DataModel.IDataProvider dataProvider, Action<string, string> onError)
         {
             m_DataProvider = dataProvider;
             m_OnError = onError;
@@ -87,13 +89,18 @@ namespace Shotcrete.Reports.ShotcreteReport
             }
         }
 
+        private ShotcreteDataProvider DataProvider
+        {
+            get { return (ShotcreteDataProvider)m_DataProvider; }
+        }
+
         #region IProjectionCreationProvider
 
         public I3DViewerSettablePointProvider<IMonitorable> DataPointProvider { get; private set; }
 
         public IViewable<IPoint3DViewModel> View
         {
-            get { return m_DataProvider?.Viewer?.Viewer<IPoint3DViewModel>(); }
+            get { return DataProvider?.Viewer?.Viewer<IPoint3DViewModel>(); }
         }
 
         public Bitmap ProjectionRendering { get; set; }
@@ -107,9 +114,9 @@ namespace Shotcrete.Reports.ShotcreteReport
         /// </summary>
         public void GenerateReport()
         {
-            IChangeMap changeMap = m_DataProvider.SelectedChangeData;
-            IDisplacedPointSet<IDisplacedPoint> points = m_DataProvider.CurrentChangeData;
-            ShotcreteProject project = m_DataProvider.Project;
+            IChangeMap changeMap = DataProvider.SelectedChangeData;
+            IDisplacedPointSet<IDisplacedPoint> points = DataProvider.CurrentChangeData;
+            ShotcreteProject project = DataProvider.Project;
             if (IsWorking || changeMap == null || points == null || project == null)
             {
                 return;
