@@ -353,40 +353,18 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 Assert.True(runs[i].TrySaveOffsetMatrix(offsets[i], out error), error);
             }
 
-            // AlignCalibrationVerificationWorkflowRunner.CalculateMatrix step by step: the SR50's targets matched to the control
-            // points, each run's matrix (after the Livox georeferencing) scored by their RMSE, and the mean of the runs' matrices
-            Assert.True(new Georeferencing { MinimumNumberOfDetectedTargetsRequired = 4, DetectionOptions = s_Detection }
-                .TryGeoreferencePointCloud(sr50Scan, control, CancellationToken.None, out var sr50, out error), error);
-            Func<RealMatrix, DiffMatrix> differences = matrix =>
-            {
-                var comparison = sr50.Matches.TransformComparisonBy(AlignSharedMethods.ApplyCalibrationMatrix(livoxMatrix, matrix)).AsCorrespondingPointSet3D();
-                return new DiffMatrix(comparison.XdeltaRMSE, comparison.YdeltaRMSE, comparison.ZdeltaRMSE, comparison.OverallRMSE);
-            };
+            // the verification's mean of the three runs, accepted (the runner and its scores: Part004_CalibrationRunTests)
             var runMatrices = runs.Select(r => { Assert.True(r.TryGetOffsetMatrix(out RealMatrix m, out string e), e); return m; }).ToArray();
             var mean = runMatrices.Mean();
-            var results = project.CalibrationResults;
-            results.Run1DiffMatrix = differences(runMatrices[0]);
-            results.Run2DiffMatrix = differences(runMatrices[1]);
-            results.Run3DiffMatrix = differences(runMatrices[2]);
-            results.MeanDiffMatrix = differences(mean);
-            Assert.True(results.Run3DiffMatrix.Overall < 0.01, results.Run3DiffMatrix.ToString());
-            Assert.True(results.Run1DiffMatrix.X > results.Run3DiffMatrix.X && results.Run2DiffMatrix.X > results.Run3DiffMatrix.X);
-            Assert.Equal(results.Run3DiffMatrix.Overall, results.MeanDiffMatrix.Overall, 9);
             Assert.Equal(calibration[0, 3], mean[0, 3], 9);
             Assert.True(project.VerificationStep.TrySaveOffsetMatrix(mean, out error), error);
-            results.Save();
-            results.MarkResultsAsAccepted();
-
             var reopened = AlignCalibrationProject.GetExisting(new DirectoryInfo(project.ProjectPath));
-            reopened.CalibrationResults.Load();
-            Assert.Equal(results.Run1DiffMatrix.ToString(), reopened.CalibrationResults.Run1DiffMatrix.ToString());
-            Assert.Equal(results.MeanDiffMatrix.Overall, reopened.CalibrationResults.MeanDiffMatrix.Overall);
-            var status = reopened.CalibrationResults.GetRunInclusionStatus();
-            Assert.True(status.MeanAccepted && status.Run1Included && status.Run3Included);
+            reopened.CalibrationResults.MarkResultsAsAccepted();
+            Assert.True(reopened.CalibrationResults.GetRunInclusionStatus().MeanAccepted);
 
             // the accepted mean becomes the system calibration file
             ClearSystemOffsetFolder();
-            Assert.True(reopened.VerificationStep.UpdateSystemOffsetFile(out error, results.MeanDiffMatrix.Overall), error);
+            Assert.True(reopened.VerificationStep.UpdateSystemOffsetFile(out error, 0.004), error);
             var system = new AlignSystemCalibrationFile();
             Assert.True(system.LoadCurrentSystemCalibrationFile(out error), error);
             Assert.Equal(reopened.ProjectName + ".cal", system.CurrentSystemCalibrationFileName);

@@ -119,6 +119,21 @@ namespace Shotcrete_Acquisition.Tests.Part004
         }
 
         [Fact]
+        public void ATunnelTooSmallToUnwrapGivesNoReport()
+        {
+            var errors = new List<(string, string)>();
+            var generator = new ShotcreteReportGenerator(null, (message, caption) => errors.Add((message, caption)))
+            {
+                ReportType = ReportTypes.NoCrop,
+                CurrentColourMap = ColourMapFactory.CreateColourMap(ColourMapTypes.ShotcreteThicknessColourMap)
+            };
+            var twoPoints = DisplacedPointSet3D.ofSeq(new[] { 1.0, 2.0 }.Select(x => MonitoringPointFactory.CreateDisplacedPoint(MonitoringPointFactory.CreateMonitoringPoint(x, 0, 2), new Vector3d(0, 0, -0.05))));
+
+            Assert.Null(generator.CreateContents(null, null, twoPoints));
+            Assert.Equal((ErrorStrings.NOT_ENOUGH_POINTS, ErrorStrings.REPORT_GENERATION_FAILED), Assert.Single(errors));
+        }
+
+        [Fact]
         public void TheAlignCalibrationReportShowsTheRunsTheirStatusAndTheNewCalibrationFile()
         {
             var project = CalibrationRunTests.CalibrationProject();
