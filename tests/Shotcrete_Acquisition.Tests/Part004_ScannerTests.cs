@@ -128,18 +128,25 @@ namespace Shotcrete_Acquisition.Tests.Part004
         }
 
         [Fact]
-        public void AWindowTransparencyReadingTakesTheLowestOfTheSixSegments()
+        public void WindowTransparencyReadingsTakeTheLowestOfTheSixSegments()
         {
             using var devices = new SR50StandIns("window=100,97,88,100,99,100");
             using var manager = devices.Manager();
-            var states = new List<TransparencyStates>();
+            var states = new System.Collections.Concurrent.BlockingCollection<TransparencyStates>();
             manager.OnTransparencyStateChanged += (sender, state) => states.Add(state);
 
             manager.TakeSingleTransparencyReading();
 
             // amber below 90 %, red below 80 %
             Assert.Equal(88, manager.TransparencyLevel);
-            Assert.Equal(new[] { TransparencyStates.Connecting, TransparencyStates.Amber, TransparencyStates.Empty }, states);
+            Assert.Equal(new[] { TransparencyStates.Connecting, TransparencyStates.Amber, TransparencyStates.Empty }, states.GetConsumingEnumerable().Take(3));
+
+            // read every second while the scanner is not in use, until disabled
+            manager.EnableScheduledTransparencyReading();
+            Assert.Equal(TransparencyStates.Connecting, states.Take());
+            Assert.True(states.TryTake(out var read, 5000) && read == TransparencyStates.Amber, read.ToString());
+            manager.DisableScheduledTransparencyReading();
+            Assert.Equal(TransparencyStates.Empty, manager.TransparencyState);
         }
 
         [Fact]
