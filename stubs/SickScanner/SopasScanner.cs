@@ -1,7 +1,7 @@
 // Stand-in for a SICK LMS1xx/LMS5xx on Ethernet: SOPAS CoLa-A telegrams (STX text ETX) on 127.0.0.1.
 // It keeps the user level, scan configuration, output range, scan-data configuration, measuring state, clock
 // and window transparency, checks each setting against the device's limits, and computes LMDscandata from them
-// (see Tunnel): DIST1, and RSSI1 when the scan-data configuration asks for remission.
+// (see Tunnel, or MotorScene on the SR50's motor): DIST1, and RSSI1 when the scan-data configuration asks for remission.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
