@@ -77,13 +77,14 @@ namespace Shotcrete_Acquisition.Tests.Part004
             using var devices = new SR50StandIns();
             var cancel = new CancellationTokenSource();
             SR50Manager manager = null;
-            // stopped by the user once the scan is under way (cancelled, then Stop, as the scanner screen does)
+            // stopped by the user once the scan is under way: cancelled, then Stop from another thread, as the scanner screen stops it
+            var underWay = new ManualResetEventSlim();
             Action<double> progress = percent =>
             {
                 if (cancel != null && percent > 30)
                 {
-                    cancel.Cancel();
-                    Assert.True(manager.Stop(out var stopError), stopError?.Message);
+                    underWay.Set();
+                    Thread.Sleep(200);
                 }
             };
             using (manager = devices.Manager(progress))
@@ -98,7 +99,13 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 Assert.True(manager.IsDisconnected);
 
                 var fov = DifferentialFieldOfView.CreateFromAngles(-10, 10, 60, 120, 2);
-                Assert.False(manager.TryTakeScan(cancel.Token, fov, out var stopped, false, out error));
+                var scanning = Task.Run(() => (manager.TryTakeScan(cancel.Token, fov, out var stopped, false, out var scanError), scanError));
+                underWay.Wait();
+                cancel.Cancel();
+                Assert.True(manager.Stop(out var stopError), stopError?.Message);
+                bool scanned;
+                (scanned, error) = scanning.Result;
+                Assert.False(scanned);
                 Assert.Equal((ErrorStrings.SCAN_HAS_BEEN_STOPPED, ErrorStrings.SCAN_CANCELLED), (error.Message, error.Caption));
                 Assert.Equal(new[] { ScannerStatusEnum.Stopping, ScannerStatusEnum.Stopped, ScannerStatusEnum.ScanCancelled }, statuses.Skip(statuses.Count - 3));
                 // left where it stopped (the fourth line, -4°), braked; then parked
