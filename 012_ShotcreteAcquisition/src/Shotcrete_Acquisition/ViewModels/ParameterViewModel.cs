@@ -279,7 +279,7 @@ namespace Shotcrete_Acquisition.ViewModels
             string appendRootDir = "";
             ShotcreteAcquisitonSettings settings = ShotcreteAcquisitonSettings.Current;
 
-            if (settings.DataStorageMethod == DataStorageMethods.Container)
+            if (settings.DataStorageMethod == DataStorageMethods.Automatic)
             {
                 if (ProjectSetUpModel.SelectedDrive == null)
                 {
@@ -349,7 +349,7 @@ namespace Shotcrete_Acquisition.ViewModels
             else if (nameOk && !CheckIfProjectExists(appendRootDir, projectDirectory, ref error, ref logError)
                 && DriveInfoService.IsAvailableFreeDriveSpaceBelow(appendRootDir, s_MinAvailableStorageSpaceMegaBytes))
             {
-                if (settings.DataStorageMethod == DataStorageMethods.KeepProjectInRootDir
+                if (settings.DataStorageMethod == DataStorageMethods.Manual
                     || ProjectSetUpModel.AvailableDrives.Count() > 1)
                 {
                     InformationDialogBox.Show(MessageStrings.INSUFFICIENT_STORAGE_SPACE_AVAILABLE
@@ -376,7 +376,7 @@ namespace Shotcrete_Acquisition.ViewModels
 
                 var calibFile = new AlignSystemCalibrationFile();
 
-                if (calibFile.LoadCurrentSystemCalibrationFile(ref errorMessage))
+                if (calibFile.LoadCurrentSystemCalibrationFile(out errorMessage))
                 {
                     Settings.Project.SetProjectOffsetMatrix(calibFile.SystemCalibrationMatrix, 
                                                             calibFile.CurrentSystemCalibrationFileName,

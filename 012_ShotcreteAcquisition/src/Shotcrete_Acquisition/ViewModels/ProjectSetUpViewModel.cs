@@ -153,7 +153,7 @@ namespace Shotcrete_Acquisition.ViewModels
         {
             m_ProjectDateTime = DateTime.Now;
             m_ProjectSettings = settings;
-            AutomaticallySelectDirectory = ShotcreteAcquisitonSettings.Current.DataStorageMethod == DataStorageMethods.Container;
+            AutomaticallySelectDirectory = ShotcreteAcquisitonSettings.Current.DataStorageMethod == DataStorageMethods.Automatic;
             RefreshAvailableDrives();
             SelectedDrive = AvailableDrives.FirstOrDefault();
             

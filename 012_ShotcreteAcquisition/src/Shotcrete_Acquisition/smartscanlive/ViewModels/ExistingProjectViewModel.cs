@@ -118,7 +118,7 @@ namespace Shotcrete_Acquisition.ViewModels
 
             CancelProjectCommand = new GenericCommand(new Action(() => { Cancel(); }));
 
-            if (Shotcrete.ShotcreteAcquisitonSettings.Current.DataStorageMethod == DataStorageMethods.ExternalDrive)
+            if (Shotcrete.ShotcreteAcquisitonSettings.Current.DataStorageMethod == DataStorageMethods.Manual)
             {
                 ShotcreteProject defaultProject;
                 String defaultProjectErrorMsg;

@@ -323,15 +323,15 @@ namespace Shotcrete_Acquisition.ViewModels
             {
                 switch (m_TransparencyState)
                 {
-                    case TransparencyStates.Initialising:
-                    case TransparencyStates.Low:
-                    case TransparencyStates.Good:
+                    case TransparencyStates.OK:
+                    case TransparencyStates.Amber:
+                    case TransparencyStates.Red:
                         return m_TransparencyLevel.ToString("0\\%");
 
                     case TransparencyStates.Error:
                         return ErrorStrings.ERROR;
                     
-                    case TransparencyStates.Scanning:
+                    case TransparencyStates.Connecting:
                         return "...";
 
                     default:
@@ -402,7 +402,7 @@ namespace Shotcrete_Acquisition.ViewModels
         {
             get
             {
-                return m_TransparencyState == TransparencyStates.Initialising
+                return m_TransparencyState == TransparencyStates.Connecting
                     ? Brushes.Gray
                     : Brushes.White;
             }
@@ -414,12 +414,12 @@ namespace Shotcrete_Acquisition.ViewModels
             {
                 switch (m_TransparencyState)
                 {
-                    case TransparencyStates.Low:
+                    case TransparencyStates.Amber:
                     case TransparencyStates.Error:
-                    case TransparencyStates.Scanning:
+                    case TransparencyStates.Connecting:
                         return Brushes.Orange;
 
-                    case TransparencyStates.Good:
+                    case TransparencyStates.Red:
                         return Brushes.Red;
 
                     default:
@@ -522,7 +522,7 @@ namespace Shotcrete_Acquisition.ViewModels
 
             if (!advancedSettings.PerformChangeDetection && advancedSettings.ScansToShow > 0)
             {
-                m_ShotcreteDataProvider.DataFilteringMode = DataFilterMode.RecentScan;
+                m_ShotcreteDataProvider.DataFilteringMode = DataFilterMode.ByMostRecent;
                 m_ShotcreteDataProvider.MostRecentScansValue = advancedSettings.ScansToShow;
             }
             m_ShotcreteDataProvider.MostRecentChangeMapsValue = advancedSettings.ScansToShow;
@@ -1035,10 +1035,10 @@ namespace Shotcrete_Acquisition.ViewModels
             I3DPointSet<I3DIntenseTaggedPoint> scanData = null;
             var livoxErrorReason = default(LivoxManager.LivoxErrorReason);
             if (!m_LivoxScanner.TryTakeScan(cancellationToken, x => { ScanProgress = x; },
-                ref scanData, ref reportError, ref livoxErrorReason, testMode))
+                out scanData, out reportError, out livoxErrorReason, testMode))
             {
                 DebugAndLog($"Livox scan failed. Translated error: {reportError}", ApplicationLogType.Error);
-                if (livoxErrorReason == LivoxManager.LivoxErrorReason.ScannerNotConnectedError)
+                if (livoxErrorReason == LivoxManager.LivoxErrorReason.NotConnected)
                 {
                     scan = null;
                     alignResult = ShowAlignError(
@@ -1048,7 +1048,7 @@ namespace Shotcrete_Acquisition.ViewModels
                     return false;
                 }
 
-                if (livoxErrorReason == LivoxManager.LivoxErrorReason.ScannerIsDirty)
+                if (livoxErrorReason == LivoxManager.LivoxErrorReason.Dirty)
                 {
                     scan = null;
                     alignResult = ShowAlignError(
@@ -1516,7 +1516,7 @@ namespace Shotcrete_Acquisition.ViewModels
             m_ReportGenerator = new ShotcreteReportGenerator(this.DataProvider, OnErrorTriggered)
             {
                 ReportType = m_ShotcreteProject.Settings.Scanner.ReportType,
-                DownsampleOption = DownSamplingOptions.High,
+                DownsampleOption = DownSamplingOptions.Yes,
                 IsSaveReportPathAutomatic = true,
                 CurrentColourMap = ColourMapFactory.CreateColourMapWithExistingProperties(defaultColourMapType, m_ShotcreteProject.Settings.Project.GetColourMap()),
                 IsCalculateVolume = ShotcreteAcquisitonSettings.Current.IsVolumeCalculationEnabled,
@@ -1593,7 +1593,7 @@ namespace Shotcrete_Acquisition.ViewModels
                     ScannerStatus = UIStrings.CONNECTING_ELLIPSES;
                     break;
 
-                case ScannerStatusEnum.Uninitialised:
+                case ScannerStatusEnum.Rest:
                     ScannerStatus = string.Empty;
                     break;
 
@@ -1601,7 +1601,7 @@ namespace Shotcrete_Acquisition.ViewModels
                     ScannerStatus = UIStrings.PARKING_SCANNER;
                     break;
 
-                case ScannerStatusEnum.WaitingForPosition:
+                case ScannerStatusEnum.PreparingToScan:
                     ScannerStatus = UIStrings.SCANNING_ELLIPSES;
                     break;
 
@@ -1609,27 +1609,27 @@ namespace Shotcrete_Acquisition.ViewModels
                     ScannerStatus = UIStrings.SCANNING;
                     break;
 
-                case ScannerStatusEnum.ScanCompleted:
+                case ScannerStatusEnum.ScanComplete:
                     ScannerStatus = UIStrings.SCAN_COMPLETE;
                     break;
 
-                case ScannerStatusEnum.ScanError:
+                case ScannerStatusEnum.ScanFailed:
                     ScannerStatus = UIStrings.SCAN_FAILED;
                     break;
 
-                case ScannerStatusEnum.ScanTimedOut:
+                case ScannerStatusEnum.ScanCancelled:
                     ScannerStatus = UIStrings.SCAN_CANCELLED;
                     break;
 
-                case ScannerStatusEnum.Cancelling:
+                case ScannerStatusEnum.Stopping:
                     ScannerStatus = UIStrings.SCAN_STOPPING;
                     break;
 
-                case ScannerStatusEnum.ScanCancelled:
+                case ScannerStatusEnum.Stopped:
                     ScannerStatus = UIStrings.SCAN_STOPPED;
                     break;
 
-                case ScannerStatusEnum.CancelFailed:
+                case ScannerStatusEnum.StopFailed:
                     ScannerStatus = UIStrings.SCAN_COULD_NOT_BE_STOPPED;
                     break;
 

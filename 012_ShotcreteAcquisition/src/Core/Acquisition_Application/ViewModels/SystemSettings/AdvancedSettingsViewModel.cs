@@ -630,7 +630,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             }
 
             // Checking data storage method is valid.
-            if (m_AdvancedSettings.DataStorageMethod == DataStorageMethods.Unknown)
+            if (m_AdvancedSettings.DataStorageMethod == DataStorageMethods.Undefined)
             {
                 errorTitle = errorTitle.AppendNewLine(ErrorStrings.SYSTEM_DATA_STORAGE_UNDEFINED);
                 errorMessage = errorMessage.AppendNewLine("The data storage method has not been selected.");

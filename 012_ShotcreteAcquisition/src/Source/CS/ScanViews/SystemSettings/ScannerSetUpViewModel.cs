@@ -109,7 +109,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             }
         }
 
-        public bool ShowScanEnvironmentSettings => ShowAlignmentSettings && m_ProjectSettings.Project.ICPAlignmentType == Shotcrete.Settings.ICPAlignmentTypeOptions.Classic;
+        public bool ShowScanEnvironmentSettings => ShowAlignmentSettings && m_ProjectSettings.Project.ICPAlignmentType == Shotcrete.Settings.ICPAlignmentTypeOptions.Optimised;
 
         [LoggableProperty(s_LogSource)]
         public bool ShowReportingSettings
@@ -436,7 +436,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 
             var settingsSection = ShotcreteAcquisitonSettings.Current;
 
-            ShowFolderSelector = settingsSection.DataStorageMethod == Shotcrete.Settings.DataStorageMethods.Local && newProject;
+            ShowFolderSelector = settingsSection.DataStorageMethod == Shotcrete.Settings.DataStorageMethods.Manual && newProject;
 
             ShowSchedulerSettings = settingsSection.UseScheduler;
             ShowAlignmentSettings = settingsSection.PerformChangeDetection;

@@ -71,13 +71,13 @@ namespace Shotcrete_Acquisition.ViewModels.AlignCalibrationTool
             string fileError = string.Empty;
             error = string.Empty;
 
-            if (!m_FileManager.TrySaveRawLivoxScan(m_WorkflowRunner.RawLivoxScan, ref fileError))
+            if (!m_FileManager.TrySaveRawLivoxScan(m_WorkflowRunner.RawLivoxScan, out fileError))
             {
                 error = fileError;
                 fileSave = false;
             }
 
-            if (!m_FileManager.TrySaveAlignedLivoxScan(m_WorkflowRunner.AlignedLivoxScan, ref fileError))
+            if (!m_FileManager.TrySaveAlignedLivoxScan(m_WorkflowRunner.AlignedLivoxScan, out fileError))
             {
                 error = fileError;
                 fileSave = false;
@@ -93,7 +93,7 @@ namespace Shotcrete_Acquisition.ViewModels.AlignCalibrationTool
                 fileSave = false;
             }
 
-            if (!m_FileManager.TrySaveLivoxTransformationMatrix(m_WorkflowRunner.LivoxGeoreferencingMatrix, ref fileError))
+            if (!m_FileManager.TrySaveLivoxTransformationMatrix(m_WorkflowRunner.LivoxGeoreferencingMatrix, out fileError))
             {
                 error = fileError;
                 fileSave = false;
@@ -141,7 +141,7 @@ namespace Shotcrete_Acquisition.ViewModels.AlignCalibrationTool
                 fileSave = false;
             }
 
-            if (!m_FileManager.TrySaveAlignedSR50Scan(m_WorkflowRunner.AlignedSR50Scan, ref fileError))
+            if (!m_FileManager.TrySaveAlignedSR50Scan(m_WorkflowRunner.AlignedSR50Scan, out fileError))
             {
                 error = fileError;
                 fileSave = false;
@@ -157,7 +157,7 @@ namespace Shotcrete_Acquisition.ViewModels.AlignCalibrationTool
                 fileSave = false;
             }
 
-            if (!m_FileManager.TrySaveSR50TransformationMatrix(m_WorkflowRunner.SR50GeoreferencingMatrix, ref fileError))
+            if (!m_FileManager.TrySaveSR50TransformationMatrix(m_WorkflowRunner.SR50GeoreferencingMatrix, out fileError))
             {
                 error = fileError;
                 fileSave = false;

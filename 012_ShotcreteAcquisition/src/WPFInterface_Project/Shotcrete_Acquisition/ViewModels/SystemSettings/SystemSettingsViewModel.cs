@@ -470,7 +470,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 
         private void OnStorageTypeChanged(object o, EventArgs e)
         {
-            if (m_AdvancedSettingsViewModel.SelectedDataStorageMethod.Equals(Shotcrete.Settings.DataStorageMethods.ExportPointCloud.TranslatedDescription()))
+            if (m_AdvancedSettingsViewModel.SelectedDataStorageMethod.Equals(Shotcrete.Settings.DataStorageMethods.Manual.TranslatedDescription()))
             {
                 m_ProjectDefaultsViewModel.RevealFolderSelector();
             }

@@ -284,7 +284,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
                 return;
             }
             AlignSystemCalibrationFile editor = new AlignSystemCalibrationFile();
-            if (!editor.UpdateSystemCalibrationFile(offsetMatrix, Path.GetFileNameWithoutExtension(offsetFilePath), ref errorMessage))
+            if (!editor.UpdateSystemCalibrationFile(offsetMatrix, Path.GetFileNameWithoutExtension(offsetFilePath), out errorMessage))
             {
                 InformationDialogBox.Show(errorMessage, Localisation.ErrorStrings.ERROR, MessageType.Warning);
                 return;

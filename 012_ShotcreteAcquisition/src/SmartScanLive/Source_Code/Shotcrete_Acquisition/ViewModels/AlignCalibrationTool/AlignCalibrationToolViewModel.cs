@@ -334,7 +334,7 @@ namespace Shotcrete_Acquisition.ViewModels.AlignCalibrationTool
             rootDirectory = null;
             if (m_WorkflowInProgress && !YesNoConfirmationDialogBox.Show(ShotcreteMessageStrings.ALIGN_WORKFLOW_IN_PROGRESS, ShotcreteUIStrings.CONFIRM))
                 return false;
-            if (m_DataStorageMethod == DataStorageMethods.USB)
+            if (m_DataStorageMethod == DataStorageMethods.Automatic)
             {
                 var usbDevices = DriveInfoService.GetUsbDevices();
                 var driveState = usbDevices.Where(x => x.AvailableFreeSpace > s_MinimumSpareDriveSize).FirstOrDefault();
