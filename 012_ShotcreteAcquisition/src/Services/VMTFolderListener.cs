@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UtilitiesLib.Logs;
 using Shotcrete_Acquisition.Localisation;
 using UtilitiesLib;
@@ -31,10 +32,9 @@ namespace Shotcrete_Acquisition.Services
         }
         public bool Start()
         {
-            //process a file that already exists in the folder before starting.
-            string[] files = Directory.GetFiles(m_Path);
-            if (files != null && files.Length > 0)
-                ProcessIncomingData(files[0]);
+            //process the files that already exist in the folder before starting, oldest first, so that the newest is kept.
+            foreach (string file in Directory.GetFiles(m_Path).OrderBy(File.GetLastWriteTimeUtc))
+                ProcessIncomingData(file);
 
             if (m_FolderListener.Start() == false)
             { 
@@ -59,22 +59,20 @@ namespace Shotcrete_Acquisition.Services
        
         public bool GetVMTTransferFile(out VMTTransferFile file)
         {
-            if (FileFound == false)
-            {
-                file = null;
-                return false;
-            }
-
             lock (m_TransferFileLock)
             {
-                file = m_VMTTransferFile.Clone() as VMTTransferFile;
+                // the buffered file itself: archiving it marks it archived for the next scan that uses it
+                file = m_VMTTransferFile;
             }
-            return true;
+            return file != null;
         }
 
         public void ClearBuffer()
         {
-            m_VMTTransferFile = null;
+            lock (m_TransferFileLock)
+            {
+                m_VMTTransferFile = null;
+            }
             OnNewVMTTransferFileFound?.Invoke(null, null);
         }
         private void ProcessIncomingData(Object o, FileSystemEventArgs fileArgs)

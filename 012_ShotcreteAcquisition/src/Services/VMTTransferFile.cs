@@ -21,6 +21,8 @@ namespace Shotcrete_Acquisition.Services
         private const int s_NumberOfLines = 1;
         private const int s_NumberOfValues = 4;
         private const string s_LogSource = "VMTTransferFile";
+        private static readonly string[] s_DateFormats = { "d/M/yyyy", "d/M/yy", "M/d/yyyy", "M/d/yy", "d.M.yyyy", "d.M.yy", "d-M-yyyy", "d-M-yy", "yyyy-M-d", "yyyy/M/d" };
+        private static readonly string[] s_TimeFormats = { "H:m", "H:m:s" };
 
         #region Public Properties
         public string FilePath { get; private set; }
@@ -192,8 +194,8 @@ namespace Shotcrete_Acquisition.Services
             machineID = machineIDString;
 
             string dateString = values[2];
-            //NOTE: This will parse both DDMMYY and MMDDYY.
-            if (DateTime.TryParse(dateString, out DateTime date) == false)
+            //NOTE: This will parse both DDMMYY and MMDDYY (day first where both fit), whatever the machine's culture.
+            if (DateTime.TryParseExact(dateString, s_DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out DateTime date) == false)
             {
                 errorMessage = ErrorStrings.THE_DATE_IS_NOT_VALID;
                 Logger.Log("VMT date is not valid: " + dateString, s_LogSource, ApplicationLogType.Error);
@@ -202,17 +204,14 @@ namespace Shotcrete_Acquisition.Services
 
             string timeString = values[3];
             //NOTE: This will parse both HHMM and HHMMSS.
-            if (DateTime.TryParse(timeString, out DateTime time) == false)
+            if (DateTime.TryParseExact(timeString, s_TimeFormats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out DateTime time) == false)
             {
                 errorMessage = ErrorStrings.THE_TIME_IS_NOT_VALID;
                 Logger.Log("VMT time is not valid: " + timeString, s_LogSource, ApplicationLogType.Error);
                 return false;
             }
 
-            timeStamp = DateTime.Parse(
-                dateString + " " + timeString,
-                DateTimeFormatInfo.CurrentInfo,
-                DateTimeStyles.AssumeUniversal);
+            timeStamp = DateTime.SpecifyKind(date.Date + time.TimeOfDay, DateTimeKind.Utc).ToLocalTime();
 
             errorMessage = string.Empty;
             return true;
