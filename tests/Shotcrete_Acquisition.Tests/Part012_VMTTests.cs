@@ -62,10 +62,21 @@ namespace Shotcrete_Acquisition.Tests.Part012
                 int found = 0;
                 listener.OnNewVMTTransferFileFound += (sender, args) => Interlocked.Increment(ref found);
                 Drop(input, "position.txt", "12,TBM-2,26/12/2023,14:30:15");
-                WaitFor(() => listener.GetVMTTransferFile(out file) && file.PositionID == 12, "the new position");
-                Assert.True(found > 0);
+                WaitFor(() => found > 0 && listener.GetVMTTransferFile(out file) && file.PositionID == 12, "the new position announced");
+
+                // a faulty file dropped is deleted, and the position kept
+                Drop(input, "faulty.txt", "12;TBM-2;26/12/2023;14:30:15");
+                WaitFor(() => !File.Exists(Path.Combine(input, "faulty.txt")), "the faulty file deleted");
+                Assert.True(listener.GetVMTTransferFile(out file) && file.PositionID == 12);
+
+                // (the listener also watches last-access times: where a read sets them at once, as here, it reads its file again and
+                // again; stopped, so that the buffered file holds still)
+                listener.Stop();
+                int last = -1;
+                WaitFor(() => { int now = Volatile.Read(ref found); bool still = now == last; last = now; Thread.Sleep(100); return still; }, "the listener stopped");
 
                 // two scans at this position: archived once under its time, position and machine, and still archived for the second
+                Assert.True(listener.GetVMTTransferFile(out file));
                 Assert.True(project.ArchiveVMTTransferFile(file));
                 Assert.True(listener.GetVMTTransferFile(out var second));
                 Assert.True(project.ArchiveVMTTransferFile(second));
@@ -80,10 +91,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
                 Assert.Equal(Path.Combine(output, name), written);
                 Assert.Equal(new[] { "X,Y,Z,Intensity,EchoNumber,ScanLine", "1.000,2.000,3.000,100,1,0", "1.500,2.000,3.250,90,1,1" }, File.ReadAllLines(written));
 
-                // a faulty file is deleted and the position kept; ForceVMTEveryScan clears it after the scan
-                Drop(input, "faulty.txt", "12;TBM-2;26/12/2023;14:30:15");
-                WaitFor(() => !File.Exists(Path.Combine(input, "faulty.txt")), "the faulty file deleted");
-                Assert.True(listener.GetVMTTransferFile(out file) && file.PositionID == 12);
+                // with ForceVMTEveryScan the buffer is cleared after the scan
                 listener.ClearBuffer();
                 Assert.False(listener.FileFound || listener.GetVMTTransferFile(out _));
             }
