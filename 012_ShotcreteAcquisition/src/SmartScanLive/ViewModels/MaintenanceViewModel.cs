@@ -318,6 +318,7 @@ namespace Shotcrete_Acquisition.ViewModels
 		public void Close()
 		{
 			StopReading();
+			LaserMonitorData?.Close();
 
 			m_WindowService.IsCancelled = true;
 			m_WindowService.CloseWindow();
