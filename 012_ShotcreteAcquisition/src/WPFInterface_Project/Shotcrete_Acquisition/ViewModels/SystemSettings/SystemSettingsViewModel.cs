@@ -17,6 +17,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Windows;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace Shotcrete_Acquisition.ViewModels.SystemSettings
@@ -288,22 +289,57 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             bool? result = openFileDialog.ShowDialog();
             if (result == true)
             {
-                RemoveEvents();
-
                 Logger.Log($"Importing settings from {openFileDialog.FileName}.", s_LogSource, ApplicationLogType.Info);
 
-                var settingsDoc = XDocument.Load(openFileDialog.FileName);
+                if (!TryReadSettingsFile(openFileDialog.FileName, out var projectSettings, out var appSettings, out string error))
+                {
+                    Logger.Log($"Settings not imported: {error}", s_LogSource, ApplicationLogType.Error);
+                    InformationDialogBox.Show(error, ErrorStrings.ERROR, MessageType.Error);
+                    return;
+                }
 
-                var projectSettings = settingsDoc.Root.Element(s_ProjectSettingsFileName);
-                var appSettings = settingsDoc.Root.Element(s_SettingsFileName);
+                RemoveEvents();
 
                 m_DefaultProject.Settings.Load(projectSettings);
-                ShotcreteAcquisitonSettings.Default.LoadFromXml(appSettings).Save();
+                appSettings.Save();
 
                 InitialiseSettingsViewModels();
                 AddEvents();
                 AdvancedSettingsData.InvokeEvents();
             }
+        }
+
+        /// <summary>
+        /// Reads a settings file written by <see cref="ExportSettings"/>: the default project's settings element and the acquisition settings.
+        /// False, with the reason, if an element is missing or a value does not load (nothing is changed then).
+        /// </summary>
+        internal static bool TryReadSettingsFile(string path, out XElement projectSettings, out ShotcreteAcquisitonSettings appSettings, out string error)
+        {
+            projectSettings = null;
+            appSettings = null;
+            try
+            {
+                var root = XDocument.Load(path).Root;
+                projectSettings = root.Element(s_ProjectSettingsFileName);
+                var appSettingsElement = root.Element(s_SettingsFileName);
+                if (projectSettings?.Element("Project") == null || projectSettings.Element("Scanner") == null || appSettingsElement?.Element(s_SettingsFileName) == null)
+                {
+                    error = string.Format(ErrorStrings.FILE_FORMAT_IS_INCORRECT_REASON, $"{s_ProjectSettingsFileName}/Project, {s_ProjectSettingsFileName}/Scanner, {s_SettingsFileName}/{s_SettingsFileName}");
+                    return false;
+                }
+
+                // the project settings are read once aside, so that a value that does not load leaves the default project as it is
+                new ShotcreteProjectSettings().Load(projectSettings);
+                appSettings = ShotcreteAcquisitonSettings.Default.LoadFromXml(appSettingsElement);
+            }
+            catch (Exception e) when (e is XmlException || e is FormatException || e is OverflowException || e is ArgumentException)
+            {
+                error = string.Format(ErrorStrings.FILE_FORMAT_IS_INCORRECT_REASON, e.Message);
+                return false;
+            }
+
+            error = string.Empty;
+            return true;
         }
 
         private void ResetSettings()
