@@ -50,8 +50,11 @@ namespace Shotcrete_Acquisition.Services
                     return false;
                 }
 
-                PointFileReader.TryReadCSV(selectedFile, out IReadOnlyList<NamedPoint> targetControlPoints, out string readError);
-                error = string.Empty;
+                if (!PointFileReader.TryReadCSV(selectedFile, out IReadOnlyList<NamedPoint> targetControlPoints, out error))
+                {
+                    Logger.Log("Selected target control file ('" + selectedFile + "') could not be read: " + error, s_LogSource);
+                    return false;
+                }
 
                 var targetControlFileInfo = new FileInfo(selectedFile);
                 onFileSelected?.Invoke(targetControlFileInfo, targetControlPoints);

@@ -278,7 +278,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
                 Logger.Log($"No offset file  selected. Abandoning import.", s_LogSource, ApplicationLogType.Warning);
                 return;
             }
-            if (!MatrixIOUtils.TryGenericRead(offsetFilePath, out RealMatrix offsetMatrix, out string errorMessage))
+            if (!MatrixIOUtils.TryGenericRead(offsetFilePath, out RealMatrix offsetMatrix, out string errorMessage, true))
             {
                 InformationDialogBox.Show(errorMessage, Localisation.ErrorStrings.ERROR, MessageType.Warning);
                 return;
