@@ -202,6 +202,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
                 return;
             }
             SetUnconfirmedPassword();
+            m_ConfirmedPassword = string.Empty;
 
             var passwordConfirmationView = new PasswordConfirmationView { DataContext = this };
             passwordConfirmationView.ShowDialog();
@@ -300,7 +301,15 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
         /// </summary>
         public void SetConfirmedPassword(SecureString confirmedPassword)
         {
-            m_ConfirmedPassword = Utilities.Extensions.StringExtensions.GetHashedString(Utilities.Extensions.SecureStringExtensions.SecureStringToString(confirmedPassword), m_TargetUser?.Username);
+            m_ConfirmedPassword = HashPassword(confirmedPassword);
+        }
+
+        /// <summary>
+        /// The hash a password is stored as (salted with the target user's name); an empty box stays empty, so that it is seen as not filled in.
+        /// </summary>
+        private string HashPassword(SecureString password)
+        {
+            return password == null || password.Length == 0 ? String.Empty : Utilities.Extensions.StringExtensions.GetHashedString(Utilities.Extensions.SecureStringExtensions.SecureStringToString(password), m_TargetUser?.Username);
         }
 
         /// <summary>
@@ -316,7 +325,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
         /// </summary>
         public void SetUnconfirmedPassword(SecureString unconfirmedPassword)
         {
-            m_UnconfirmedPassword = Utilities.Extensions.StringExtensions.GetHashedString(Utilities.Extensions.SecureStringExtensions.SecureStringToString(unconfirmedPassword), m_TargetUser?.Username);
+            m_UnconfirmedPassword = HashPassword(unconfirmedPassword);
         }
 
         /// <summary>
