@@ -51,11 +51,14 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 
         private ShotcreteProject m_DefaultProject;
 
+        /// <summary> The settings the tabs edit: Current when they were made (a save, here or by an offset import, reloads Current as a new instance). </summary>
+        private ShotcreteAcquisitonSettings m_EditedSettings;
+
         private ShotcreteAcquisitonSettings m_AdvancedSettings
         {
             get
             {
-                return ShotcreteAcquisitonSettings.Current;
+                return m_EditedSettings;
             }
         }
 
@@ -371,6 +374,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
         /// </summary>
         private void InitialiseSettingsViewModels()
         {
+            m_EditedSettings = ShotcreteAcquisitonSettings.Current;
             NetworkSettingsData = new NetworkSettingsViewModel(ShotcreteAcquisitonSettings.Current);
 
             AdvancedSettingsData = new AdvancedSettingsViewModel(ShotcreteAcquisitonSettings.Current, m_DefaultProject.Settings);
