@@ -281,12 +281,11 @@ namespace Shotcrete_Acquisition.ViewModels
 
             if (settings.DataStorageMethod == DataStorageMethods.Automatic)
             {
-                if (ProjectSetUpModel.SelectedDrive == null)
+                // No drive: the project directory is refused below with the other errors.
+                if (ProjectSetUpModel.SelectedDrive != null)
                 {
-                    return;
+                    appendRootDir = Path.GetPathRoot(ProjectSetUpModel.SelectedDrive.Drive.Name);
                 }
-
-                appendRootDir = Path.GetPathRoot(ProjectSetUpModel.SelectedDrive.Drive.Name);
             }
             else
             {
@@ -475,13 +474,6 @@ namespace Shotcrete_Acquisition.ViewModels
                 return;
             }
 
-            // Used to dispose of the changed colourmap if window saved
-            if (CMapControl != null)
-            {
-                SelectConfigurableColourMapViewModel selectColourMapViewModel = (SelectConfigurableColourMapViewModel)CMapControl.DataContext;
-                selectColourMapViewModel.Dispose();
-            }
-
             RemoveEventBindings();
             
             m_ParameterViewWindowService.CloseWindow();
@@ -518,6 +510,9 @@ namespace Shotcrete_Acquisition.ViewModels
                         m_VMTFolderListener.Stop();
                         m_VMTFolderListener.Dispose();
                     }
+
+                    // The colour map selector is disposed once its map has been read (ScannerControlViewModel.EditSettings reads CurrentColourMap before disposing this)
+                    m_SelectColourMapViewModel?.Dispose();
 
                     m_ParameterViewWindowService = null;
                     m_VMTFolderListener = null;

@@ -75,7 +75,7 @@ namespace Shotcrete_Acquisition.ViewModels
             set
             {
                 m_SelectedDrive = value;
-                m_AvailableProjects = ShotcreteProject.DiscoverProjects(Path.GetPathRoot(m_SelectedDrive.Drive.Name)).ToList();
+                m_AvailableProjects = m_SelectedDrive == null ? null : ShotcreteProject.DiscoverProjects(Path.GetPathRoot(m_SelectedDrive.Drive.Name)).ToList();
                 notifyPropertyChanged(nameof(SelectedDrive));
                 notifyPropertyChanged(nameof(AvailableProjects));
             }
@@ -214,7 +214,11 @@ namespace Shotcrete_Acquisition.ViewModels
             var loadTest = ShotcreteProject.LoadProject(selectedPath, out project, out errorMsg);
 
             if (!loadTest)
+            {
+                Logger.Log("Project could not be loaded: " + selectedPath.FullName + ". " + errorMsg, s_LogSource, ApplicationLogType.Error);
+                UserInterfaceLibrary.WindowServices.InformationDialogBox.Show(errorMsg, ErrorStrings.ERROR, MessageType.Error);
                 return;
+            }
 
             LoadedProject = project;
 
