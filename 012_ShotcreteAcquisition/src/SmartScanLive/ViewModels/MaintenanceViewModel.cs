@@ -98,7 +98,7 @@ namespace Shotcrete_Acquisition.ViewModels
 				if (Motor.TryCreateBuilder(m_SystemSettings.MotorType, out motorBuilder))
 				{
 					m_Motor = motorBuilder.SetOrientation(m_SystemSettings.ScannerOrientation)
-										  .SetScannerMotorMount(ScannerMotorMountings.Horizontal)
+										  .SetScannerMotorMount(ScannerMotorMountings.Normal)
 										  .SetParkPositionInDegrees(m_SystemSettings.ParkPosition)
 										  .SetCleaningPositionInDegrees(m_SystemSettings.CleaningPosition)
 										  .SetLogParentFolder(ShotcreteProject.ProgramDataFolder)

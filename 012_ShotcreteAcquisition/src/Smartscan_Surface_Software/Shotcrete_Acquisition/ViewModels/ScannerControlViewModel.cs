@@ -664,7 +664,8 @@ namespace Shotcrete_Acquisition.ViewModels
         // If the Colour map mode is set to Gradient, then we should use a GradientColourMap based upon a manual selection of Gradient
         private void ToggleColourMapMode()
         {
-            var newColourMapType = ColourMapTypes.Manual;
+            // the manual map is PointsLib's banded shotcrete-thickness map (it has no Manual map)
+            var newColourMapType = ColourMapTypes.ShotcreteThicknessColourMap;
             if (!GradientModeEnabled)
                 newColourMapType = ColourMapTypes.Gradient;
             SetColourMapMode(newColourMapType);
@@ -738,8 +739,8 @@ namespace Shotcrete_Acquisition.ViewModels
 
                 if (!m_ParameterViewWindowService.IsCancelled)
                 {
-                    m_Scheduler.UpdateInterval(TimeSpan.FromMinutes(m_ShotcreteProject.Settings.Scanner.SchedulerInterval));
-                    m_Scheduler.UpdateStartTime(m_ShotcreteProject.Settings.Scanner.SchedulerStartTime);
+                    m_Scheduler.UpdateInterval(TimeSpan.FromMinutes(parameterViewModel.Settings.Scanner.SchedulerInterval));
+                    m_Scheduler.UpdateStartTime(parameterViewModel.Settings.Scanner.SchedulerStartTime);
                 }
                 if (schedulerOnBeforeEdits)
                 {
@@ -1188,10 +1189,11 @@ namespace Shotcrete_Acquisition.ViewModels
             {
                 newCalibratedData.TransformationMatrix = calibratedFrameTransformationToGlobalFrame * transformationMatrixFromRawFrameToCalibratedFrame.Pseudoinverse();
 
-                var LivoxScan = new List<LivoxPoint>(newCalibratedData.Select(x => new LivoxPoint(x.X, x.Y, x.Z, x.Intensity)));
+                // A calibrated set keeps its points as measured: they are moved into the global frame by its matrix
+                var LivoxScan = new List<LivoxPoint>(newCalibratedData.TransformBy(newCalibratedData.TransformationMatrix).Select(x => new LivoxPoint(x.X, x.Y, x.Z, x.Intensity)));
                 if (!WriteGeoreferencedScan(Path.Combine(
                                                  m_ShotcreteProject.GeoreferencedScanDirectory.FullName,
-                                                 Path.ChangeExtension(scanNameToUse, s_LAZExtension)),
+                                                 Path.ChangeExtension(scanNameToUse, s_ThreeDPExtension)),
                                                  LivoxScan.AsI3DPointSet(),
                                             out string error))
                 {
@@ -1507,7 +1509,7 @@ namespace Shotcrete_Acquisition.ViewModels
             }
 
             var defaultColourMapType = ShotcreteAcquisitonSettings.Current.ReportColourMapType;
-            if (defaultColourMapType != ColourMapTypes.Gradient && defaultColourMapType != ColourMapTypes.Manual)
+            if (defaultColourMapType != ColourMapTypes.Gradient && defaultColourMapType != ColourMapTypes.ShotcreteThicknessColourMap)
                 defaultColourMapType = ColourMapTypes.Gradient;
 
             DebugAndLog("Setup report generation properties.", ApplicationLogType.Info);

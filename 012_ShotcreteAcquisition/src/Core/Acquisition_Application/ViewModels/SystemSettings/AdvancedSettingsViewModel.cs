@@ -335,7 +335,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             }
             set
             {
-                ColourMapTypes desiredOption = ColourMapTypes.LinearZ;
+                ColourMapTypes desiredOption = ColourMapTypes.Gradient;
 
                 value.EnumValueFromTranslatedDescription(ref desiredOption);
                 m_AdvancedSettings.ReportColourMapType = desiredOption;
@@ -424,8 +424,8 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
 
             ColourMapTypeOptions = new ObservableCollection<string>()
             {
-                ColourMapTypes.LinearIntensity.TranslatedDescription(),
-                ColourMapTypes.LinearZ.TranslatedDescription()
+                ColourMapTypes.Gradient.TranslatedDescription(),
+                ColourMapTypes.ShotcreteThicknessColourMap.TranslatedDescription()
             };
 
             // Load motor type options.

@@ -532,7 +532,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             }
 
             if (YesNoConfirmationDialogBox.Show(MessageStrings.SET_VERTICAL_SCAN_ANGLES_TO_DEFAULT_VALUES, UIStrings.SCANNER_ORIENTATION_SELECTION) == true && 
-                AbsolutePositionMotor.GetVerticalAngleDefaults(m_AdvancedSettings.ScannerOrientation, ScannerMotorMountings.External, out var acceptableVerticalAngleMin, out var acceptableVerticalAngleMax) == true)
+                AbsolutePositionMotor.GetVerticalAngleDefaults(m_AdvancedSettings.ScannerOrientation, ScannerMotorMountings.Normal, out var acceptableVerticalAngleMin, out var acceptableVerticalAngleMax) == true)
             {
                 m_ProjectDefaultsViewModel.VerticalStartAngle = acceptableVerticalAngleMin;
                 m_ProjectDefaultsViewModel.VerticalStopAngle = acceptableVerticalAngleMax;
