@@ -45,6 +45,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
 
         private static string ControlFile(string name, params NamedPoint[] points)
         {
+            name = Guid.NewGuid().ToString("N") + " " + name;
             string path = Path.Combine(ShotcreteAcquisitonSettings.TargetControlFileFolder, name);
             FlexibleCSVFactory<NamedPoint>.NewTargetControlCSVFile(path).WriteFile(points.ToList(), path);
             return name;
@@ -77,7 +78,8 @@ namespace Shotcrete_Acquisition.Tests.Part012
             Assert.Single(Validate(scannerSetUp));
             scannerSetUp.SelectedTargetControlFile.FileName = ControlFile("Nameless.csv", new NamedPoint { Name = "T1", X = 1 }, new NamedPoint { Name = " ", X = 2 });
             Assert.Equal(new[] { ErrorStrings.NAME_IS_MISSING_FOR_ONE_OR_MORE_POINTS_IN_THE_TARGET_CONTROL_FILE }, Validate(scannerSetUp));
-            scannerSetUp.SelectedTargetControlFile.FileName = ControlFile("Survey.csv", new NamedPoint { Name = "T1", X = 1 }, new NamedPoint { Name = "T2", X = 2 });
+            string survey = ControlFile("Survey.csv", new NamedPoint { Name = "T1", X = 1 }, new NamedPoint { Name = "T2", X = 2 });
+            scannerSetUp.SelectedTargetControlFile.FileName = survey;
             Assert.Empty(Validate(scannerSetUp));
             // the project defaults screen neither shows nor asks for one
             typeof(ScannerSetUpViewModel).GetField("m_IsProjectDefaultsScreen", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scannerSetUp, true);
@@ -101,7 +103,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
 
                 // then the project is made where the screen puts it (ShotcreteProject.CreateFromSettings from the start screen)
                 string folder = NewFolder();
-                settings.Project.TargetControlFileName = "Survey.csv";
+                settings.Project.TargetControlFileName = survey;
                 (settings.Project.ProjectFolder, settings.Project.ProjectName) = (folder, "Ring 40");
                 settings.Project.UseDefaultName = false;
                 settings.Project.IsGeoreferencedProject = true;
@@ -110,7 +112,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
 
                 // what the start screen checks before the scanner screen, and what the scanner screen scans
                 Assert.True(project.ValidateGeoreferencing(out error), error);
-                Assert.True(File.Exists(Path.Combine(project.TargetControlFilesDirectory.FullName, "Survey.csv")));
+                Assert.True(File.Exists(Path.Combine(project.TargetControlFilesDirectory.FullName, survey)));
                 Assert.True(project.Settings.Project.GetProjectOffsetMatrix(out var projectOffset, out error), error);
                 Assert.Equal(offset[0, 3], projectOffset[0, 3], 9);
                 Assert.True(ShotcreteProject.ProjectExists(folder, "Ring 40"));
