@@ -43,6 +43,14 @@ namespace PointsLib
             _points = points.ToArray();
         }
 
+        /// <summary>
+        /// The point at its place in the set.
+        /// </summary>
+        protected T PointAt(int index)
+        {
+            return _points[index];
+        }
+
         public int Count
         {
             get { return _points.Length; }
