@@ -1,4 +1,5 @@
 using DataModel;
+using PointsLib;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -10,7 +11,7 @@ using UtilitiesLib.Extensions;
 
 namespace UserInterfaceLibrary.WindowServices
 {
-    public static partial class WindowsServiceFactory
+    public static class WindowsServiceFactory
     {
         #region SetDataFolder
 
@@ -58,6 +59,11 @@ namespace UserInterfaceLibrary.WindowServices
         public static IWindowDialogService CreateNameObjectWithCoordinateSystemDialogService(string title, string header, string originalName, IEnumerable<string> coordinateSystemOptions)
         {
             return new NameObjectWithCoordinateSystemDialog(title, header, coordinateSystemOptions, originalName);
+        }
+
+        public static IWindowDialogService CreateGlobalShiftDialogService(I3DCoordinate point, System.Windows.Style windowStyle)
+        {
+            return new SetGlobalShiftDialog(point, windowStyle);
         }
 
         [Obsolete("Avoid using if possible use the YesNoConfirmationDialogControl instead", false)]

@@ -7,14 +7,6 @@ using static UserInterfaceLibrary.WindowServices.SetGlobalShiftDialog;
 
 namespace UserInterfaceLibrary.WindowServices
 {
-    public static partial class WindowsServiceFactory
-    {
-        public static IWindowDialogService CreateGlobalShiftDialogService(I3DCoordinate point, System.Windows.Style windowStyle)
-        {
-            return new SetGlobalShiftDialog(point, windowStyle);
-        }
-    }
-
     public class SetGlobalShiftDialog : IWindowDialogService
     {
         #region Enumerators
