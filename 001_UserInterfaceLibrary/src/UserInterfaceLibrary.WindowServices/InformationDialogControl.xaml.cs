@@ -1,7 +1,5 @@
-using System.Drawing.Imaging;
-using System.IO;
 using System.Windows;
-using System.Windows.Media.Imaging;
+using UtilitiesLib.Extensions;
 
 namespace UserInterfaceLibrary.WindowServices
 {
@@ -13,21 +11,8 @@ namespace UserInterfaceLibrary.WindowServices
         public InformationDialogControl()
         {
             InitializeComponent();
-            DataContextChanged += (s, e) => imgIcon.Source = ToImageSource((e.NewValue as InformationDialogControlViewModel)?.Icon);
-        }
-
-        // The view model holds a System.Drawing bitmap, which WPF cannot show directly.
-        private static BitmapSource ToImageSource(System.Drawing.Bitmap bitmap)
-        {
-            if (bitmap == null)
-                return null;
-
-            using (var stream = new MemoryStream())
-            {
-                bitmap.Save(stream, ImageFormat.Png);
-                stream.Position = 0;
-                return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-            }
+            // The view model holds a System.Drawing bitmap, which WPF cannot show directly.
+            DataContextChanged += (s, e) => imgIcon.Source = (e.NewValue as InformationDialogControlViewModel)?.Icon.BitmapToImageSource();
         }
     }
 }
