@@ -67,7 +67,6 @@ namespace MathsLib
         public static System.Numerics.Complex[,] complexToComplexFFT2(System.Numerics.Complex[,] array)
         {
             System.Numerics.Complex[,] complexArray1 = Array2DModule.Copy(array);
-            System.Numerics.Complex[,] complexArray2 = Array2DModule.Copy(array);
             int rows = array.GetLength(0);
             for (int index = 0; index < rows; ++index)
                 FastFourierTransform.TransformRow(complexArray1, index);
@@ -111,7 +110,6 @@ namespace MathsLib
         public static System.Numerics.Complex[,] complexToComplexIFFT2(System.Numerics.Complex[,] array)
         {
             System.Numerics.Complex[,] complexArray1 = Array2DModule.Copy(array);
-            System.Numerics.Complex[,] complexArray2 = Array2DModule.Copy(array);
             int rows = array.GetLength(0);
             for (int index = 0; index < rows; ++index)
                 FastFourierTransform.InverseRow(complexArray1, index);
@@ -128,22 +126,6 @@ namespace MathsLib
         }
 
         [Serializable]
-        internal sealed class ForwardProduct : OptimizedClosures.FSharpFunc<System.Numerics.Complex, System.Numerics.Complex, System.Numerics.Complex>
-        {
-            internal static readonly ForwardProduct Instance = new ForwardProduct();
-
-            [DebuggerNonUserCode]
-            internal ForwardProduct()
-            {
-            }
-
-            public override System.Numerics.Complex Invoke(System.Numerics.Complex x, System.Numerics.Complex y)
-            {
-                return x * y;
-            }
-        }
-
-        [Serializable]
         internal sealed class RealToComplexConverter : FSharpFunc<double, System.Numerics.Complex>
         {
             internal static readonly RealToComplexConverter Instance = new RealToComplexConverter();
@@ -156,22 +138,6 @@ namespace MathsLib
             public override System.Numerics.Complex Invoke(double v)
             {
                 return new System.Numerics.Complex(v, 0.0);
-            }
-        }
-
-        [Serializable]
-        internal sealed class InverseProduct : OptimizedClosures.FSharpFunc<System.Numerics.Complex, System.Numerics.Complex, System.Numerics.Complex>
-        {
-            internal static readonly InverseProduct Instance = new InverseProduct();
-
-            [DebuggerNonUserCode]
-            internal InverseProduct()
-            {
-            }
-
-            public override System.Numerics.Complex Invoke(System.Numerics.Complex x, System.Numerics.Complex y)
-            {
-                return x * y;
             }
         }
 
