@@ -28,7 +28,7 @@ namespace UserInterfaceLibrary.MVVMComponents
         {
             object instance = validationContext.ObjectInstance;
             var folder = value as string;
-            if (string.IsNullOrWhiteSpace(folder) || (m_ConditionPropertyName != null && !(bool)ValidatedProperties.GetValue(instance, m_ConditionPropertyName)))
+            if (string.IsNullOrWhiteSpace(folder) || !ValidatedProperties.Applies(instance, m_ConditionPropertyName))
                 return ValidationResult.Success;
 
             if (m_ParentFolderPropertyName != null)

@@ -21,8 +21,7 @@ namespace UserInterfaceLibrary.MVVMComponents
         protected override ValidationResult IsValid(object value, ValidationContext validationContext)
         {
             var folder = value as string;
-            if (string.IsNullOrWhiteSpace(folder) || !Directory.Exists(folder) ||
-                (m_ConditionPropertyName != null && !(bool)ValidatedProperties.GetValue(validationContext.ObjectInstance, m_ConditionPropertyName)))
+            if (string.IsNullOrWhiteSpace(folder) || !Directory.Exists(folder) || !ValidatedProperties.Applies(validationContext.ObjectInstance, m_ConditionPropertyName))
                 return ValidationResult.Success;
 
             try

@@ -20,7 +20,7 @@ namespace UserInterfaceLibrary.MVVMComponents
 
         protected override ValidationResult IsValid(object value, ValidationContext validationContext)
         {
-            if ((m_ConditionPropertyName != null && !(bool)ValidatedProperties.GetValue(validationContext.ObjectInstance, m_ConditionPropertyName)) || IsValid(value))
+            if (!ValidatedProperties.Applies(validationContext.ObjectInstance, m_ConditionPropertyName) || IsValid(value))
                 return ValidationResult.Success;
 
             return new ValidationResult(FormatErrorMessage(validationContext.DisplayName));

@@ -166,6 +166,14 @@ namespace UserInterfaceLibrary.MVVMComponents
         }
 
         /// <summary>
+        /// Whether a rule applies: while the bool property named by conditionPropertyName is true, or always when none is named.
+        /// </summary>
+        internal static bool Applies(object instance, string conditionPropertyName)
+        {
+            return conditionPropertyName == null || (bool)GetValue(instance, conditionPropertyName);
+        }
+
+        /// <summary>
         /// The text of the property named by messagePropertyName when it has one, else the attribute's own message.
         /// </summary>
         internal static string ErrorMessage(ValidationAttribute attribute, ValidationContext context, string messagePropertyName)
