@@ -132,18 +132,6 @@ namespace ScanToScan
         {
             return Math.Max(relativeDistance(gamma, other_0, other_1, correspondence_0, correspondence_1), relativeDistance(gamma, correspondence_0, correspondence_1, other_0, other_1));
         }
-
-        private static double relativeDistance(double gamma, SemiOrientedPoint basis_0, SemiOrientedPoint basis_1, SemiOrientedPoint point_0, SemiOrientedPoint point_1)
-        {
-            double alpha_0 = Lines.distance(new Line(basis_0.coordinate, basis_0.normalVector), point_0.coordinate);
-            double beta_0 = CoordinateExtensionsFSharp.DisplacementToPoint(basis_0.coordinate, point_0.coordinate).Dot(basis_0.normalVector);
-            double alpha_1 = Lines.distance(new Line(basis_1.coordinate, basis_1.normalVector), point_1.coordinate);
-            double beta_1 = CoordinateExtensionsFSharp.DisplacementToPoint(basis_1.coordinate, point_1.coordinate).Dot(basis_1.normalVector);
-            double length_0 = Math.Sqrt(alpha_0 * alpha_0 + beta_0 * beta_0);
-            double length_1 = Math.Sqrt(alpha_1 * alpha_1 + beta_1 * beta_1);
-            double difference = Math.Sqrt((alpha_0 - alpha_1) * (alpha_0 - alpha_1) + (beta_0 - beta_1) * (beta_0 - beta_1));
-            return difference / (0.5 * (length_0 + length_1)) / (1.0 - Math.Exp(-(length_0 + length_1) / (2.0 * gamma)));
-        }
     }
 
     public abstract partial class TransformNeighbourhood
