@@ -109,12 +109,13 @@ namespace ModbusMotor
                 {
                     NetworkStream stream = client.GetStream();
                     var header = new byte[7];
-                    while (ReadExactly(stream, header))
+                    while (true)
                     {
+                        stream.ReadExactly(header);
                         int length = (header[4] << 8) | header[5];
                         if (length < 2) { return; } // not a Modbus/TCP frame: drop the connection
                         var pdu = new byte[length - 1];
-                        if (!ReadExactly(stream, pdu)) { return; }
+                        stream.ReadExactly(pdu);
 
                         byte[] replyPdu = Answer(pdu);
                         var reply = new byte[7 + replyPdu.Length];
@@ -126,21 +127,9 @@ namespace ModbusMotor
                         stream.Write(reply, 0, reply.Length);
                     }
                 }
-                catch (IOException) { }
+                catch (IOException) { } // closed, also mid-frame (EndOfStreamException)
                 catch (ObjectDisposedException) { }
             }
-        }
-
-        private static bool ReadExactly(NetworkStream stream, byte[] buffer)
-        {
-            int read = 0;
-            while (read < buffer.Length)
-            {
-                int n = stream.Read(buffer, read, buffer.Length - read);
-                if (n == 0) { return false; }
-                read += n;
-            }
-            return true;
         }
 
         private byte[] Answer(byte[] pdu)

@@ -87,12 +87,7 @@ namespace SickScannerStandIn
             byte[] request = { (byte)(transaction >> 8), (byte)transaction, 0, 0, 0, 6, 1, 3, EncoderAddress >> 8, EncoderAddress & 0xFF, 0, 2 };
             stream.Write(request, 0, request.Length);
             var reply = new byte[13];
-            for (int read = 0; read < reply.Length;)
-            {
-                int n = stream.Read(reply, read, reply.Length - read);
-                if (n == 0) throw new InvalidOperationException("the motor closed the connection");
-                read += n;
-            }
+            stream.ReadExactly(reply);
             int low = (reply[9] << 8) | reply[10], high = (reply[11] << 8) | reply[12];
             return low | (high << 16);
         }
