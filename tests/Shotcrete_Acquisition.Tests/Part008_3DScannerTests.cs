@@ -6,6 +6,7 @@ using MotorControl.Maxon.Epos24_2Controller;
 using PointsLib;
 using ScannerControl;
 using ScannerControl.SICK.LMS;
+using Shotcrete_Acquisition.Tests.Part004;
 using Shotcrete_Acquisition.Tests.Part010;
 using Xunit;
 
@@ -87,10 +88,7 @@ namespace Shotcrete_Acquisition.Tests.Part008
         internal static SR50Scanner SR50(AbsoluteAngleScannerNetworkSettings settings, string logFolder) =>
             new SR50Scanner(ScannerOrientations.ZeroDegreesFloorMount, MotorTypes.Version2OrHigher, ScannerMotorMountings.Standard, 10, 90, settings, logFolder);
 
-        static AbsoluteAngleScannerNetworkSettings Loopback(ModbusMotorStandIn motor, SickStandIn lms) => new AbsoluteAngleScannerNetworkSettings
-        {
-            HostIP = "127.0.0.1", MotorIP = "127.0.0.1", MotorPort = (ushort)motor.Port, ScannerIP = "127.0.0.1", ScannerPort = ushort.Parse(lms.Endpoint),
-        };
+        static AbsoluteAngleScannerNetworkSettings Loopback(ModbusMotorStandIn motor, SickStandIn lms) => SR50StandIns.Network(motor.Port, int.Parse(lms.Endpoint));
 
         // the floor mount's motor steps are minus the GUI angle
         static double GUIAngle(ModbusMotorStandIn motor) => -motor.EncoderPosition * 360.0 / ModbusMotorStandIn.StepsPerRevolution;
