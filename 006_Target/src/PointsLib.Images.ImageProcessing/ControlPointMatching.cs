@@ -254,14 +254,6 @@ namespace PointsLib.Images.ImageProcessing
             return result;
         }
 
-        internal static I3DCoordinate Apply(RealMatrix transform, I3DCoordinate point)
-        {
-            return CoordinateFactory.Create3DCartesian(
-                transform[0, 0] * point.X + transform[0, 1] * point.Y + transform[0, 2] * point.Z + transform[0, 3],
-                transform[1, 0] * point.X + transform[1, 1] * point.Y + transform[1, 2] * point.Z + transform[1, 3],
-                transform[2, 0] * point.X + transform[2, 1] * point.Y + transform[2, 2] * point.Z + transform[2, 3]);
-        }
-
         /// <summary>
         /// The inverse of a rigid transform: the transposed rotation, and the translation turned back.
         /// </summary>

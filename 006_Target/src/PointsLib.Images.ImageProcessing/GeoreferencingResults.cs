@@ -82,7 +82,7 @@ namespace PointsLib.Images.ImageProcessing
         internal IEnumerable<I3DCoordinate> LoadedTargetsInScanFrame()
         {
             RealMatrix inverse = TargetRegistration.Invert(TransformationMatrix);
-            return TargetControlPoints.Select(pt => TargetRegistration.Apply(inverse, pt)).ToList();
+            return TargetControlPoints.Select(pt => CoordinateFactory.Create3DCartesian(inverse.TransformPoint(pt))).ToList();
         }
 
         internal void SetDetection(TargetDetection detection, bool successful)

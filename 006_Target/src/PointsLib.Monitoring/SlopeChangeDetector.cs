@@ -70,9 +70,9 @@ namespace PointsLib.Monitoring
         public IDictionary<IMonitorable, IDisplacedPoint> FindChangeInSlope(I3DCalibratedPointSet<IMonitorable> reference, I3DCalibratedPointSet<IMonitorable> newDataSet)
         {
             IMonitorable[] referencePoints = reference.ToArray();
-            Vector3d[] referencePositions = referencePoints.Select(pt => transform(reference.TransformationMatrix, pt)).ToArray();
+            Vector3d[] referencePositions = referencePoints.Select(pt => reference.TransformationMatrix.TransformPoint(pt)).ToArray();
             KDTree<Located> referenceTree = new KDTree<Located>(referencePositions.Select(p => new Located(p)));
-            KDTree<Located> newTree = new KDTree<Located>(newDataSet.Select(pt => new Located(transform(newDataSet.TransformationMatrix, pt))));
+            KDTree<Located> newTree = new KDTree<Located>(newDataSet.Select(pt => new Located(newDataSet.TransformationMatrix.TransformPoint(pt))));
 
             ConcurrentDictionary<IMonitorable, IDisplacedPoint> changes = new ConcurrentDictionary<IMonitorable, IDisplacedPoint>();
             IEnumerable<IGrouping<(long, long, long), int>> partitions = Enumerable.Range(0, referencePoints.Length).GroupBy(i => (
@@ -130,17 +130,6 @@ namespace PointsLib.Monitoring
                 }
             }
             return changes;
-        }
-
-        /// <summary>
-        /// The point moved by the 4x4 homogeneous transform.
-        /// </summary>
-        private static Vector3d transform(RealMatrix m, I3DCoordinate p)
-        {
-            return new Vector3d(
-                m[0, 0] * p.X + m[0, 1] * p.Y + m[0, 2] * p.Z + m[0, 3],
-                m[1, 0] * p.X + m[1, 1] * p.Y + m[1, 2] * p.Z + m[1, 3],
-                m[2, 0] * p.X + m[2, 1] * p.Y + m[2, 2] * p.Z + m[2, 3]);
         }
 
         /// <summary>

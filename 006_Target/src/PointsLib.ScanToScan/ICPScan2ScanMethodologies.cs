@@ -118,12 +118,7 @@ namespace PointsLib.ScanToScan
             RealMatrix start = data is I3DCalibratedPointSet<T> calibrated ? calibrated.TransformationMatrix : RealMatrix.CreateIdentity(4);
             T[] all = data.ToArray();
             int stride = Math.Max(1, all.Length / Math.Max(1, sampleSize));
-            Vector3d[] points = all.Where((pt, i) => i % stride == 0)
-                .Select(pt => new Vector3d(
-                    start[0, 0] * pt.X + start[0, 1] * pt.Y + start[0, 2] * pt.Z + start[0, 3],
-                    start[1, 0] * pt.X + start[1, 1] * pt.Y + start[1, 2] * pt.Z + start[1, 3],
-                    start[2, 0] * pt.X + start[2, 1] * pt.Y + start[2, 2] * pt.Z + start[2, 3]))
-                .ToArray();
+            Vector3d[] points = all.Where((pt, i) => i % stride == 0).Select(pt => start.TransformPoint(pt)).ToArray();
             KDTree<T> tree = new KDTree<T>(model);
             Dictionary<object, Vector3d> normals = new Dictionary<object, Vector3d>(ReferenceEqualityComparer.Instance);
             RigidTransform total = RigidTransform.Identity;

@@ -17,7 +17,7 @@ namespace PointsLib.Utility
         /// </summary>
         public static IEnumerable<PointMatchWithFitness> TransformComparisonBy(this IEnumerable<PointMatchWithFitness> matches, RealMatrix transformationMatrix)
         {
-            return matches.Select(m => new PointMatchWithFitness(m.ReferencePoint, TargetRegistration.Apply(transformationMatrix, m.ComparisonPoint), m.Fitness));
+            return matches.Select(m => new PointMatchWithFitness(m.ReferencePoint, CoordinateFactory.Create3DCartesian(transformationMatrix.TransformPoint(m.ComparisonPoint)), m.Fitness));
         }
     }
 }

@@ -18,14 +18,23 @@ namespace PointsLib
         {
             return points.Select(p =>
             {
-                double x = transformationMatrix[0, 0] * p.X + transformationMatrix[0, 1] * p.Y + transformationMatrix[0, 2] * p.Z + transformationMatrix[0, 3];
-                double y = transformationMatrix[1, 0] * p.X + transformationMatrix[1, 1] * p.Y + transformationMatrix[1, 2] * p.Z + transformationMatrix[1, 3];
-                double z = transformationMatrix[2, 0] * p.X + transformationMatrix[2, 1] * p.Y + transformationMatrix[2, 2] * p.Z + transformationMatrix[2, 3];
+                Vector3d place = transformationMatrix.TransformPoint(p);
                 object moved = p is IDisplacedPoint displaced
                     ? MonitoringPointFactory.CreateDisplacedPoint(new[] { displaced.ReferencePoint }.TransformBy(transformationMatrix).Single(), Turn(transformationMatrix, displaced.GetThinknessVector()))
-                    : p is PointXYZ point ? point.MovedTo(x, y, z) : new PointXYZ(x, y, z);
+                    : p is PointXYZ point ? point.MovedTo(place.X, place.Y, place.Z) : new PointXYZ(place);
                 return moved is T copy ? copy : throw new NotSupportedException($"A {p.GetType().Name} cannot be moved as a {typeof(T).Name}.");
             }).ToList();
+        }
+
+        /// <summary>
+        /// The point moved by the 4x4 homogeneous transform.
+        /// </summary>
+        internal static Vector3d TransformPoint(this RealMatrix m, I3DCoordinate p)
+        {
+            return new Vector3d(
+                m[0, 0] * p.X + m[0, 1] * p.Y + m[0, 2] * p.Z + m[0, 3],
+                m[1, 0] * p.X + m[1, 1] * p.Y + m[1, 2] * p.Z + m[1, 3],
+                m[2, 0] * p.X + m[2, 1] * p.Y + m[2, 2] * p.Z + m[2, 3]);
         }
 
         private static Vector3d Turn(RealMatrix m, Vector3d v)
