@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using MathNet.Numerics.LinearAlgebra;
 using MathsLib;
+using PointsLib.Maths;
 
 namespace PointsLib.Images.ImageProcessing
 {
@@ -44,12 +44,12 @@ namespace PointsLib.Images.ImageProcessing
         /// </summary>
         internal const double MatchTolerance = 0.1;
 
-        private ControlPointMatching(IReadOnlyList<PointMatchWithFitness> matches, RealMatrix coarse, RealMatrix transformation)
+        private ControlPointMatching(IReadOnlyList<PointMatchWithFitness> matches, RigidTransform coarse, RigidTransform transformation)
         {
             Matches = matches;
-            CoarseAlignmentMatrix = coarse;
-            TransformationMatrix = transformation;
-            FineAlignmentMatrix = transformation * TargetRegistration.Invert(coarse);
+            CoarseAlignmentMatrix = coarse.ToMatrix();
+            TransformationMatrix = transformation.ToMatrix();
+            FineAlignmentMatrix = transformation.Compose(coarse.Inverse()).ToMatrix();
         }
 
         /// <summary>
@@ -78,10 +78,8 @@ namespace PointsLib.Images.ImageProcessing
         internal static ControlPointMatching Match(IReadOnlyList<I3DCoordinate> control, IReadOnlyList<I3DCoordinate> detected, CancellationToken token)
         {
             int n = control.Count, m = detected.Count;
-            double[][] c = control.Select(vector).ToArray();
-            double[][] d = detected.Select(vector).ToArray();
-            double[,] controlDistance = distances(c);
-            double[,] detectedDistance = distances(d);
+            double[,] controlDistance = distances(control);
+            double[,] detectedDistance = distances(detected);
 
             Candidate best = null;
             for (int i = 0; i < m && !token.IsCancellationRequested; i++)
@@ -103,12 +101,12 @@ namespace PointsLib.Images.ImageProcessing
                                     if (e == a || e == b
                                         || Math.Abs(detectedDistance[i, k] - controlDistance[a, e]) > MatchTolerance
                                         || Math.Abs(detectedDistance[j, k] - controlDistance[b, e]) > MatchTolerance
-                                        || TargetRegistration.DistanceFromLine(c[e], c[a], c[b]) < MatchTolerance)
+                                        || Lines.distance(new Line(control[a], CoordinateExtensionsFSharp.DisplacementToPoint(control[a], control[b])), control[e]) < MatchTolerance)
                                     {
                                         continue;
                                     }
-                                    var transform = TargetRegistration.Fit(new[] { d[i], d[j], d[k] }, new[] { c[a], c[b], c[e] });
-                                    var candidate = Candidate.Of(transform, c, d);
+                                    var transform = fit(new[] { detected[i], detected[j], detected[k] }, new[] { control[a], control[b], control[e] });
+                                    var candidate = Candidate.Of(transform, control, detected);
                                     if (best == null || candidate.IsBetterThan(best))
                                     {
                                         best = candidate;
@@ -116,7 +114,7 @@ namespace PointsLib.Images.ImageProcessing
                                     }
                                     if (best.Pairs.Count == Math.Min(n, m))
                                     {
-                                        return best.Refine(control, detected, c, d);
+                                        return best.Refine(control, detected);
                                     }
                                 }
                             }
@@ -124,25 +122,28 @@ namespace PointsLib.Images.ImageProcessing
                     }
                 }
             }
-            return best == null || token.IsCancellationRequested ? null : best.Refine(control, detected, c, d);
+            return best == null || token.IsCancellationRequested ? null : best.Refine(control, detected);
         }
 
-        private static double[] vector(I3DCoordinate point)
+        private static double[,] distances(IReadOnlyList<I3DCoordinate> points)
         {
-            return new[] { point.X, point.Y, point.Z };
-        }
-
-        private static double[,] distances(double[][] points)
-        {
-            var result = new double[points.Length, points.Length];
-            for (int i = 0; i < points.Length; i++)
+            var result = new double[points.Count, points.Count];
+            for (int i = 0; i < points.Count; i++)
             {
-                for (int j = 0; j < points.Length; j++)
+                for (int j = 0; j < points.Count; j++)
                 {
-                    result[i, j] = TargetRegistration.Distance(points[i], points[j]);
+                    result[i, j] = CoordinateExtensionsFSharp.DistanceToPoint(points[i], points[j]);
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// The rigid transform that takes the points onto their pairs with the least sum of squared distances.
+        /// </summary>
+        private static RigidTransform fit(IEnumerable<I3DCoordinate> source, IEnumerable<I3DCoordinate> target)
+        {
+            return RigidTransform.Parametrisation.FromCorrespondences.Invoke(source.Zip(target, Tuple.Create).ToList());
         }
 
         /// <summary>
@@ -152,17 +153,17 @@ namespace PointsLib.Images.ImageProcessing
         {
             internal List<Tuple<int, int, double>> Pairs;
             internal double SquaredError;
-            internal double[,] Coarse;
+            internal RigidTransform Coarse;
 
-            internal static Candidate Of(double[,] transform, double[][] control, double[][] detected)
+            internal static Candidate Of(RigidTransform transform, IReadOnlyList<I3DCoordinate> control, IReadOnlyList<I3DCoordinate> detected)
             {
                 var near = new List<Tuple<int, int, double>>();
-                for (int i = 0; i < detected.Length; i++)
+                for (int i = 0; i < detected.Count; i++)
                 {
-                    double[] moved = TargetRegistration.Apply(transform, detected[i]);
-                    for (int a = 0; a < control.Length; a++)
+                    I3DCoordinate moved = transform.Apply(detected[i]);
+                    for (int a = 0; a < control.Count; a++)
                     {
-                        double distance = TargetRegistration.Distance(moved, control[a]);
+                        double distance = CoordinateExtensionsFSharp.DistanceToPoint(moved, control[a]);
                         if (distance <= MatchTolerance)
                         {
                             near.Add(Tuple.Create(i, a, distance));
@@ -185,118 +186,16 @@ namespace PointsLib.Images.ImageProcessing
                 return Pairs.Count > other.Pairs.Count || Pairs.Count == other.Pairs.Count && SquaredError < other.SquaredError;
             }
 
-            internal ControlPointMatching Refine(IReadOnlyList<I3DCoordinate> control, IReadOnlyList<I3DCoordinate> detected, double[][] c, double[][] d)
+            internal ControlPointMatching Refine(IReadOnlyList<I3DCoordinate> control, IReadOnlyList<I3DCoordinate> detected)
             {
-                var fitted = Of(TargetRegistration.Fit(Pairs.Select(p => d[p.Item1]).ToArray(), Pairs.Select(p => c[p.Item2]).ToArray()), c, d);
+                var fitted = Of(fit(Pairs.Select(p => detected[p.Item1]), Pairs.Select(p => control[p.Item2])), control, detected);
                 var final = fitted.Pairs.Count >= Pairs.Count ? fitted : this;
-                var transform = TargetRegistration.Fit(final.Pairs.Select(p => d[p.Item1]).ToArray(), final.Pairs.Select(p => c[p.Item2]).ToArray());
+                var transform = fit(final.Pairs.Select(p => detected[p.Item1]), final.Pairs.Select(p => control[p.Item2]));
                 var matches = final.Pairs
-                    .Select(p => new PointMatchWithFitness(control[p.Item2], detected[p.Item1], TargetRegistration.Distance(TargetRegistration.Apply(transform, d[p.Item1]), c[p.Item2])))
+                    .Select(p => new PointMatchWithFitness(control[p.Item2], detected[p.Item1], CoordinateExtensionsFSharp.DistanceToPoint(transform.Apply(detected[p.Item1]), control[p.Item2])))
                     .ToList();
-                return new ControlPointMatching(matches, TargetRegistration.ToRealMatrix(Coarse), TargetRegistration.ToRealMatrix(transform));
+                return new ControlPointMatching(matches, Coarse, transform);
             }
-        }
-    }
-
-    /// <summary>
-    /// Rigid transforms (rotation and translation, 4x4) of the georeferencing: the least-squares fit of one point set onto
-    /// another (Kabsch, by the SVD of their cross-covariance), applying and inverting them.
-    /// </summary>
-    internal static class TargetRegistration
-    {
-        /// <summary>
-        /// The rigid transform T minimising the sum of |T·source[i] - target[i]|².
-        /// </summary>
-        internal static double[,] Fit(double[][] source, double[][] target)
-        {
-            var sourceMean = mean(source);
-            var targetMean = mean(target);
-            var covariance = Matrix<double>.Build.Dense(3, 3);
-            for (int i = 0; i < source.Length; i++)
-            {
-                for (int r = 0; r < 3; r++)
-                {
-                    for (int col = 0; col < 3; col++)
-                    {
-                        covariance[r, col] += (source[i][r] - sourceMean[r]) * (target[i][col] - targetMean[col]);
-                    }
-                }
-            }
-            var svd = covariance.Svd(true);
-            var v = svd.VT.Transpose();
-            var u = svd.U;
-            var reflection = Matrix<double>.Build.DenseIdentity(3);
-            reflection[2, 2] = Math.Sign((v * u.Transpose()).Determinant()) < 0 ? -1 : 1;
-            var rotation = v * reflection * u.Transpose();
-
-            var transform = new double[4, 4];
-            for (int r = 0; r < 3; r++)
-            {
-                double moved = 0;
-                for (int col = 0; col < 3; col++)
-                {
-                    transform[r, col] = rotation[r, col];
-                    moved += rotation[r, col] * sourceMean[col];
-                }
-                transform[r, 3] = targetMean[r] - moved;
-            }
-            transform[3, 3] = 1;
-            return transform;
-        }
-
-        internal static double[] Apply(double[,] transform, double[] point)
-        {
-            var result = new double[3];
-            for (int r = 0; r < 3; r++)
-            {
-                result[r] = transform[r, 0] * point[0] + transform[r, 1] * point[1] + transform[r, 2] * point[2] + transform[r, 3];
-            }
-            return result;
-        }
-
-        /// <summary>
-        /// The inverse of a rigid transform: the transposed rotation, and the translation turned back.
-        /// </summary>
-        internal static RealMatrix Invert(RealMatrix transform)
-        {
-            var rows = new double[4][];
-            for (int r = 0; r < 3; r++)
-            {
-                rows[r] = new double[4];
-                for (int col = 0; col < 3; col++)
-                {
-                    rows[r][col] = transform[col, r];
-                    rows[r][3] -= transform[col, r] * transform[col, 3];
-                }
-            }
-            rows[3] = new double[] { 0, 0, 0, 1 };
-            return RealMatrix.FromRowVectors(rows);
-        }
-
-        internal static RealMatrix ToRealMatrix(double[,] transform)
-        {
-            return RealMatrix.FromRowVectors(Enumerable.Range(0, 4).Select(r => Enumerable.Range(0, 4).Select(col => transform[r, col]).ToArray()).ToArray());
-        }
-
-        internal static double Distance(double[] a, double[] b)
-        {
-            return Math.Sqrt((a[0] - b[0]) * (a[0] - b[0]) + (a[1] - b[1]) * (a[1] - b[1]) + (a[2] - b[2]) * (a[2] - b[2]));
-        }
-
-        /// <summary>
-        /// How far the point is from the line through two others.
-        /// </summary>
-        internal static double DistanceFromLine(double[] point, double[] a, double[] b)
-        {
-            double[] u = { b[0] - a[0], b[1] - a[1], b[2] - a[2] };
-            double[] w = { point[0] - a[0], point[1] - a[1], point[2] - a[2] };
-            double[] cross = { u[1] * w[2] - u[2] * w[1], u[2] * w[0] - u[0] * w[2], u[0] * w[1] - u[1] * w[0] };
-            return Distance(cross, new double[3]) / Distance(u, new double[3]);
-        }
-
-        private static double[] mean(double[][] points)
-        {
-            return Enumerable.Range(0, 3).Select(axis => points.Average(p => p[axis])).ToArray();
         }
     }
 }

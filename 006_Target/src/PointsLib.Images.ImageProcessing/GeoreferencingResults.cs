@@ -81,7 +81,7 @@ namespace PointsLib.Images.ImageProcessing
 
         internal IEnumerable<I3DCoordinate> LoadedTargetsInScanFrame()
         {
-            RealMatrix inverse = TargetRegistration.Invert(TransformationMatrix);
+            RealMatrix inverse = TransformationMatrix.Pseudoinverse();
             return TargetControlPoints.Select(pt => CoordinateFactory.Create3DCartesian(inverse.TransformPoint(pt))).ToList();
         }
 
