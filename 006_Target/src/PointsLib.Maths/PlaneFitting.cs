@@ -67,14 +67,29 @@ namespace PointsLib.Maths
         {
             Vector3d[] pts = points.Select(pt => pt.AsVector3d()).ToArray();
             Vector3d centroid = pts.Aggregate(Vector3d.Zero, (sum, pt) => sum + pt) / pts.Length;
-            Matrix<double> covariance = Matrix<double>.Build.Dense(3, 3);
-            foreach (Vector3d pt in pts)
+            return new Plane(CoordinateFactory.Create3DCartesian(centroid), principalDirections(pts.Select(pt => pt - centroid))[0]);
+        }
+
+        /// <summary>
+        /// The unit eigenvectors of the scatter matrix (the sum of v vᵀ) of the vectors, by increasing eigenvalue.
+        /// </summary>
+        internal static Vector3d[] principalDirections(IEnumerable<Vector3d> vectors)
+        {
+            Matrix<double> scatter = Matrix<double>.Build.Dense(3, 3);
+            foreach (Vector3d v in vectors)
             {
-                Vector<double> d = Vector<double>.Build.Dense(new[] { pt.X - centroid.X, pt.Y - centroid.Y, pt.Z - centroid.Z });
-                covariance += d.OuterProduct(d);
+                double[] e = { v.X, v.Y, v.Z };
+                for (int i = 0; i < 3; i++)
+                {
+                    for (int j = 0; j < 3; j++)
+                    {
+                        scatter[i, j] += e[i] * e[j];
+                    }
+                }
             }
-            Vector<double> normal = covariance.Evd(Symmetricity.Symmetric).EigenVectors.Column(0);
-            return new Plane(CoordinateFactory.Create3DCartesian(centroid), new Vector3d(normal[0], normal[1], normal[2]));
+            Matrix<double> eigenVectors = scatter.Evd(Symmetricity.Symmetric).EigenVectors;
+            return Enumerable.Range(0, 3)
+                .Select(i => new Vector3d(eigenVectors[0, i], eigenVectors[1, i], eigenVectors[2, i]).Normalised).ToArray();
         }
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MathsLib;
 using PointsLib.DataStructures;
-using PointsLib.VTKFunctions;
+using PointsLib.Maths;
 
 namespace PointsLib.MonitorableExtensions
 {
@@ -70,13 +70,12 @@ namespace PointsLib.MonitorableExtensions
             KDTree<T> tree = new KDTree<T>(pts);
             return pts.AsParallel().AsOrdered().Select(pt =>
             {
-                Vector3d[] neighbours = tree.FindAllNeighboursWithin(pt, radius).Select(n => n.AsVector3d()).ToArray();
+                I3DCoordinate[] neighbours = tree.FindAllNeighboursWithin(pt, radius).Cast<I3DCoordinate>().ToArray();
                 if (neighbours.Length < 3)
                 {
                     return new PointWithNormal<T>(pt, Vector3d.Zero);
                 }
-                Vector3d centroid = neighbours.Aggregate(Vector3d.Zero, (sum, n) => sum + n) / neighbours.Length;
-                Vector3d normal = TunnelUnwrapHelper.principalDirections(neighbours.Select(n => n - centroid))[0];
+                Vector3d normal = PlaneFitting.FitPlaneToPoints(neighbours).Normal;
                 return new PointWithNormal<T>(pt, normal.Dot(pt.AsVector3d()) > 0 ? -normal : normal);
             }).ToList();
         }
@@ -97,7 +96,7 @@ namespace PointsLib.MonitorableExtensions
             {
                 throw new InvalidOperationException("No point has a normal to classify the tunnel's points by.");
             }
-            Vector3d[] directions = TunnelUnwrapHelper.principalDirections(normals);
+            Vector3d[] directions = PlaneFitting.principalDirections(normals);
             Vector3d face = performFaceCrop ? directions[0] : directions[2];
             return all.Where(pt => !pt.Normal.IsZero()).Select(pt => new ClassifiedTunnelPoint<T>(pt.Point, Math.Abs(pt.Normal.Dot(face)) > Math.Cos(s_FaceAngle)
                 ? TunnelPointClassification.FaceOfTheTunnel

@@ -3,10 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MathNet.Numerics.LinearAlgebra;
-using MathNet.Numerics.LinearAlgebra.Factorization;
 using MathsLib;
 using PointsLib.DataStructures;
+using PointsLib.Maths;
 
 namespace PointsLib.Monitoring
 {
@@ -88,7 +87,7 @@ namespace PointsLib.Monitoring
                 {
                     return;
                 }
-                Vector3d normal = fittedNormal(surface);
+                Vector3d normal = PlaneFitting.FitPlaneToPoints(surface).Normal;
                 double sum = 0;
                 int count = 0;
                 foreach (Located candidate in newTree.FindAllNeighboursWithin(centrePoint, NeighbourRadius))
@@ -130,29 +129,6 @@ namespace PointsLib.Monitoring
                 }
             }
             return changes;
-        }
-
-        /// <summary>
-        /// The unit normal of the least-squares plane through the points: the direction of their least spread.
-        /// </summary>
-        private static Vector3d fittedNormal(List<Located> points)
-        {
-            Vector3d mean = points.Aggregate(Vector3d.Zero, (sum, p) => sum + p.Position) / points.Count;
-            double[,] covariance = new double[3, 3];
-            foreach (Located p in points)
-            {
-                Vector3d d = p.Position - mean;
-                double[] v = { d.X, d.Y, d.Z };
-                for (int r = 0; r < 3; r++)
-                {
-                    for (int c = 0; c < 3; c++)
-                    {
-                        covariance[r, c] += v[r] * v[c];
-                    }
-                }
-            }
-            Vector<double> normal = Matrix<double>.Build.DenseOfArray(covariance).Evd(Symmetricity.Symmetric).EigenVectors.Column(0);
-            return new Vector3d(normal[0], normal[1], normal[2]).Normalised;
         }
 
         private sealed class Located : PointXYZ

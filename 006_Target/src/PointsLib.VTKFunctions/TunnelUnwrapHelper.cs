@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MathNet.Numerics.LinearAlgebra;
-using MathNet.Numerics.LinearAlgebra.Factorization;
 using MathsLib;
+using PointsLib.Maths;
 
 namespace PointsLib.VTKFunctions
 {
@@ -59,7 +58,7 @@ namespace PointsLib.VTKFunctions
 
             Vector3d axis = null;
             int best = int.MaxValue;
-            foreach (Vector3d direction in principalDirections(pts.Select(pt => pt - centroid)))
+            foreach (Vector3d direction in PlaneFitting.principalDirections(pts.Select(pt => pt - centroid)))
             {
                 int count = occupiedCells(pts, centroid, direction, cell);
                 if (count < best)
@@ -105,28 +104,6 @@ namespace PointsLib.VTKFunctions
         {
             Vector3d c = centre.AsVector3d();
             return points.Average(pt => (pt.AsVector3d() - c).PerpendicularProjection(axis).Magnitude);
-        }
-
-        /// <summary>
-        /// The unit eigenvectors of the scatter matrix (the sum of v vᵀ) of the vectors, by increasing eigenvalue.
-        /// </summary>
-        internal static Vector3d[] principalDirections(IEnumerable<Vector3d> vectors)
-        {
-            Matrix<double> scatter = Matrix<double>.Build.Dense(3, 3);
-            foreach (Vector3d v in vectors)
-            {
-                double[] e = { v.X, v.Y, v.Z };
-                for (int i = 0; i < 3; i++)
-                {
-                    for (int j = 0; j < 3; j++)
-                    {
-                        scatter[i, j] += e[i] * e[j];
-                    }
-                }
-            }
-            Matrix<double> eigenVectors = scatter.Evd(Symmetricity.Symmetric).EigenVectors;
-            return Enumerable.Range(0, 3)
-                .Select(i => new Vector3d(eigenVectors[0, i], eigenVectors[1, i], eigenVectors[2, i]).Normalised).ToArray();
         }
 
         /// <summary>
