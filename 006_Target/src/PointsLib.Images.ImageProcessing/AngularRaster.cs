@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.IO;
 using System.Linq;
 
 namespace PointsLib.Images.ImageProcessing
@@ -138,25 +136,6 @@ namespace PointsLib.Images.ImageProcessing
             }
 
             return BmpFile.Encode(Width, Height, rgb);
-        }
-
-        /// <summary>
-        /// The BMP as a GDI+ bitmap; null where GDI+ is not available (it is on Windows only).
-        /// </summary>
-        internal static Bitmap ToBitmap(byte[] bmp)
-        {
-            try
-            {
-                using (var stream = new MemoryStream(bmp))
-                using (var decoded = new Bitmap(stream))
-                {
-                    return new Bitmap(decoded);
-                }
-            }
-            catch (Exception e) when (e is PlatformNotSupportedException || e is TypeInitializationException)
-            {
-                return null;
-            }
         }
 
         private int pixelIndex(double azimuth, double elevation, bool clamp = true)

@@ -32,7 +32,7 @@ namespace PointsLib.Images.ImageProcessing
         /// </summary>
         public Bitmap GetDetectedTargetsRaster()
         {
-            return AngularRaster.ToBitmap(ToBmp(Enumerable.Empty<I3DCoordinate>()));
+            return BmpFile.ToBitmap(ToBmp(Enumerable.Empty<I3DCoordinate>()));
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace PointsLib.Images.ImageProcessing
         /// </summary>
         public Bitmap GetDetectedAndLoadedTargetsRaster(IEnumerable<I3DCoordinate> loadedTargets)
         {
-            return AngularRaster.ToBitmap(ToBmp(loadedTargets));
+            return BmpFile.ToBitmap(ToBmp(loadedTargets));
         }
 
         internal byte[] ToBmp(IEnumerable<I3DCoordinate> loadedTargets)

@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.IO;
 
 namespace PointsLib.Images
@@ -45,6 +47,25 @@ namespace PointsLib.Images
                 }
             }
             return bmp;
+        }
+
+        /// <summary>
+        /// The BMP as a GDI+ bitmap; null where GDI+ is not available (it is on Windows only).
+        /// </summary>
+        internal static Bitmap ToBitmap(byte[] bmp)
+        {
+            try
+            {
+                using (var stream = new MemoryStream(bmp))
+                using (var decoded = new Bitmap(stream))
+                {
+                    return new Bitmap(decoded);
+                }
+            }
+            catch (Exception e) when (e is PlatformNotSupportedException || e is TypeInitializationException)
+            {
+                return null;
+            }
         }
     }
 }

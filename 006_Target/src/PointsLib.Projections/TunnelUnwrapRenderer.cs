@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using MathsLib;
 using PointsLib.Images;
-using PointsLib.Images.ImageProcessing;
 using PointsLib.Monitoring;
 
 namespace PointsLib.Projections
@@ -54,7 +53,7 @@ namespace PointsLib.Projections
         public Bitmap CreateBitmap()
         {
             byte[] rgb = Rasterise(out int width, out int height);
-            return AngularRaster.ToBitmap(BmpFile.Encode(width, height, rgb));
+            return BmpFile.ToBitmap(BmpFile.Encode(width, height, rgb));
         }
 
         /// <summary>
