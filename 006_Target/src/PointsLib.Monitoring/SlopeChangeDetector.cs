@@ -3,10 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MathNet.Numerics.LinearAlgebra;
-using MathNet.Numerics.LinearAlgebra.Factorization;
 using MathsLib;
 using PointsLib.DataStructures;
+using PointsLib.Maths;
 
 namespace PointsLib.Monitoring
 {
@@ -70,9 +69,9 @@ namespace PointsLib.Monitoring
         public IDictionary<IMonitorable, IDisplacedPoint> FindChangeInSlope(I3DCalibratedPointSet<IMonitorable> reference, I3DCalibratedPointSet<IMonitorable> newDataSet)
         {
             IMonitorable[] referencePoints = reference.ToArray();
-            Vector3d[] referencePositions = referencePoints.Select(pt => transform(reference.TransformationMatrix, pt)).ToArray();
+            Vector3d[] referencePositions = referencePoints.Select(pt => reference.TransformationMatrix.TransformPoint(pt)).ToArray();
             KDTree<Located> referenceTree = new KDTree<Located>(referencePositions.Select(p => new Located(p)));
-            KDTree<Located> newTree = new KDTree<Located>(newDataSet.Select(pt => new Located(transform(newDataSet.TransformationMatrix, pt))));
+            KDTree<Located> newTree = new KDTree<Located>(newDataSet.Select(pt => new Located(newDataSet.TransformationMatrix.TransformPoint(pt))));
 
             ConcurrentDictionary<IMonitorable, IDisplacedPoint> changes = new ConcurrentDictionary<IMonitorable, IDisplacedPoint>();
             IEnumerable<IGrouping<(long, long, long), int>> partitions = Enumerable.Range(0, referencePoints.Length).GroupBy(i => (
@@ -88,7 +87,7 @@ namespace PointsLib.Monitoring
                 {
                     return;
                 }
-                Vector3d normal = fittedNormal(surface);
+                Vector3d normal = PlaneFitting.FitPlaneToPoints(surface).Normal;
                 double sum = 0;
                 int count = 0;
                 foreach (Located candidate in newTree.FindAllNeighboursWithin(centrePoint, NeighbourRadius))
@@ -130,40 +129,6 @@ namespace PointsLib.Monitoring
                 }
             }
             return changes;
-        }
-
-        /// <summary>
-        /// The point moved by the 4x4 homogeneous transform.
-        /// </summary>
-        private static Vector3d transform(RealMatrix m, I3DCoordinate p)
-        {
-            return new Vector3d(
-                m[0, 0] * p.X + m[0, 1] * p.Y + m[0, 2] * p.Z + m[0, 3],
-                m[1, 0] * p.X + m[1, 1] * p.Y + m[1, 2] * p.Z + m[1, 3],
-                m[2, 0] * p.X + m[2, 1] * p.Y + m[2, 2] * p.Z + m[2, 3]);
-        }
-
-        /// <summary>
-        /// The unit normal of the least-squares plane through the points: the direction of their least spread.
-        /// </summary>
-        private static Vector3d fittedNormal(List<Located> points)
-        {
-            Vector3d mean = points.Aggregate(Vector3d.Zero, (sum, p) => sum + p.Position) / points.Count;
-            double[,] covariance = new double[3, 3];
-            foreach (Located p in points)
-            {
-                Vector3d d = p.Position - mean;
-                double[] v = { d.X, d.Y, d.Z };
-                for (int r = 0; r < 3; r++)
-                {
-                    for (int c = 0; c < 3; c++)
-                    {
-                        covariance[r, c] += v[r] * v[c];
-                    }
-                }
-            }
-            Vector<double> normal = Matrix<double>.Build.DenseOfArray(covariance).Evd(Symmetricity.Symmetric).EigenVectors.Column(0);
-            return new Vector3d(normal[0], normal[1], normal[2]).Normalised;
         }
 
         private sealed class Located : PointXYZ
