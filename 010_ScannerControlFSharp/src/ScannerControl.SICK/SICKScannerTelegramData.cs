@@ -1,6 +1,6 @@
 // Written for the build: the members of SICKScannerTelegramData that the SOPAS files use and no file held
 // (client types, LMS1xx/LMS5xx scan frequencies and LMS1xx resolutions, the two angle-range records,
-// the SOPAS error texts, the set-scan-config status check and its exception).
+// the map of the SOPAS error codes to their texts, the set-scan-config status check and its exception).
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -380,7 +380,7 @@ namespace ScannerControl.SICK
             }
         }
 
-        /// <summary>Texts of the SOPAS error codes that a scanner sends as "sFA code".</summary>
+        /// <summary>Texts of the SOPAS error codes that a scanner sends as "sFA code" (008's SICKScannerErrorsCSharp strings).</summary>
         [CompilationMapping(SourceConstructFlags.Value)]
         public static FSharpMap<int, string> sickScannerErrorMap => SickScannerErrors.Map;
 
@@ -388,33 +388,33 @@ namespace ScannerControl.SICK
         {
             internal static readonly FSharpMap<int, string> Map = MapModule.OfArray(new[]
             {
-                Tuple.Create(0, "Command status = OK"),
-                Tuple.Create(1, "ERROR_METHODN_ACCESSDENIED (current access mode does not allow authorized client server request)"),
-                Tuple.Create(2, "METHODIN_UNKNOWNINDEX (unknown methodIn index)"),
-                Tuple.Create(3, "VARIABLE_UNKNOWNINDEX (unknown variable request)"),
-                Tuple.Create(4, "LOCALCONDITIONFAILED (current access mode does not allow to set new run mode)"),
-                Tuple.Create(5, "INVALID_DATA"),
-                Tuple.Create(6, "Unknown error from Sopas"),
-                Tuple.Create(7, "BUFFER_OVERFLOW (data out of range)"),
-                Tuple.Create(8, "BUFFER_UNDERFLOW (data too small)"),
-                Tuple.Create(9, "ERROR_UNKNOWN_TYPE (symbolic port address unkown)"),
-                Tuple.Create(10, "ERROR_VARIBLE_WRITE_ACCESSDENIED (unauthorized client server request)"),
-                Tuple.Create(11, "ERROR_UNKNOWN_CMD_FOR_NAMESERVER"),
-                Tuple.Create(12, "Error in Sopas - invalid cola command"),
-                Tuple.Create(13, "METHOD_SEVER_BUSY (In the current run-mode an event is triggert by a time condition and another event is already generated and not yet transferred. Only one is possible at a time. ). The new event window is not set in this case."),
-                Tuple.Create(14, "FLEX_OUT_OF_BOUNDS"),
-                Tuple.Create(15, "EVENTREG_INVALDINDEX (unknown eventreg index)"),
-                Tuple.Create(16, "COLA_A_VALUE_OVERFLOW"),
-                Tuple.Create(17, "ERROR_COLA_A_INVALID_CHARACTER (cola_a telegram)"),
-                Tuple.Create(18, "OSAI_NO_MESSGAE"),
-                Tuple.Create(19, "OSAI_NO_ANSWER_MESSAGE (not enough buffer space)"),
-                Tuple.Create(20, "INTERNAL_ERROR (generic Sopas internal error)"),
-                Tuple.Create(21, "FLEX_INVALID_BUFFER"),
-                Tuple.Create(22, "ERROR_HUBADDRESS_DECODING"),
-                Tuple.Create(23, "ERROR_HUBADDRESS_EXCEEDED"),
-                Tuple.Create(24, "ERROR_HUBADDRESS_BLANK_EXPECTED"),
-                Tuple.Create(25, "Error in Sopas - async methods are not supported"),
-                Tuple.Create(26, "Error in Sopas - complex array types are not supported")
+                Tuple.Create(0, SICKScannerErrorsCSharp.Sopas_Ok),
+                Tuple.Create(1, SICKScannerErrorsCSharp.Sopas_Error_METHODN_ACCESSDENIED),
+                Tuple.Create(2, SICKScannerErrorsCSharp.Sopas_Error_METHODIN_UNKNOWNINDEX),
+                Tuple.Create(3, SICKScannerErrorsCSharp.Sopas_Error_VARIABLE_UNKNOWNINDEX),
+                Tuple.Create(4, SICKScannerErrorsCSharp.Sopas_Error_LOCALCONDITIONFAILED),
+                Tuple.Create(5, SICKScannerErrorsCSharp.Sopas_Error_INVALID_DATA),
+                Tuple.Create(6, SICKScannerErrorsCSharp.Sopas_Error_UNKNOWN_ERROR),
+                Tuple.Create(7, SICKScannerErrorsCSharp.Sopas_Error_BUFFER_OVERFLOW),
+                Tuple.Create(8, SICKScannerErrorsCSharp.Sopas_Error_BUFFER_UNDERFLOW),
+                Tuple.Create(9, SICKScannerErrorsCSharp.Sopas_Error_ERROR_UNKNOWN_TYPE),
+                Tuple.Create(10, SICKScannerErrorsCSharp.Sopas_Error_VARIBLE_WRITE_ACCESSDENIED),
+                Tuple.Create(11, SICKScannerErrorsCSharp.Sopas_Error_UNKNOWN_CMD_FOR_NAMESERVER),
+                Tuple.Create(12, SICKScannerErrorsCSharp.Sopas_Error_UNKNOWN_COLA_COMMAND),
+                Tuple.Create(13, SICKScannerErrorsCSharp.Sopas_Error_METHODID_SERVER_BUSY),
+                Tuple.Create(14, SICKScannerErrorsCSharp.Sopas_Error_FLEX_OUT_OF_BOUNDS),
+                Tuple.Create(15, SICKScannerErrorsCSharp.Sopas_Error_EVENTREG_INKNOWNINDEX),
+                Tuple.Create(16, SICKScannerErrorsCSharp.Sopas_Error_COLA_A_VALUE_OVERFLOW),
+                Tuple.Create(17, SICKScannerErrorsCSharp.Sopas_Error_ERROR_COLA_A_INVALID_CHARACTER),
+                Tuple.Create(18, SICKScannerErrorsCSharp.Sopas_Error_OSAI_NO_MESSAGE),
+                Tuple.Create(19, SICKScannerErrorsCSharp.Sopas_Error_OSAI_NO_ANSWER_MESSAGE),
+                Tuple.Create(20, SICKScannerErrorsCSharp.Sopas_Error_INTERNAL),
+                Tuple.Create(21, SICKScannerErrorsCSharp.Sopas_Error_HubAddressCorrupted),
+                Tuple.Create(22, SICKScannerErrorsCSharp.Sopas_Error_HubAddressDecoding),
+                Tuple.Create(23, SICKScannerErrorsCSharp.Sopas_Error_HubAddressExceeded),
+                Tuple.Create(24, SICKScannerErrorsCSharp.Sopas_Error_HubAddressBlankExpected),
+                Tuple.Create(25, SICKScannerErrorsCSharp.Sopas_Error_AsyncMethodsNotSupported),
+                Tuple.Create(26, SICKScannerErrorsCSharp.Sopas_Error_ComplexArrayNotSupported)
             });
         }
 
