@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Mail;
 using System.Net.Sockets;
 using System.Text;
+using Shotcrete_Acquisition.Tests.Part002;
 using UtilitiesLib.Emails;
 using Xunit;
 
@@ -136,7 +137,7 @@ namespace Shotcrete_Acquisition.Tests.Part009
                 Assert.True(server.Mails.TryTake(out _, TimeSpan.FromSeconds(5)));
             }
 
-            Assert.False(new Emailer(new LoopbackService { Port = Loopback.FreePort() }).Test(test, out var noServer));
+            Assert.False(new Emailer(new LoopbackService { Port = ModbusMotorTests.FreePort() }).Test(test, out var noServer));
             Assert.Equal("Cannot contact email server.", noServer);
         }
     }

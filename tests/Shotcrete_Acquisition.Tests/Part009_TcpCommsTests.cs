@@ -3,24 +3,13 @@ using System.Net.Sockets;
 using System.Text;
 using System.Xml.Linq;
 using SMLIVE.Library.XMLResponse;
+using Shotcrete_Acquisition.Tests.Part002;
 using UtilitiesLib.Localisation;
 using UtilitiesLib.TCPComms;
 using Xunit;
 
 namespace Shotcrete_Acquisition.Tests.Part009
 {
-    internal static class Loopback
-    {
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-    }
-
     public class TcpCommsTests
     {
         private static readonly TimeSpan s_Wait = TimeSpan.FromSeconds(5);
@@ -29,7 +18,7 @@ namespace Shotcrete_Acquisition.Tests.Part009
         public async Task ClientSendsCommandToServer()
         {
             var received = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var port = Loopback.FreePort();
+            var port = ModbusMotorTests.FreePort();
             var server = new TcpServer { ListenerIPAddress = "127.0.0.1", ListenerPort = port, OnMessageReceived = x => received.TrySetResult(x) };
             Assert.True(server.StartListener());
             try
@@ -79,7 +68,7 @@ namespace Shotcrete_Acquisition.Tests.Part009
         [Fact]
         public void ClientWithoutConnectionFails()
         {
-            var client = new TCPClientComms("127.0.0.1", Loopback.FreePort());
+            var client = new TCPClientComms("127.0.0.1", ModbusMotorTests.FreePort());
             Assert.False(client.Connect());
             Assert.False(client.SendMessage(Encoding.ASCII.GetBytes("POS?"), out var error));
             Assert.Equal(ErrorStrings.NO_TCP_CONNECTION, error);
