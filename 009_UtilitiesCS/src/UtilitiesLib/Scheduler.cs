@@ -154,16 +154,15 @@ namespace UtilitiesLib
                 if (!SchedulerOn || !ReferenceEquals(state, m_Timer))
                     return;
 
-                if (DateTime.Now < m_NextRun)
+                var now = DateTime.Now;
+                if (now < m_NextRun)
                 {
-                    Arm(DateTime.Now);
+                    Arm(now);
                     return;
                 }
 
-                m_NextRun += m_Interval;
-                if (m_NextRun <= DateTime.Now)
-                    m_NextRun = NextRunAfter(m_NextRun, DateTime.Now);
-                Arm(DateTime.Now);
+                m_NextRun = NextRunAfter(m_NextRun, now);
+                Arm(now);
             }
 
             try
