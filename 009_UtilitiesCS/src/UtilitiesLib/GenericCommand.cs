@@ -6,36 +6,12 @@ namespace UtilitiesLib
     /// <summary>
     /// A command that runs an action, when its condition (if any) allows it.
     /// </summary>
-    public class GenericCommand : ICommand
+    public class GenericCommand : GenericCommand<object>
     {
-        private readonly Action m_Execute;
-        private readonly Func<object, bool> m_CanExecute;
-
         /// <param name="canExecute">Whether the command can run, given the command parameter (none: always).</param>
         public GenericCommand(Action execute, Func<object, bool> canExecute = null)
+            : base(_ => execute(), canExecute)
         {
-            m_Execute = execute;
-            m_CanExecute = canExecute;
-        }
-
-        public event EventHandler CanExecuteChanged;
-
-        public bool CanExecute(object parameter)
-        {
-            return m_CanExecute == null || m_CanExecute(parameter);
-        }
-
-        public void Execute(object parameter)
-        {
-            m_Execute();
-        }
-
-        /// <summary>
-        /// Tells the controls bound to the command to ask CanExecute again.
-        /// </summary>
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
