@@ -288,14 +288,6 @@ namespace Shotcrete_Acquisition.Tests.Part004
             Assert.Equal(0.004, loaded.Settings.Project.AlignCalibrationMatrixMRSE);
         }
 
-        private static void ClearSystemOffsetFolder()
-        {
-            foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
-        }
-
         [Fact]
         public void TheSystemCalibrationFileIsReadAndReplaced()
         {

@@ -155,10 +155,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
             results.SaveRunInclusionStatus(new AlignCalibrationRunInclusionStatus { Run2Included = false });
             results.MarkResultsAsAccepted();
             Assert.True(project.VerificationStep.TrySaveOffsetMatrix(Move(3, 0.2, -0.1, -0.3), out string error), error);
-            foreach (string file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
+            ClearSystemOffsetFolder();
             Assert.True(project.VerificationStep.UpdateSystemOffsetFile(out error, results.MeanDiffMatrix.Overall), error);
 
             var contents = new AlignCalibrationReportContents(AlignCalibrationProject.GetExisting(new DirectoryInfo(project.ProjectPath)).CalibrationResults);
@@ -167,10 +164,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
             Assert.Equal((ReportStrings.INCLUDED, ReportStrings.NOT_INCLUDED, ReportStrings.INCLUDED), (contents.Run1InclusionStatus, contents.Run2InclusionStatus, contents.Run3InclusionStatus));
             Assert.Equal(ReportStrings.ACCEPTED, contents.MeanAcceptanceStatus);
             Assert.Equal(project.ProjectName + ".cal", contents.CreatedCalibrationFileName);
-            foreach (string file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
+            ClearSystemOffsetFolder();
         }
     }
 }

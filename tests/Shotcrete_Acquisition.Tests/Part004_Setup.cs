@@ -72,6 +72,17 @@ namespace Shotcrete_Acquisition.Tests.Part004
             return Directory.CreateDirectory(Path.Combine(Root, Guid.NewGuid().ToString("N"))).FullName;
         }
 
+        /// <summary>
+        /// Empties the folder of the system calibration (offset) file, which the calibration tool and the offset import write.
+        /// </summary>
+        internal static void ClearSystemOffsetFolder()
+        {
+            foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
+            {
+                File.Delete(file);
+            }
+        }
+
         internal static ShotcreteProject NewProject(string name)
         {
             return ShotcreteProject.CreateNewProject(name, NewFolder(), new ShotcreteProjectInfo(DateTime.Now, "Part004"));

@@ -32,14 +32,6 @@ namespace Shotcrete_Acquisition.Tests.Part012
             return project;
         }
 
-        private static void ClearSystemOffsetFolder()
-        {
-            foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
-        }
-
         [Fact]
         public void TheResultsTableExcludesRunsAndAcceptWritesTheSystemOffsetFileWhereRejectDoesNot()
         {

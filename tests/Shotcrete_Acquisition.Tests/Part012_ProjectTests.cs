@@ -87,10 +87,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
             Assert.Empty(Validate(scannerSetUp));
 
             // georeferencing also needs the system offset (ValidateAndConfirm): refused while there is none
-            foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
+            ClearSystemOffsetFolder();
             var calibration = new AlignSystemCalibrationFile();
             Assert.False(calibration.LoadCurrentSystemCalibrationFile(out error));
             Assert.False(string.IsNullOrEmpty(error));
@@ -122,10 +119,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
             }
             finally
             {
-                foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-                {
-                    File.Delete(file);
-                }
+                ClearSystemOffsetFolder();
             }
         }
 

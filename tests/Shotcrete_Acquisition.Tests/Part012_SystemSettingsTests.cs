@@ -215,10 +215,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
             Assert.Empty(DatabaseObject<TargetControlFile>.Load(x => x.FileName == listed.FileName));
 
             // ImportOffsetFile: a 4x4 matrix file becomes the system offset file the tab shows; a matrix of another size is refused
-            foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
+            Part004Setup.ClearSystemOffsetFolder();
             string offset = Path.Combine(folder, "Offset.csv");
             File.WriteAllLines(offset, new[] { "1,0,0,0.1", "0,1,0,0.2", "0,0,1,0.3", "0,0,0,1" });
             Assert.True(MatrixIOUtils.TryGenericRead(offset, out RealMatrix matrix, out error, true), error);
@@ -226,10 +223,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
             Assert.Equal("Offset.cal", new AlignSettingsViewModel(ShotcreteAcquisitonSettings.Current).CurrentOffsetFileName);
             File.WriteAllLines(offset, new[] { "1,0,0", "0,1,0", "0,0,1" });
             Assert.False(MatrixIOUtils.TryGenericRead(offset, out _, out error, true));
-            foreach (var file in Directory.GetFiles(ShotcreteAcquisitonSettings.SystemOffsetFileFolder))
-            {
-                File.Delete(file);
-            }
+            Part004Setup.ClearSystemOffsetFolder();
         }
 
         private static SecureString Secure(string text)
