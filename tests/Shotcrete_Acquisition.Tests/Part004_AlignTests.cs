@@ -89,43 +89,6 @@ namespace Shotcrete_Acquisition.Tests.Part004
             return project;
         }
 
-        /// <summary>
-        /// ShotcreteDataProvider.GeoreferenceAlignScan step by step (the provider holds WPF types): the project must have a
-        /// control file and an offset matrix; the scan is georeferenced on the control points, the results written (also on
-        /// failure), then the older results archived and the scan made the active one.
-        /// </summary>
-        private static bool GeoreferenceAlignScan(ShotcreteProject project, ISelectableScan scan, out GeoreferencingResults results, out string error)
-        {
-            Assert.True(project.CheckTargetControlPointFileExists() && project.Settings.Project.DoesProjectOffsetMatrixExist());
-            var points = project.LoadAlignData(scan.Metadata);
-
-            results = null;
-            bool succeeded = project.LoadTargetControlPoints(out var controlPoints, out error)
-                && new Georeferencing
-                {
-                    MinimumNumberOfDetectedTargetsRequired = ShotcreteAcquisitonSettings.Current.MinimumNumberOfTargetDetectionsRequired,
-                    DetectionOptions = s_Detection
-                }.TryGeoreferencePointCloud((I3DPointSet<I3DIntensityPoint>)points, controlPoints, CancellationToken.None, out results, out error);
-            if (results == null)
-            {
-                return false;
-            }
-
-            var metaData = new GeoreferencingMetaData(scan.Metadata.UniqueReference, scan.Metadata.Filename, DateTime.Now);
-            Assert.True(project.Settings.Project.GetProjectOffsetMatrix(out RealMatrix offset, out string offsetError), offsetError);
-            project.TargetDetectionWrites(results, metaData);
-            project.TargetRegistrationWrites(results, points, offset, metaData, false);
-            if (!succeeded)
-            {
-                return false;
-            }
-
-            project.ArchiveGeoreferencingFolders(true);
-            project.Settings.Project.ActiveAlignScanUniqueID = scan.Metadata.UniqueReference;
-            project.Save();
-            return true;
-        }
-
         private static void AssertMapsTargetsOntoControl(RealMatrix matrix, RealMatrix survey)
         {
             foreach (var target in s_Targets.Select(OnWall))
@@ -143,7 +106,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
             var offset = Move(2, 0.1, 0, 0.05);
             var project = GeoreferencedProject(survey, offset, s_Targets.Select(OnWall), out var scan);
 
-            Assert.True(GeoreferenceAlignScan(project, scan, out var results, out string error), error);
+            Assert.True(GeoreferenceAlignScan(project, scan, s_Detection, out var results, out string error), error);
 
             // the Align matrix maps the scan onto the control points, the georeferencing matrix is it after the project's offset
             Assert.True(project.LoadLatestAlignTransformationMatrix(out RealMatrix align, out DirectoryInfo folder, out error), error);
@@ -163,7 +126,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
             Assert.True(loaded.AlignData.Single().IsSelected);
 
             // a second georeferencing archives the first results
-            Assert.True(GeoreferenceAlignScan(project, scan, out results, out error), error);
+            Assert.True(GeoreferenceAlignScan(project, scan, s_Detection, out results, out error), error);
             Assert.Single(Directory.GetDirectories(project.TargetRegistrationDirectory.FullName, "Results_*"));
             Assert.Single(Directory.GetDirectories(Path.Combine(project.TargetRegistrationDirectory.FullName, "Archive")));
         }
@@ -173,7 +136,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
         {
             var project = GeoreferencedProject(Move(30, 1000, 2000, 50), RealMatrix.CreateIdentity(4), s_Targets.Take(2).Select(OnWall), out var scan);
 
-            Assert.False(GeoreferenceAlignScan(project, scan, out var results, out string error));
+            Assert.False(GeoreferenceAlignScan(project, scan, s_Detection, out var results, out string error));
             Assert.Equal(string.Format(PointsLib.Localisation.locals.NOT_ENOUGH_TARGETS_DETECTED, 2, ShotcreteAcquisitonSettings.Current.MinimumNumberOfTargetDetectionsRequired), error);
             // the provider tells the user ErrorStrings.NOT_ENOUGH_TARGETS_COULD_BE_DETECTED for this
             Assert.False(results.WasTargetDetectionSuccessful);
@@ -189,7 +152,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
         {
             var survey = Move(30, 1000, 2000, 50);
             var project = GeoreferencedProject(survey, RealMatrix.CreateIdentity(4), s_Targets.Select(OnWall), out var scan);
-            Assert.True(GeoreferenceAlignScan(project, scan, out _, out string error), error);
+            Assert.True(GeoreferenceAlignScan(project, scan, s_Detection, out _, out string error), error);
 
             // the rows AlignResultsViewModel shows: one a control point, the matched ones with the calculated point and its error
             Assert.True(AlignSharedMethods.GetAlignTargetMatchResults(project.TargetDetectionDirectory.FullName, out var rows, out error), error);
@@ -206,7 +169,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
         {
             var survey = Move(30, 1000, 2000, 50);
             var project = GeoreferencedProject(survey, RealMatrix.CreateIdentity(4), s_Targets.Select(OnWall), out var alignScan);
-            Assert.True(GeoreferenceAlignScan(project, alignScan, out _, out string error), error);
+            Assert.True(GeoreferenceAlignScan(project, alignScan, s_Detection, out _, out string error), error);
             var postSpray = AddScan(project, "Post-spray", Tunnel(0.08, RealMatrix.CreateIdentity(4)));
             var preSpray = AddScan(project, "Pre-spray", Tunnel(0, RealMatrix.CreateIdentity(4)));
             project.Settings.IsFineRegistration = true;

@@ -24,9 +24,9 @@ namespace Shotcrete_Acquisition.Tests.Part004
         // the discs of the Livox stand-in: distance along its tunnel, angle round the arch (radius 3 m, 0.5 m above the lidar)
         private static readonly (double x, double angle)[] s_LivoxTargets = { (5, 20), (6, 160), (7, 90), (8, 45), (9, 135), (10, -20) };
 
-        // the SR50's frame in the Livox's (the calibration matrix to find), and the Livox's in the survey
-        private static readonly RealMatrix s_SR50InLivox = Move(3, 0.2, -0.1, -0.3);
-        private static readonly RealMatrix s_LivoxInSurvey = Move(30, 1000, 2000, 100);
+        // the SR50's frame in the Livox's (the calibration matrix to find, and the scanner screen's system offset), and the Livox's in the survey
+        internal static readonly RealMatrix s_SR50InLivox = Move(3, 0.2, -0.1, -0.3);
+        internal static readonly RealMatrix s_LivoxInSurvey = Move(30, 1000, 2000, 100);
 
         private static double[] LivoxTarget((double x, double angle) target)
         {
@@ -42,12 +42,17 @@ namespace Shotcrete_Acquisition.Tests.Part004
             return new SR50StandIns("discs=" + discs);
         }
 
-        /// <summary>A calibration project made from the surveyor's target-control CSV (Name,X,Y,Z in the survey).</summary>
+        /// <summary>The discs as surveyed: the rows of a target-control CSV (Name,X,Y,Z in the survey).</summary>
+        internal static List<NamedPoint> SurveyedTargets()
+        {
+            return s_LivoxTargets.Select((t, i) => { var p = Apply(s_LivoxInSurvey, LivoxTarget(t)); return new NamedPoint { Name = "T" + i, X = p[0], Y = p[1], Z = p[2] }; }).ToList();
+        }
+
+        /// <summary>A calibration project made from the surveyor's target-control CSV.</summary>
         internal static AlignCalibrationProject CalibrationProject()
         {
             string file = Path.Combine(NewFolder(), "Survey.csv");
-            var surveyed = s_LivoxTargets.Select((t, i) => { var p = Apply(s_LivoxInSurvey, LivoxTarget(t)); return new NamedPoint { Name = "T" + i, X = p[0], Y = p[1], Z = p[2] }; }).ToList();
-            FlexibleCSVFactory<NamedPoint>.NewTargetControlCSVFile(file).WriteFile(surveyed, file);
+            FlexibleCSVFactory<NamedPoint>.NewTargetControlCSVFile(file).WriteFile(SurveyedTargets(), file);
             return AlignCalibrationProject.CreateNew(new DirectoryInfo(NewFolder()), new FileInfo(file), false);
         }
 

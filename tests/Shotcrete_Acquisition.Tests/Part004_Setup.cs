@@ -1,10 +1,12 @@
 using MathsLib;
 using PointsLib;
 using PointsLib.FileTypes;
+using PointsLib.Images.ImageProcessing;
 using PointsLib.Monitoring;
 using PointsLib.ScanToScan;
 using Shotcrete;
 using Shotcrete.ChangeDetection;
+using Shotcrete.Settings;
 using Utilities;
 using Xunit;
 
@@ -169,6 +171,44 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 CancellationToken = CancellationToken.None,
                 IcpAlignmentMethodology = icp
             }, out alignment);
+        }
+
+        /// <summary>
+        /// ShotcreteDataProvider.GeoreferenceAlignScan step by step (the provider holds WPF types): the project must have a
+        /// control file and an offset matrix; the scan is georeferenced on the control points, the results written (also on
+        /// failure), then the older results archived and the scan made the active one. The Align tests and the scanner screen's
+        /// georeferenced scan (Part012_ScanTests) take it.
+        /// </summary>
+        internal static bool GeoreferenceAlignScan(ShotcreteProject project, DataModel.Scans.ISelectableScan scan, TargetDetectionOptions detection, out GeoreferencingResults results, out string error)
+        {
+            Assert.True(project.CheckTargetControlPointFileExists() && project.Settings.Project.DoesProjectOffsetMatrixExist());
+            var points = project.LoadAlignData(scan.Metadata);
+
+            results = null;
+            bool succeeded = project.LoadTargetControlPoints(out var controlPoints, out error)
+                && new Georeferencing
+                {
+                    MinimumNumberOfDetectedTargetsRequired = ShotcreteAcquisitonSettings.Current.MinimumNumberOfTargetDetectionsRequired,
+                    DetectionOptions = detection
+                }.TryGeoreferencePointCloud((I3DPointSet<I3DIntensityPoint>)points, controlPoints, CancellationToken.None, out results, out error);
+            if (results == null)
+            {
+                return false;
+            }
+
+            var metaData = new GeoreferencingMetaData(scan.Metadata.UniqueReference, scan.Metadata.Filename, DateTime.Now);
+            Assert.True(project.Settings.Project.GetProjectOffsetMatrix(out RealMatrix offset, out string offsetError), offsetError);
+            project.TargetDetectionWrites(results, metaData);
+            project.TargetRegistrationWrites(results, points, offset, metaData, false);
+            if (!succeeded)
+            {
+                return false;
+            }
+
+            project.ArchiveGeoreferencingFolders(true);
+            project.Settings.Project.ActiveAlignScanUniqueID = scan.Metadata.UniqueReference;
+            project.Save();
+            return true;
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using Shotcrete.ScannerControllers;
 using Shotcrete.Settings;
 using Shotcrete_Acquisition.Tests.Part004;
 using Xunit;
+using static Shotcrete_Acquisition.Tests.Part004.CalibrationRunTests;
 using static Shotcrete_Acquisition.Tests.Part004.Part004Setup;
 
 namespace Shotcrete_Acquisition.Tests.Part012
@@ -29,13 +30,6 @@ namespace Shotcrete_Acquisition.Tests.Part012
     [Collection(Part004Setup.Collection)]
     public class ScanScreenTests
     {
-        // the Livox stand-in's discs: distance along its tunnel, angle round its arch (radius 3 m, 0.5 m above the lidar)
-        private static readonly (double x, double angle)[] s_LivoxTargets = { (5, 20), (6, 160), (7, 90), (8, 45), (9, 135), (10, -20) };
-
-        // the system offset (the SR50's frame in the Livox's) and the Livox's frame in the survey
-        private static readonly RealMatrix s_SR50InLivox = Move(3, 0.2, -0.1, -0.3);
-        private static readonly RealMatrix s_LivoxInSurvey = Move(30, 1000, 2000, 100);
-
         /// <summary>A georeferenced project as the new-project screen makes it: its scan angles, its surveyed control file and the offset.</summary>
         private static ShotcreteProject NewProject()
         {
@@ -49,15 +43,10 @@ namespace Shotcrete_Acquisition.Tests.Part012
             (settings.Scanner.HorizontalStartAngle, settings.Scanner.HorizontalStopAngle) = (45, 135);
             (settings.Scanner.Resolution, settings.Scanner.MinRange, settings.Scanner.MaxRange) = (0.5, 1, 40);
 
+            // the Livox stand-in's discs as surveyed, and the SR50's frame in the Livox's as the system offset (those of the calibration runs)
             string controlFile = Guid.NewGuid().ToString("N") + ".csv";
-            var surveyed = s_LivoxTargets.Select((t, i) =>
-            {
-                double a = t.angle * Math.PI / 180;
-                var p = Apply(s_LivoxInSurvey, new[] { t.x, 3 * Math.Cos(a), 0.5 + 3 * Math.Sin(a) });
-                return new NamedPoint { Name = "T" + i, X = p[0], Y = p[1], Z = p[2] };
-            }).ToList();
             string path = Path.Combine(ShotcreteAcquisitonSettings.TargetControlFileFolder, controlFile);
-            FlexibleCSVFactory<NamedPoint>.NewTargetControlCSVFile(path).WriteFile(surveyed, path);
+            FlexibleCSVFactory<NamedPoint>.NewTargetControlCSVFile(path).WriteFile(SurveyedTargets(), path);
             settings.Project.TargetControlFileName = controlFile;
             settings.Project.SetProjectOffsetMatrix(s_SR50InLivox, "Offset.cal", 0);
             (settings.Project.ProjectFolder, settings.Project.ProjectName) = (NewFolder(), "Decline 3");
@@ -69,11 +58,11 @@ namespace Shotcrete_Acquisition.Tests.Part012
         /// <summary>
         /// TakeGeoreferencedScan: the control points and offset checked, the Livox scan taken, kept in range and stored
         /// as the raw Align scan, georeferenced (ShotcreteDataProvider.GeoreferenceAlignScan, with the project's target
-        /// detection), and its matrix put after the offset.
+        /// detection) and kept as the latest result, and its matrix put after the offset.
         /// </summary>
         private static RealMatrix TakeGeoreferencedScan(ShotcreteProject project, LivoxManager livox)
         {
-            Assert.True(project.LoadTargetControlPoints(out var controlPoints, out string error), error);
+            Assert.True(project.LoadTargetControlPoints(out _, out string error), error);
             Assert.True(project.Settings.Project.GetProjectOffsetMatrix(out RealMatrix calibration, out error), error);
             var progress = new List<double>();
             Assert.True(livox.TryTakeScan(CancellationToken.None, progress.Add, out var livoxScan, out error, out _, false), error);
@@ -86,17 +75,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
                 LowerIntensityThreshold = project.Settings.Project.AlignTargetIntensityLowerLimit,
                 MinimumNumberOfPixelsPerTarget = project.Settings.Project.AlignMinimumNumberOfPixelsPerTarget
             };
-            var points = project.LoadAlignData(alignScan.Metadata);
-            Assert.True(new Georeferencing
-            {
-                MinimumNumberOfDetectedTargetsRequired = ShotcreteAcquisitonSettings.Current.MinimumNumberOfTargetDetectionsRequired,
-                DetectionOptions = options
-            }.TryGeoreferencePointCloud((I3DPointSet<I3DIntensityPoint>)points, controlPoints, CancellationToken.None, out var results, out error), error);
-            var metaData = new GeoreferencingMetaData(alignScan.Metadata.UniqueReference, alignScan.Metadata.Filename, DateTime.Now);
-            project.TargetDetectionWrites(results, metaData);
-            project.TargetRegistrationWrites(results, points, calibration, metaData, false);
-            project.ArchiveGeoreferencingFolders(true);
-            project.Settings.Project.ActiveAlignScanUniqueID = alignScan.Metadata.UniqueReference;
+            Assert.True(GeoreferenceAlignScan(project, alignScan, options, out var results, out error), error);
             project.Settings.Project.LatestAlignResult = true;
             project.Save();
             return AlignSharedMethods.ApplyCalibrationMatrix(results.TransformationMatrix, calibration);
