@@ -62,15 +62,6 @@ namespace Shotcrete_Acquisition.Tests.Part004
     [Collection(Part004Setup.Collection)]
     public class ScannerManagerTests
     {
-        private static int FreePort()
-        {
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public void TheSR50ManagerScansStopsParksAndTestsItsConnection()
         {
@@ -126,7 +117,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
             }
 
             // no scanner at the address: the manager's own error
-            var unreachable = SR50StandIns.Network(devices.Motor.Port, FreePort());
+            var unreachable = SR50StandIns.Network(devices.Motor.Port, Part009.Loopback.FreePort());
             using (var manager2 = new SR50Manager(ScannerOrientations.ZeroDegreesFloorMount, MotorTypes.Version2OrHigher, ScannerMotorMountings.Standard, 10, 90, unreachable, Part004Setup.NewFolder()))
             {
                 Assert.False(manager2.TestCanConnect(out var error));

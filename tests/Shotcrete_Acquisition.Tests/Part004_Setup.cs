@@ -85,6 +85,19 @@ namespace Shotcrete_Acquisition.Tests.Part004
             }
         }
 
+        /// <summary>
+        /// Waits until the condition holds, failing after 20 s.
+        /// </summary>
+        internal static void WaitFor(Func<bool> condition, string what)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "waited for " + what);
+                Thread.Sleep(10);
+            }
+        }
+
         internal static ShotcreteProject NewProject(string name)
         {
             return ShotcreteProject.CreateNewProject(name, NewFolder(), new ShotcreteProjectInfo(DateTime.Now, "Part004"));

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using MotorControl;
 using Shotcrete;
 using Shotcrete_Acquisition.Tests.Part004;
@@ -15,16 +14,6 @@ namespace Shotcrete_Acquisition.Tests.Part012
     [Collection(Part004Setup.Collection)]
     public class MaintenanceTests
     {
-        private static void WaitFor(Func<bool> condition, string what)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "waited for " + what);
-                Thread.Sleep(10);
-            }
-        }
-
         // MaintenanceViewModel.CreateMotorObject: the motor built from the acquisition settings, and its connection
         private static IStepperMotorWithLimits CreateMotor(ShotcreteAcquisitonSettings settings)
         {
@@ -78,7 +67,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
                 var moving = CreateMotor(devices.Settings);
                 var connection = moving.CreateConnectionContext();
                 var clean = Task.Run(() => moving.GoToCleaningPosition(connection));
-                WaitFor(() => devices.GUIAngle < 80 || clean.IsFaulted, "the move under way");
+                Part004Setup.WaitFor(() => devices.GUIAngle < 80 || clean.IsFaulted, "the move under way");
                 Assert.Null(clean.Exception);
                 moving.InterruptMovement(connection);
                 Assert.True(clean.Wait(TimeSpan.FromSeconds(5)), "the move went on after the stop");
@@ -89,7 +78,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
                 Assert.Equal((stopped, 0), (devices.GUIAngle, devices.Motor.Mode));
 
                 // the laser monitor: the window's six segments read every second from the scanner
-                WaitFor(() => monitor.ContaminationAt175Degrees != null, "a contamination reading");
+                Part004Setup.WaitFor(() => monitor.ContaminationAt175Degrees != null, "a contamination reading");
                 Assert.Equal(new[] { "100", "95", "90", "85", "80", "75" }, new[] { monitor.ContaminationAt5Degrees, monitor.ContaminationAt35Degrees,
                     monitor.ContaminationAt70Degrees, monitor.ContaminationAt110Degrees, monitor.ContaminationAt145Degrees, monitor.ContaminationAt175Degrees });
                 Assert.False(monitor.ScannerErrorExists);

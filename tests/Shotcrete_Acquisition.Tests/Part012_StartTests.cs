@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Resources;
-using System.Security;
 using Shotcrete;
 using Shotcrete_Acquisition.ViewModels;
 using Shotcrete_Acquisition.Tests.Part004;
@@ -119,13 +118,8 @@ namespace Shotcrete_Acquisition.Tests.Part012
         // As UserLoginView does: the password box's secure string, then the confirm command.
         private static void LogIn(UserLoginViewModel login, string username, string password)
         {
-            var secured = new SecureString();
-            foreach (char c in password)
-            {
-                secured.AppendChar(c);
-            }
             login.Username = username;
-            login.SecuredPassword = secured;
+            login.SecuredPassword = SystemSettingsTests.Secure(password);
             login.ConfirmLoginCommand.Execute(null);
         }
     }

@@ -226,7 +226,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
             Part004Setup.ClearSystemOffsetFolder();
         }
 
-        private static SecureString Secure(string text)
+        internal static SecureString Secure(string text)
         {
             var secured = new SecureString();
             foreach (char c in text)

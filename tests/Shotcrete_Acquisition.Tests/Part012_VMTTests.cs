@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Globalization;
 using PointsLib;
 using PointsLib.Extensions;
@@ -24,16 +23,6 @@ namespace Shotcrete_Acquisition.Tests.Part012
             File.WriteAllText(file, line);
             File.SetLastWriteTimeUtc(file, written ?? DateTime.UtcNow);
             File.Move(file, Path.Combine(folder, name));
-        }
-
-        private static void WaitFor(Func<bool> condition, string what)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "waited for " + what);
-                Thread.Sleep(20);
-            }
         }
 
         [Fact]
