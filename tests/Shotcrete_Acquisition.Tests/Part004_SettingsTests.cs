@@ -30,6 +30,9 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 Assert.Same(first, ShotcreteAcquisitonSettings.Current);
                 Assert.True(File.Exists(SettingsFile));
 
+                // with the language App() sets from them (LoadLanguage), as the start screen saves it
+                Assert.Equal("en", ShotcreteAcquisitonSettings.Default.UILanguage);
+                first.UILanguage = "es";
                 first.GeoreferencingEnabled = true;
                 first.MinimumNumberOfTargetDetectionsRequired = 5;
                 first.TargetDetectionIntensityThreshold = 200;
@@ -44,6 +47,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 ShotcreteAcquisitonSettings.ReloadCurrentSettings();
                 var reloaded = ShotcreteAcquisitonSettings.Current;
                 Assert.NotSame(first, reloaded);
+                Assert.Equal("es", reloaded.UILanguage);
                 Assert.True(reloaded.GeoreferencingEnabled);
                 Assert.Equal(5, reloaded.MinimumNumberOfTargetDetectionsRequired);
                 Assert.Equal(200, reloaded.TargetDetectionIntensityThreshold);

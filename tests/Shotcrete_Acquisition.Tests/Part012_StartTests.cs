@@ -10,9 +10,10 @@ using Xunit;
 namespace Shotcrete_Acquisition.Tests.Part012
 {
     /// <summary>
-    /// 012's start without WPF (App, MainWindow and MainViewModel are WPF types): what Program.Main loads, the language App reads
-    /// from the acquisition settings, and the login screen's view model over the database and users MainViewModel sets up.
-    /// They read the program's settings, so they run in the collection that gives its folder (Part004Setup).
+    /// 012's start without WPF (App, MainWindow and MainViewModel are WPF types): what Program.Main loads, and the login screen's
+    /// view model over the database and users MainViewModel sets up (the language App reads from the acquisition settings is
+    /// saved and read back with them in Part004_SettingsTests). They read the program's settings, so they run in the collection
+    /// that gives its folder (Part004Setup).
     /// </summary>
     [Collection(Part004Setup.Collection)]
     public class StartTests : IDisposable
@@ -38,25 +39,6 @@ namespace Shotcrete_Acquisition.Tests.Part012
             foreach (var view in new[] { "mainwindow", "homeview", "startupscreenview", "userloginview", "panels" })
             {
                 Assert.Contains(names, x => x.EndsWith("/" + view + ".baml", StringComparison.Ordinal));
-            }
-        }
-
-        // App() sets the language that AcquisitionSettings.xml names (LoadLanguage), and saves a language chosen on the start screen there.
-        [Fact]
-        public void TheLanguageIsReadFromTheAcquisitionSettings()
-        {
-            try
-            {
-                Assert.Equal("en", ShotcreteAcquisitonSettings.Default.UILanguage);
-                ShotcreteAcquisitonSettings.Current.UILanguage = "es";
-                ShotcreteAcquisitonSettings.Current.Save();
-                ShotcreteAcquisitonSettings.ReloadCurrentSettings();
-                Assert.Equal("es", ShotcreteAcquisitonSettings.Current.UILanguage);
-            }
-            finally
-            {
-                ShotcreteAcquisitonSettings.Default.Save();
-                ShotcreteAcquisitonSettings.ReloadCurrentSettings();
             }
         }
 
