@@ -308,24 +308,11 @@ namespace Shotcrete_Acquisition.Tests.Part004
                 Assert.True(runs[i].TrySaveOffsetMatrix(offsets[i], out error), error);
             }
 
-            // the verification's mean of the three runs, accepted (the runner and its scores: Part004_CalibrationRunTests)
+            // the verification's mean of the three runs (the runner and its scores: Part004_CalibrationRunTests; the mean accepted
+            // as the system calibration file: Part012_CalibrationToolTests)
             var runMatrices = runs.Select(r => { Assert.True(r.TryGetOffsetMatrix(out RealMatrix m, out string e), e); return m; }).ToArray();
             var mean = runMatrices.Mean();
             Assert.Equal(calibration[0, 3], mean[0, 3], 9);
-            Assert.True(project.VerificationStep.TrySaveOffsetMatrix(mean, out error), error);
-            var reopened = AlignCalibrationProject.GetExisting(new DirectoryInfo(project.ProjectPath));
-            reopened.CalibrationResults.MarkResultsAsAccepted();
-            Assert.True(reopened.CalibrationResults.GetRunInclusionStatus().MeanAccepted);
-
-            // the accepted mean becomes the system calibration file
-            ClearSystemOffsetFolder();
-            Assert.True(reopened.VerificationStep.UpdateSystemOffsetFile(out error, 0.004), error);
-            var system = new AlignSystemCalibrationFile();
-            Assert.True(system.LoadCurrentSystemCalibrationFile(out error), error);
-            Assert.Equal(reopened.ProjectName + ".cal", system.CurrentSystemCalibrationFileName);
-            Assert.Equal(mean[1, 3], system.SystemCalibrationMatrix[1, 3], 6);
-            Assert.True(ShotcreteAcquisitonSettings.Current.AlignCalbrationMatrixGeneratedByCalibrationTool);
-            ClearSystemOffsetFolder();
         }
     }
 }

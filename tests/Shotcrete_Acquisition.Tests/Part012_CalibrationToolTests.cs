@@ -65,6 +65,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
             Assert.Equal(project.ProjectName + ".cal", system.CurrentSystemCalibrationFileName);
             Assert.Equal(mean[0, 3], system.SystemCalibrationMatrix[0, 3], 6);
             Assert.Equal(0.011, ShotcreteAcquisitonSettings.Current.AlignCalibrationMatrixMRSE);
+            Assert.True(ShotcreteAcquisitonSettings.Current.AlignCalbrationMatrixGeneratedByCalibrationTool);
             Assert.True(project.CalibrationResults.GetRunInclusionStatus().MeanAccepted);
 
             // Reject of another calibration: marked rejected, the system offset file left as it was
