@@ -19,7 +19,7 @@ namespace Shotcrete_Acquisition.Tests.Part012
         {
             Assert.True(Motor.TryCreateBuilder(settings.MotorType, out IMotorBuilder builder));
             return builder.SetOrientation(settings.ScannerOrientation)
-                          .SetScannerMotorMount(ScannerMotorMountings.Horizontal)
+                          .SetScannerMotorMount(ScannerMotorMountings.Normal)
                           .SetParkPositionInDegrees(settings.ParkPosition)
                           .SetCleaningPositionInDegrees(settings.CleaningPosition)
                           .SetLogParentFolder(ShotcreteProject.ProgramDataFolder)
