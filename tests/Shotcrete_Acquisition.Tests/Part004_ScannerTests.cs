@@ -117,7 +117,7 @@ namespace Shotcrete_Acquisition.Tests.Part004
             }
 
             // no scanner at the address: the manager's own error
-            var unreachable = SR50StandIns.Network(devices.Motor.Port, Part009.Loopback.FreePort());
+            var unreachable = SR50StandIns.Network(devices.Motor.Port, Part002.ModbusMotorTests.FreePort());
             using (var manager2 = new SR50Manager(ScannerOrientations.ZeroDegreesFloorMount, MotorTypes.Version2OrHigher, ScannerMotorMountings.Standard, 10, 90, unreachable, Part004Setup.NewFolder()))
             {
                 Assert.False(manager2.TestCanConnect(out var error));
