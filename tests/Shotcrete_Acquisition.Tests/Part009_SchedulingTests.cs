@@ -10,13 +10,13 @@ namespace Shotcrete_Acquisition.Tests.Part009
         public void SchedulerRunsAtItsStartTimeAndEveryIntervalUntilStopped()
         {
             var runs = new SemaphoreSlim(0);
-            var scheduler = new Scheduler(DateTime.Now.AddMilliseconds(300), TimeSpan.FromMilliseconds(200), () => runs.Release());
+            var scheduler = new Scheduler(DateTime.Now.AddMilliseconds(1500), TimeSpan.FromMilliseconds(200), () => runs.Release());
             Assert.True(scheduler.SchedulerExists);
 
             scheduler.ToggleScheduler();
             Assert.True(scheduler.SchedulerOn);
-            Assert.InRange(scheduler.TimeLeft, TimeSpan.FromMilliseconds(1), TimeSpan.FromMilliseconds(300));
-            Assert.False(runs.Wait(150));
+            Assert.InRange(scheduler.TimeLeft, TimeSpan.FromMilliseconds(1), TimeSpan.FromMilliseconds(1500));
+            Assert.False(runs.Wait(750));
             Assert.True(runs.Wait(TimeSpan.FromSeconds(10)));
             Assert.True(runs.Wait(TimeSpan.FromSeconds(10)));
 
