@@ -53,6 +53,8 @@ namespace Shotcrete_Acquisition.Tests.Part001
             Assert.False(gradients.IsAPreset());
             Same(Color.Red, gradients.GetColor(-0.03));
             Same(Color.Cyan, gradients.GetColor(0.015));
+            gradients.SetNeutralZone(0); // "no neutral zone": 0 takes the map's colour, not grey
+            Same(Color.Lime, gradients.GetColor(0));
 
             // Custom minimum and maximum on the dynamic gradients.
             var dynamic = new ColourMapDynamicGradients();

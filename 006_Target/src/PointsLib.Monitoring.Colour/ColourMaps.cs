@@ -31,7 +31,7 @@ namespace PointsLib.Monitoring.Colour
 
         public override Color GetColor(double value)
         {
-            if (System.Math.Abs(value) <= NeutralZone)
+            if (NeutralZone > 0 && System.Math.Abs(value) <= NeutralZone)
             {
                 return NeutralColour;
             }
