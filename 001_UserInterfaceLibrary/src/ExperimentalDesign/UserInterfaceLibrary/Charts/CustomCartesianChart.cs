@@ -18,7 +18,7 @@ namespace UserInterfaceLibrary.Charts
             var x = senderPoint.ChartLocation.X;
             var y = senderPoint.ChartLocation.Y;
             // make sure the dview area is in bounds
-            x = x > Canvas.ActualWidth / 2 ? x + 5 : x + DataTooltip.ActualWidth - 5;
+            x = x > Canvas.ActualWidth / 2 ? x - DataTooltip.ActualWidth - 5 : x + 5;
 
             y = y > Canvas.ActualHeight / 2 ? y - DataTooltip.ActualHeight - 5 : y + 5;
 
