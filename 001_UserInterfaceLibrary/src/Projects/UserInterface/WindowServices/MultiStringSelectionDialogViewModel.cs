@@ -81,9 +81,9 @@ namespace UserInterfaceLibrary.WindowServices
 
         private IEnumerable<string> GetInvalidStrings(IEnumerable<string> invalidStrings, IEnumerable<Option> options, int excludeIndex)
         {
-            if (invalidStrings != null && options != null)
+            if (options != null)
             {
-                return invalidStrings.Concat(options.Where(x => x.Selected && !(x.Index == excludeIndex)).Select(x => x.EditableName));
+                return (invalidStrings ?? Enumerable.Empty<string>()).Concat(options.Where(x => x.Selected && !(x.Index == excludeIndex)).Select(x => x.EditableName));
             }
 
             return null;
