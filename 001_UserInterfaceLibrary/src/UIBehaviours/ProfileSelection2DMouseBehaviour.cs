@@ -29,7 +29,7 @@ namespace UserInterfaceLibrary._3DViewer.UIBehaviours
 
     public bool IsSelectionAreaOutlineVisible { get; set; }
 
-    public float SelectionWidth { get; set; }
+    public float SelectionWidth { get; set; } = 0.1f;
 
     public Line3D Profile { get; private set; }
 
