@@ -73,7 +73,7 @@ namespace UserInterfaceLibrary._3DViewer.UIBehaviours
 
         public void HandleMouseUp(I2DCoordinate position, int clickCount, int controlWidth, int controlHeight)
         {
-            if (m_DownPosition.X == position.X && m_DownPosition.Y == position.Y &&
+            if (m_DownPosition != null && m_DownPosition.X == position.X && m_DownPosition.Y == position.Y &&
                 (!MakePointSelectionOnStationaryClickOnly || !m_MouseMoved))
             {
                 if (!UseShiftClick || System.Windows.Input.Keyboard.Modifiers == System.Windows.Input.ModifierKeys.Shift)
