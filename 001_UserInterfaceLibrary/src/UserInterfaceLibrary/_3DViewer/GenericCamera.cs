@@ -92,6 +92,8 @@ namespace UserInterfaceLibrary._3DViewer
             TargetFocused = false;
 
             CameraPosition = position ?? s_DefaultPosition;
+            m_CameraDirection = s_DefaultWorldForwardDirection.Copy();
+            RecalculateCameraAxis();
             SetTarget(target ?? (s_DefaultPosition + s_DefaultWorldForwardDirection));
 
         }
@@ -348,8 +350,9 @@ namespace UserInterfaceLibrary._3DViewer
 
             Vector3d translation = ((m_CameraUp * moveUpDown) + (m_CameraRight * moveLeftRight)) * distance / s_PanScalar;
 
+            Vector3d target = Target + translation;
             SetPosition(CameraPosition + translation);
-            SetTarget(Target + translation);
+            SetTarget(target);
 
             this.OnCameraChange?.Invoke();
         }
@@ -491,7 +494,7 @@ namespace UserInterfaceLibrary._3DViewer
         {
             if (TargetFocused && !position.Equals(Target))
             {
-                m_CameraDirection = OffsetToCamera(Target).Normalised;
+                m_CameraDirection = (Target - position).Normalised;
                 CameraPosition = position.CorrectWhenZAligned(m_CameraDirection);
                 m_CameraDirection = OffsetToCamera(Target).Normalised;
 
