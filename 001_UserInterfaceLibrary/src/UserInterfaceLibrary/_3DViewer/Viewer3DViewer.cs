@@ -47,7 +47,7 @@ namespace UserInterfaceLibrary._3DViewer
 
         public class Factory : IViewerFactory
         {
-            private ICamera m_camera = GenericCamera.Factory.CreateCamera();
+            private ICamera m_camera;
 
             public Factory WithCamera(ICamera camera)
             {
@@ -61,7 +61,11 @@ namespace UserInterfaceLibrary._3DViewer
                 var viewModel = model as Viewer3DViewModel;
 
                 if (viewModel != null)
-                    return new Viewer3DViewer(viewModel: viewModel, graphics: graphics, camera: m_camera);
+                {
+                    var camera = m_camera ?? GenericCamera.Factory.CreateCamera();
+                    m_camera = null;
+                    return new Viewer3DViewer(viewModel: viewModel, graphics: graphics, camera: camera);
+                }
 
                 return null;
             }
