@@ -44,7 +44,7 @@ namespace UserInterfaceLibrary.WindowServices
 
         public void CloseWindow()
         {
-            if (m_Userwindow == null || m_Userwindow.IsActive == false)
+            if (m_Userwindow == null || m_Userwindow.IsVisible == false)
             {
                 return;
             }
