@@ -70,10 +70,20 @@ namespace MotorControl.Maxon.Epos24_2Controller
 			{
 				throw new MotorException("Failed to connect to motor controller.", ex);
 			}
-			m.Controller = m.connector.CreateDevice(1);
-			m.Controller.Operation.StateMachine.ResetDevice();
-			m.Controller.Operation.StateMachine.ClearFault();
-			if (m.Controller.Operation.StateMachine.GetFaultState()) { throw new MotorException("Device in fault state."); }
+			try
+			{
+				m.Controller = m.connector.CreateDevice(1);
+				m.Controller.Operation.StateMachine.ResetDevice();
+				m.Controller.Operation.StateMachine.ClearFault();
+				if (m.Controller.Operation.StateMachine.GetFaultState()) { throw new MotorException("Device in fault state."); }
+			}
+			catch
+			{
+				m.connector.Dispose();
+				m.connector = null;
+				m.Controller = null;
+				throw;
+			}
 			return m;
 		}
 
@@ -197,8 +207,7 @@ namespace MotorControl.Maxon.Epos24_2Controller
 				Task.Delay(test_delay).Wait();
 				return (Math.Abs(old_position - GetCurrentPositionInQuads()) > motion_size);
 			})
-			.TakeWhile(res => res == true)
-			.Count() >= test_loops;
+			.Any(res => res);
 		}
 
 		/// <summary>
@@ -247,16 +256,19 @@ namespace MotorControl.Maxon.Epos24_2Controller
 		{
 			if (!disposedValue)
 			{
-				if (Controller != null)
+				if (disposing)
 				{
-					Store();
-					Disable();
-					Controller = null;
-				}
-				if (connector != null)
-				{
-					connector.Dispose();
-					connector = null;
+					if (Controller != null)
+					{
+						Store();
+						Disable();
+						Controller = null;
+					}
+					if (connector != null)
+					{
+						connector.Dispose();
+						connector = null;
+					}
 				}
 				disposedValue = true;
 			}
