@@ -409,15 +409,24 @@ namespace MotorControl.Maxon.Epos24_2Controller
                 // set up the device via usb at node 1
                 Manager = ECMotorManager.CreateUSBAtNode1();
 
-                // Set up the device state
-                _motor.setUpMotor( this );
+                try
+                {
+                    // Set up the device state
+                    _motor.setUpMotor( this );
 
-                // finally, make a device operational
-                Manager.Enable();
+                    // finally, make a device operational
+                    Manager.Enable();
 
-                // report the state
-                if ( Controller.Operation.StateMachine.GetState() != EStates.StEnabled )
-                    throw new MotorException( "Device in fault state." );
+                    // report the state
+                    if ( Controller.Operation.StateMachine.GetState() != EStates.StEnabled )
+                        throw new MotorException( "Device in fault state." );
+                }
+                catch
+                {
+                    Manager.Dispose();
+                    Manager = null;
+                    throw;
+                }
             }
 
             #endregion
