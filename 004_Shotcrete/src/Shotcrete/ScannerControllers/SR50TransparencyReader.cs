@@ -26,6 +26,8 @@ namespace Shotcrete.ScannerControllers
 
         private TransparencyStates m_TransparencyState;
 
+        private readonly object m_ConnectLock = new object();
+
         #endregion
 
         #region Public properties 
@@ -67,21 +69,31 @@ namespace Shotcrete.ScannerControllers
             //create a new SickLMS500
             ShotcreteAcquisitonSettings shotcreteAcquisitionSettings = ShotcreteAcquisitonSettings.Current;
             m_SICKScanner = new ScannerControl.SICK.LMS.SickLMS500(false, shotcreteAcquisitionSettings.NetworkSettings.ScannerIP, shotcreteAcquisitionSettings.NetworkSettings.ScannerPort);
+            var scanner = m_SICKScanner;
             TransparencyState = TransparencyStates.Connecting;
             var connecting = Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    m_ScannerContext = m_SICKScanner.CreateScanContextAndConnectOnly();
-
-                    if (startTimer)
+                    var context = scanner.CreateScanContextAndConnectOnly();
+                    lock (m_ConnectLock)
                     {
-                        if (m_TransparencyPoller == null)
+                        if (disposedValue || m_SICKScanner != scanner)
                         {
-                            m_TransparencyPoller = new Timer(s_TransparencyReadingIntervalms);
-                            m_TransparencyPoller.Elapsed += TransparencyPollerElapsed;
+                            context?.Dispose();
+                            return;
                         }
-                        m_TransparencyPoller.Start();
+                        m_ScannerContext = context;
+
+                        if (startTimer)
+                        {
+                            if (m_TransparencyPoller == null)
+                            {
+                                m_TransparencyPoller = new Timer(s_TransparencyReadingIntervalms);
+                                m_TransparencyPoller.Elapsed += TransparencyPollerElapsed;
+                            }
+                            m_TransparencyPoller.Start();
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -183,25 +195,28 @@ namespace Shotcrete.ScannerControllers
 
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposedValue)
+            lock (m_ConnectLock)
             {
-                if (disposing)
+                if (!disposedValue)
                 {
-                    if (m_TransparencyPoller != null)
+                    if (disposing)
                     {
-                        m_TransparencyPoller.Stop();
-                        m_TransparencyPoller.Elapsed -= TransparencyPollerElapsed;
-                        m_TransparencyPoller.Dispose();
+                        if (m_TransparencyPoller != null)
+                        {
+                            m_TransparencyPoller.Stop();
+                            m_TransparencyPoller.Elapsed -= TransparencyPollerElapsed;
+                            m_TransparencyPoller.Dispose();
+                        }
+                        m_TransparencyPoller = null;
+
+                        m_ScannerContext?.Dispose();
+                        m_ScannerContext = null;
+
+                        m_SICKScanner = null;
                     }
-                    m_TransparencyPoller = null;
 
-                    m_ScannerContext?.Dispose();
-                    m_ScannerContext = null;
-
-                    m_SICKScanner = null;
+                    disposedValue = true;
                 }
-
-                disposedValue = true;
             }
         }
 
