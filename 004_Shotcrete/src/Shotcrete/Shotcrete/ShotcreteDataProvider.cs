@@ -886,6 +886,12 @@ namespace Shotcrete
 				return false;
 			}
 
+			if (points == null)
+			{
+				error = string.Format(ErrorStrings.UNABLE_TO_LOAD_SCAN_FILE, scan.Metadata.Filename);
+				return false;
+			}
+
 			error = string.Empty;
 			return true;
 		}
