@@ -1141,7 +1141,7 @@ namespace Shotcrete
             }
 
             // Move old file to archive first before overwriting.
-            var targetControlFilePath = Path.Combine(TargetControlFilesDirectory.FullName, Settings.Project.TargetControlFileName);
+            var targetControlFilePath = Settings.Project.TargetControlFileName == null ? null : Path.Combine(TargetControlFilesDirectory.FullName, Settings.Project.TargetControlFileName);
 
             // move file if it exists, otherwise log it
             if (File.Exists(targetControlFilePath))
@@ -1204,7 +1204,7 @@ namespace Shotcrete
             File.Copy(newFilePath, newFilePathCopy);
 
             // Move old file to archive first before overwriting.
-            var targetControlFilePath = Path.Combine(TargetControlFilesDirectory.FullName, Settings.Project.TargetControlFileName);
+            var targetControlFilePath = Settings.Project.TargetControlFileName == null ? null : Path.Combine(TargetControlFilesDirectory.FullName, Settings.Project.TargetControlFileName);
 
             if (File.Exists(targetControlFilePath))
             {
