@@ -213,6 +213,7 @@ namespace PointsLib.ControlPoints
                 if (value != _x)
                 {
                     _x = value;
+                    _scan_field_of_view = null;
                     notifyPropertyChanged();
                 }
             }
@@ -233,6 +234,7 @@ namespace PointsLib.ControlPoints
                 if (value != _y)
                 {
                     _y = value;
+                    _scan_field_of_view = null;
                     notifyPropertyChanged();
                 }
             }
@@ -253,6 +255,7 @@ namespace PointsLib.ControlPoints
                 if (value != _z)
                 {
                     _z = value;
+                    _scan_field_of_view = null;
                     notifyPropertyChanged();
                 }
             }
@@ -264,7 +267,7 @@ namespace PointsLib.ControlPoints
         public I3DCoordinate Position
         {
             get { return CoordinateFactory.Create3DCartesian(_x, _y, _z); }
-            set { _x = value.X; _y = value.Y; _z = value.Z; }
+            set { _x = value.X; _y = value.Y; _z = value.Z; _scan_field_of_view = null; }
         }
 
         #region Limits
@@ -609,6 +612,7 @@ namespace PointsLib.ControlPoints
                     throw new ArgumentException(locals.POINT_SPACEING_MUST_BE_GREATER_THAN_ZERO, nameof(value));
                 }
                 _scan_point_density = value;
+                _scan_field_of_view = null;
             }
         }
 
