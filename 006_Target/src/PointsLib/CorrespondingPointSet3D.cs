@@ -68,7 +68,8 @@ namespace PointsLib
 
         private double rmse(Func<T, double> squaredError)
         {
-            return Math.Sqrt(m_Matches.Where(m => m.ComparisonPoint != null).Average(squaredError));
+            var errors = m_Matches.Where(m => m.ComparisonPoint != null).Select(squaredError).ToList();
+            return errors.Count == 0 ? double.NaN : Math.Sqrt(errors.Average());
         }
 
         private static double square(double value)
