@@ -89,7 +89,7 @@ namespace PointsLib.ControlPoints.ShapeData
             return new CalculatedAxisFacingShapeData();
         }
 
-        List<Angle> test_angles = new List<Angle>()
+        static readonly List<Angle> test_angles = new List<Angle>()
         {
             Angle.CreateFromDegrees(45),
             Angle.CreateFromDegrees(135),
