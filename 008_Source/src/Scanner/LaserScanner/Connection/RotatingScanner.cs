@@ -119,7 +119,7 @@ namespace ScannerControl
 				double percentageScalar = 100.0 / motor_positions.Count ();
 				int scanPositionCount = 0;
 
-				ProfileFieldOfView profiler_fov = new ProfileFieldOfView ( fov.Horizontal.Start, fov.Horizontal.Move, fov.Vertical.Increment );
+				ProfileFieldOfView profiler_fov = new ProfileFieldOfView ( fov.Horizontal.Start, fov.Horizontal.Move, fov.Horizontal.Increment );
 
 				I3DPointSet<IMonitorable> built_cloud = motor_positions.SelectMany ( mi =>
 				{
