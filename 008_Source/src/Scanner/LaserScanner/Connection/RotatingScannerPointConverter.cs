@@ -22,7 +22,7 @@ namespace ScannerControl
 		public RotatingScannerPointConverter ( double profile_laser_x_offset, double profile_laser_z_offset, AngleDifference profile_laser_theta_offset )
 		{
 			_r_offset = Math.Sqrt ( profile_laser_x_offset * profile_laser_x_offset + profile_laser_z_offset * profile_laser_z_offset );
-			_scanner_offset = Math.Acos ( profile_laser_z_offset / _r_offset );
+			_scanner_offset = Math.Atan2 ( profile_laser_x_offset, profile_laser_z_offset );
 			_profile_laser_theta_offset = profile_laser_theta_offset.InRadians;
 		}
 
