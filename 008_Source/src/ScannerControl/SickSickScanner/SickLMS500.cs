@@ -196,7 +196,7 @@ namespace ScannerControl.SICK.LMS
 				bool check = getDataRequest.CheckResponseVersion(response);
 				if (!check)
 				{
-					await Task.Delay(15);
+					await Task.Delay(15).ConfigureAwait(false);
 				}
 				return new Tuple<string, bool>(response, check);
 			})()).Select((Task<Tuple<string, bool>> tsk) => tsk.Result)
@@ -415,7 +415,16 @@ namespace ScannerControl.SICK.LMS
 					this.Session = this.m_Scanner.ConnectionType.CreateConnection();
 					if (initialise)
 					{
-						this.m_Scanner.InitialiseScanner(this);
+						try
+						{
+							this.m_Scanner.InitialiseScanner(this);
+						}
+						catch
+						{
+							this.Session.Dispose();
+							this.Session = null;
+							throw;
+						}
 					}
 				}
 				catch (SocketException innerException)
