@@ -33,7 +33,7 @@ namespace ScannerControl
 			double vert_incr = v_end >= v_start ? vert_res : (-1.0) * vert_res;				//Angle difference between each scanned point (if it needs to be -ve, multiple any +ve resolution by -1)
 
             return new DifferentialFieldOfView(Angle.CreateFromDegrees(v_start), AngleDifference.CreateFromDegrees(v_end - v_start), AngleDifference.CreateFromDegrees(vert_incr),
-                Angle.CreateFromDegrees(h_start), AngleDifference.CreateFromDegrees(h_end - h_start), AngleDifference.CreateFromDegrees(hori_res));
+                Angle.CreateFromDegrees(h_start), AngleDifference.CreateFromDegrees(h_end - h_start), AngleDifference.CreateFromDegrees(h_end >= h_start ? hori_res : (-1.0) * hori_res));
         }
 
         public static IEnumerable<Type> getKnownTypes()
