@@ -57,6 +57,9 @@ namespace Utilities.Threading
                     Logger.Log(source: "ThreadedActionableItemsQueue", message: "Thread could not perform action " + e.Message, logType: ApplicationLogType.Error);
                     // Do not want to report exceptions caught and handled in the thread since they could be irrelevent to the main thread.
                     ExceptionLogger.ReportAndLogException(e, false);
+                    // Wake the loop again so items still queued are handled.
+                    if (!m_Stopping)
+                        s_ThreadStop.Set();
                 }
             }
         }
