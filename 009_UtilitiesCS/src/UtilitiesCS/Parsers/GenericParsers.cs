@@ -59,7 +59,7 @@ namespace Utilities.Parsers
                     validated = false;
                     errorMessage = "Value cannot be null";
                 }
-                else if(Nullable.GetUnderlyingType(valueType) != null)
+                else if(!valueType.IsValueType || Nullable.GetUnderlyingType(valueType) != null)
                 {
                     validated = true;
                 }
