@@ -118,6 +118,9 @@ namespace UtilitiesLib.TCPComms
         {
             // Change this variable immediately so we discard incomming connections before starting to close connection
             IsActive = false;
+            if (m_TcpListener == null)
+                return true;
+
             m_TcpListener.Stop();
 
             // Backgroung thread =>
@@ -159,16 +162,24 @@ namespace UtilitiesLib.TCPComms
 
             using (TcpClient client = listener.EndAcceptTcpClient(asyncResult))
             {
+                // Start listening for connections again after accepting connection from client (not once the listener was stopped: that throws).
+                if (IsActive)
+                    m_TcpListener.BeginAcceptTcpClient(AcceptConnectionCallBack, m_TcpListener);
+
                 try
                 {
                     using (NetworkStream networkStream = client.GetStream())
                     {
                         byte[] buffer = new byte[client.ReceiveBufferSize];
-                        bytesRead = networkStream.Read(buffer, 0, Convert.ToInt32(client.ReceiveBufferSize));
+                        StringBuilder received = new StringBuilder();
+                        // a message ends with a carriage return (as TCPClientComms sends it), or when the client closes
+                        while ((received.Length == 0 || received[received.Length - 1] != '\r') &&
+                               (bytesRead = networkStream.Read(buffer, 0, Convert.ToInt32(client.ReceiveBufferSize))) != 0)
+                            received.Append(Encoding.ASCII.GetString(buffer, 0, bytesRead));
 
-                        if (bytesRead != 0)
+                        if (received.Length != 0)
                         {
-                            message = Encoding.ASCII.GetString(buffer, 0, bytesRead);
+                            message = received.ToString();
                             Logger.Log(message, s_LogSource, ApplicationLogType.Information);
                             OnMessageReceived?.Invoke(message);
                         }
@@ -180,10 +191,6 @@ namespace UtilitiesLib.TCPComms
                     Logger.Log(errorMessage, s_LogSource, ApplicationLogType.Error, ex);
                     OnInvalidTextReceived?.Invoke($"{errorMessage}\n{ex.Message.ToString()}");
                 }
-
-                // Start listening for connections again after accepting connection from client (not once the listener was stopped: that throws).
-                if (IsActive)
-                    m_TcpListener.BeginAcceptTcpClient(AcceptConnectionCallBack, m_TcpListener);
             }
         }
 
