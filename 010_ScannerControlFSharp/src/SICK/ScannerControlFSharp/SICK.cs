@@ -111,6 +111,10 @@ namespace ScannerControl.SICK {
             internal int portNumber;
             internal string ipAddress;
             internal TcpClient client;
+            [NonSerialized]
+            private StreamReader _telegramReader;
+            [NonSerialized]
+            private NetworkStream _telegramStream;
             /// <summary>
             /// Execute a telegram command on a SICK scanner and get the response
             /// whether succeed or fail.
@@ -120,7 +124,11 @@ namespace ScannerControl.SICK {
                 var _it_stream1 = client.GetStream();
                 var _writer     = new StreamWriter(_it_stream1);
                 var _it_stream2 = client.GetStream();
-                var _reader     = new StreamReader(_it_stream2);
+                if (_telegramReader == null || !ReferenceEquals(_telegramStream, _it_stream2)) {
+                    _telegramReader = new StreamReader(_it_stream2);
+                    _telegramStream = _it_stream2;
+                }
+                var _reader     = _telegramReader;
                 _writer.Write(FSharpFunc<char, string>.InvokeFast<char, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<char, FSharpFunc<string, FSharpFunc<char, string>>>>((PrintfFormat<FSharpFunc<char, FSharpFunc<string, FSharpFunc<char, string>>>, Unit, string, string, Tuple<char, string, char>>) new PrintfFormat<FSharpFunc<char, FSharpFunc<string, FSharpFunc<char, string>>>, Unit, string, string, Tuple<char, string, char>>("%c%s%c")), (char)2, telegram, (char)3));
                 _writer.Flush();
                 var _match = SICK.ReadTelegram(_reader, _reader.Read());
