@@ -110,8 +110,8 @@ namespace Shotcrete_Acquisition.ViewModels
 				}
 				else
 				{
-					Logger.Log("The motor type was not recognised.", s_LogSource, ApplicationLogType.Error);
-					throw new Exception(ErrorStrings.MOTOR_TYPE_NOT_RECOGNISED);
+					Logger.Log($"The motor type was not recognised ({ErrorStrings.MOTOR_TYPE_NOT_RECOGNISED}).", s_LogSource, ApplicationLogType.Error);
+					return false;
 				}
 			}
 
@@ -236,14 +236,14 @@ namespace Shotcrete_Acquisition.ViewModels
 				{
 					Logger.Log("Motor position out of range.", s_LogSource, ApplicationLogType.Warning);
 
+					if (System.Windows.Application.Current.Dispatcher.Invoke<bool>(() => YesNoConfirmationDialogBox.Show(motorPositionOutOfRangeMessage, ErrorStrings.MOTOR_POSITION_ERROR)))
+					{
+						Logger.Log("Moving motor to park position.", s_LogSource, ApplicationLogType.Info);
+						m_Motor.GoToParkedPosition(m_MotorContext);
+					}
+
 					System.Windows.Application.Current.Dispatcher.Invoke(() =>
 					{
-						if (YesNoConfirmationDialogBox.Show(motorPositionOutOfRangeMessage, ErrorStrings.MOTOR_POSITION_ERROR))
-						{
-							Logger.Log("Moving motor to park position.", s_LogSource, ApplicationLogType.Info);
-							m_Motor.GoToParkedPosition(m_MotorContext);
-						}
-
 						if (!YesNoConfirmationDialogBox.Show(ErrorStrings.ATTEMPT_TO_MOVE_TO_REQUESTED_POSITION, ErrorStrings.MOTOR_POSITION_ERROR))
 						{
 							Logger.Log("Abandoning movement.", s_LogSource, ApplicationLogType.Info);
