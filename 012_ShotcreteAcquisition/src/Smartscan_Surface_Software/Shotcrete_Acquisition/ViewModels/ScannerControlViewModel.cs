@@ -1233,6 +1233,10 @@ namespace Shotcrete_Acquisition.ViewModels
                         {
                             m_ShotcreteProject.ArchiveVMTTransferFile(vMTTransferFile);
                         }
+                        else
+                        {
+                            vMTTransferFile = VMTTransferFile.CreateDummyFile();
+                        }
                     }
                     else
                     {
