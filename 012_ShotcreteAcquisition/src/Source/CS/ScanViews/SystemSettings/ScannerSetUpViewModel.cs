@@ -347,7 +347,7 @@ namespace Shotcrete_Acquisition.ViewModels.SystemSettings
             {
                 m_AutoProcessingMethod = value;
 
-                if (!value.ToLower().Equals("no")) SelectedScanToScanMethod = DataModel.Settings.ScannerProcessingMethod.Background;
+                if (!value.ToLower().Equals(UIStrings.NO.ToLower())) SelectedScanToScanMethod = DataModel.Settings.ScannerProcessingMethod.Background;
                 else SelectedScanToScanMethod = DataModel.Settings.ScannerProcessingMethod.Live;
 
                 notifyPropertyChanged(nameof(AutoProcessingMethod));
