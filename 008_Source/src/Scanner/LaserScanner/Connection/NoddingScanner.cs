@@ -111,7 +111,7 @@ namespace ScannerControl
 
 			IEnumerable<double> motor_positions = calculateMotorSteps ( fov.Vertical.Start, fov.Vertical.Move, fov.Vertical.Increment );
 
-			ProfileFieldOfView profiler_fov = new ProfileFieldOfView ( fov.Horizontal.Start, fov.Horizontal.Move, fov.Vertical.Increment );
+			ProfileFieldOfView profiler_fov = new ProfileFieldOfView ( fov.Horizontal.Start, fov.Horizontal.Move, fov.Horizontal.Increment );
 
 			double percentageScalar = 100.0 / motor_positions.Count ();
 			int scanPositionCount = 0;
