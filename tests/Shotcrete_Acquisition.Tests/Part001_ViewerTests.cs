@@ -139,6 +139,10 @@ namespace Shotcrete_Acquisition.Tests.Part001
             camera.Pan(1, 2);
             Near(camera.Target - Vector3d.Zero, camera.CameraPosition - before);
             Near(new Vector3d(0.2, 0, 0.1), camera.Target);   // looking along -Y: its "right" axis is +X, its up +Z
+            // a camera not focused on its target pans without turning
+            ICamera free = GenericCamera.Factory.CreateCameraWithDirection(new Vector3d(0, 10, 0));
+            free.Pan(1, 2);
+            Near(new Vector3d(0, 10, 0), free.Target - free.CameraPosition);
 
             camera.MoveForwardAndBackward(5);
             Assert.Equal(8, (camera.Target - camera.CameraPosition).Magnitude, 9);

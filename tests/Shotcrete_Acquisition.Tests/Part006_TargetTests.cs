@@ -55,6 +55,10 @@ namespace Shotcrete_Acquisition.Tests.Part006
             Assert.Equal(Math.Atan2(5, 10), (fov.StartHorizontal + fov.EndHorizontal) / 2, 9);
             Assert.Equal(Math.Asin(2 / range), (fov.StartVertical + fov.EndVertical) / 2, 9);
             Assert.Equal(0.2 / range, fov.EndVertical - fov.StartVertical, 9);
+            // moved, the target is scanned where it now is
+            target.Y = -5;
+            Assert.Equal(Math.Atan2(-5, 10), (target.ScanFieldOfView.StartHorizontal + target.ScanFieldOfView.EndHorizontal) / 2, 9);
+            target.Y = 5;
 
             target.CreateAndAddTimeAssociation(new DateTime(2024, 1, 1), Path.Combine(m_Folder, "never-read.3dp"));
             var clone = target.DeepClone();
@@ -186,6 +190,11 @@ namespace Shotcrete_Acquisition.Tests.Part006
             var cylinder = new CylinderShapeData { Radius = 0.1, Height = 0.4 };
             Assert.Equal(4 * Math.Sqrt(0.05) * Math.Sin(Math.PI / 4), cylinder.DefaultScanHeight, 9);
             Assert.Equal(cylinder.DefaultScanHeight, cylinder.DefaultScanWidth, 9);
+            var cylinderSerializer = new DataContractSerializer(typeof(CylinderShapeData));
+            var cylinderStream = new MemoryStream();
+            cylinderSerializer.WriteObject(cylinderStream, cylinder);
+            cylinderStream.Position = 0;
+            Assert.Equal(cylinder.DefaultScanWidth, ((CylinderShapeData)cylinderSerializer.ReadObject(cylinderStream)).DefaultScanWidth, 9);
 
             var to_scanner = new Vector3d(-1, 0, 0);
             double h = Angle.CreateFromDegrees(30), v = Angle.CreateFromDegrees(10);

@@ -80,6 +80,9 @@ namespace Shotcrete_Acquisition.Tests.Part008
             Assert.Equal(2.0, rotating.X, 12);
             Assert.Equal(3.0, rotating.Y, 12);
             Assert.Equal(-0.1, rotating.Z, 12);
+            // a laser on the other side, along -x, is not mirrored onto +x
+            var opposite = new RotatingScannerPointConverter(-0.1, 0.0, AngleDifference.Zero).ConvertToScannerCoordinates(point, AngleDifference.CreateFromDegrees(90));
+            Assert.Equal(0.1, opposite.Z, 12);
         }
     }
 

@@ -27,6 +27,7 @@ namespace Shotcrete_Acquisition.Tests.Part009
         [InlineData("255", typeof(byte), true, (byte)255, null)]
         [InlineData("text", typeof(string), true, "text", null)]
         [InlineData("", typeof(int?), true, null, null)]
+        [InlineData("", typeof(string), true, null, null)]
         [InlineData("abc", typeof(int), false, 0, "Value must be an integer")]
         [InlineData("256", typeof(byte), false, (byte)0, "Value must be a byte in an decimal number style")]
         [InlineData("", typeof(int), false, 0, "Value cannot be null")]

@@ -33,6 +33,16 @@ namespace Shotcrete_Acquisition.Tests.Part009
                 Assert.Equal("State 4", (string)message.Attribute("Command"));
                 Assert.Equal("127.0.0.1", (string)message.Attribute("ScannerIp"));
                 client.Disconnect();
+
+                // a message that arrives in two pieces is read whole, up to its carriage return
+                received = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+                var split = new TCPClientComms("127.0.0.1", port);
+                Assert.True(split.Connect());
+                Assert.True(split.SendMessage(Encoding.ASCII.GetBytes("<ScannerCommand Command=\"State 5\""), out _));
+                Thread.Sleep(200);
+                Assert.True(split.SendMessage(Encoding.ASCII.GetBytes(" ScannerIp=\"127.0.0.1\" />\r"), out _));
+                Assert.Equal("State 5", (string)XElement.Parse(await received.Task.WaitAsync(s_Wait)).Attribute("Command"));
+                split.Disconnect();
             }
             finally
             {
