@@ -54,7 +54,7 @@ namespace Shotcrete_Acquisition.Services
 
         public void CloseWindow()
         {
-            if (m_Userwindow == null || !m_Userwindow.IsActive)
+            if (m_Userwindow == null || !m_Userwindow.IsVisible)
                 return;
 
             m_Userwindow.Close();
