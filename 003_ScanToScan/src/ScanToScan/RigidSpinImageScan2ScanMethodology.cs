@@ -15,7 +15,7 @@ namespace NeighbourhoodAdapters
             {
                 return num2 - num;
             }
-            return ((num2 - num) + (2.0 * 3.1415926535897931));
+            return ((num2 - num) + (2.0 * Math.PI));
         }
 
         internal static ScanToScan.AngleInterval IntersectIntervals(ScanToScan.AngleInterval other, MathsLib.Angle secondStart, MathsLib.Angle secondFinish, MathsLib.Angle firstStart, MathsLib.Angle firstFinish, double fF, double sS, double sF, Microsoft.FSharp.Core.Unit unitVar)

@@ -375,7 +375,7 @@ namespace ScanToScan
 						AngleInterval.NonEmpty nonEmpty2 = (AngleInterval.NonEmpty)this;
 						item = nonEmpty2.item1;
 						item2 = nonEmpty2.item2;
-						double num = item2.InRadians + 6.283185307179586;
+						double num = item2.InRadians + 2 * Math.PI;
 						item = nonEmpty2.item1;
 						if (item.InRadians <= angle.InRadians)
 						{
@@ -386,9 +386,9 @@ namespace ScanToScan
 							}
 						}
 						item = nonEmpty2.item1;
-						if (item.InRadians <= angle.InRadians + 6.283185307179586)
+						if (item.InRadians <= angle.InRadians + 2 * Math.PI)
 						{
-							result = (angle.InRadians + 6.283185307179586 <= num);
+							result = (angle.InRadians + 2 * Math.PI <= num);
 						}
 						else
 						{

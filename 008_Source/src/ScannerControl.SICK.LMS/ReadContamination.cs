@@ -57,7 +57,7 @@ namespace ScannerControl.SICK.LMS
         /// </summary>
         public static int NumberOfReadings
         {
-            get { return 6; }
+            get { return s_NumberOfValues; }
         }
 
         /// <summary>

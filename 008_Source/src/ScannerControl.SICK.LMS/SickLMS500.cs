@@ -189,7 +189,7 @@ namespace ScannerControl.SICK.LMS
 				throw new SickScannerException("Invalid scan context");
 			}
 			SickLMS500.LMS500ScanContext context = (SickLMS500.LMS500ScanContext)scanContext;
-			Tuple<string, bool> tuple = (from result in (from i in Enumerable.Range(0, 50)
+			Tuple<string, bool> tuple = (from result in (from i in Enumerable.Range(0, s_MaxScanAttempts)
 			select new Func<Task<Tuple<string, bool>>>(async delegate
 			{
 				string response = context.Session.Send(getDataRequest);
@@ -284,7 +284,7 @@ namespace ScannerControl.SICK.LMS
 				throw new SickScannerException("Invalid scan context.");
 			}
 			bool flag = false;
-			for (int i = 0; i < 600; i++)
+			for (int i = 0; i < s_MaxLogInAttempts; i++)
 			{
 				GetStatusTelegram getStatusTelegram = new GetStatusTelegram();
 				string response = context.Session.Send(getStatusTelegram);
@@ -321,7 +321,7 @@ namespace ScannerControl.SICK.LMS
 			Task<ScannerStatus> task = new Task<ScannerStatus>(delegate
 			{
 				GetStatusTelegram getStatusTelegram2 = new GetStatusTelegram();
-				for (int j = 0; j < 200; j++)
+				for (int j = 0; j < s_MaxCheckReadyAttempts; j++)
 				{
 					string response3 = context.Session.Send(getStatusTelegram2);
 					getStatusTelegram2.ParseResponse(response3);
@@ -329,7 +329,7 @@ namespace ScannerControl.SICK.LMS
 					{
 						return getStatusTelegram2.State;
 					}
-					Thread.Sleep(20);
+					Thread.Sleep(s_CheckReadyDelay);
 				}
 				return getStatusTelegram2.State;
 			});
