@@ -10,9 +10,7 @@ namespace UserInterfaceLibrary.MVVMComponents
     /// </summary>
     public abstract class ViewModel : INotifyPropertyChanged
     {
-        /// <param name="validate">Whether the view model checks its input (the dialogs in the build pass false).
-        /// Callers across the tree name this flag validate, commit, strictChecking, useErrorCollection or logAllPropertyChanges;
-        /// their call sites are mended as their parts come in.</param>
+        /// <param name="validate">Whether the view model checks its input (the dialogs pass false).</param>
         protected ViewModel(bool validate)
         {
         }

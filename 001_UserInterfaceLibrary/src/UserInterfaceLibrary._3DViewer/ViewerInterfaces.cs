@@ -1,5 +1,4 @@
-// The "interfaces" half of 3dViewerInterfaces.cs (the file holds only the classes): views, view models, layers,
-// point providers and extents of the 3-D viewer, with the members their callers use.
+// The interfaces of the 3-D viewer: views, view models, layers, point providers and extents.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
-// Written for the build: the coarse-to-fine pipeline (SpinImageAlignment.align) that the spin-image methodologies
-// call, the methodologies' default parameters, and the parsers of their strings (LocalParsing.parseMethodology,
-// Parsing.parseParameters), which 003 called and did not hold.
+// The coarse-to-fine pipeline (SpinImageAlignment.align) that the spin-image methodologies call, the methodologies'
+// default parameters, and the parsers of their strings (LocalParsing.parseMethodology, Parsing.parseParameters).
 using System;
 using System.Collections.Generic;
 using System.Linq;

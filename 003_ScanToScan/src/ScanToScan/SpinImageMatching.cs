@@ -1,5 +1,5 @@
-// Written for the build: the halves of 003's spin-image matching, grouping and transform-neighbourhood classes, and
-// of the methodologies' closures, that 003 called and did not hold.
+// Spin-image matching and similarity, correspondence grouping, transform-neighbourhood equality, and the
+// methodologies' closures.
 using System;
 using System.Collections;
 using System.Collections.Generic;

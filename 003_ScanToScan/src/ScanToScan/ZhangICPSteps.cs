@@ -1,4 +1,4 @@
-// Written for the build: the halves of ZhangICP and TransformGeneration that 003 called and did not hold.
+// The steps of ZhangICP (tolerable distance, one transform, large-step convergence) and TransformGeneration's residuals.
 using System;
 using System.Linq;
 using MathsLib;

@@ -1,4 +1,4 @@
-// Written for the build: Parsers.parseResult, which 010 (ScannerControl.SICK) calls and 005 did not hold.
+// Parsers.parseResult: the result of a parser run, or FailedToParse.
 namespace ParsecLib
 {
   using FParsec;

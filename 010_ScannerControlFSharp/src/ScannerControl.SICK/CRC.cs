@@ -1,5 +1,5 @@
-// Written for the build: the SICK LMS2xx telegram checksum (CRC-16, generator 0x8005, shift-and-xor
-// of the last two bytes, as in the LMS2xx telegram listing) that SickLMS2xxControl calls and no file held.
+// The SICK LMS2xx telegram checksum (CRC-16, generator 0x8005, shift-and-xor of the last two bytes, as in the
+// LMS2xx telegram listing) that SickLMS2xxControl calls.
 using Microsoft.FSharp.Core;
 
 namespace ScannerControl.SICK

@@ -1,4 +1,4 @@
-// Written for the build: the LMS2xxDataRate union that SickLMS2xxTelegrams and SICK.cs use and no file held.
+// The LMS2xxDataRate union (the LMS2xx serial data rates) that SickLMS2xxTelegrams and LMS2xxSwitchOperatingMode use.
 using System;
 using System.Collections;
 using System.Diagnostics;

@@ -1,5 +1,5 @@
-// Written for the build: the rest of the SICKLMS module, runTelegram, which login and the set* functions call
-// and no file held. Its body follows SICK.SICKScanner.RunTelegram, on the session's TCP or serial link.
+// SICKLMS.runTelegram, which login and the set* functions call: as SICK.SICKScanner.RunTelegram, on the session's
+// TCP or serial link.
 using System.IO;
 using FParsec;
 using Microsoft.FSharp.Core;

@@ -1,4 +1,4 @@
-// Written for the build: the rest of the SICK.SICKScanner class, its constructor and Dispose, which no file held.
+// SICK.SICKScanner's constructor and Dispose.
 using System.Net.Sockets;
 
 namespace ScannerControl.SICK

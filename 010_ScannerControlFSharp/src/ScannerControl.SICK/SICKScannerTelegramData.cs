@@ -1,6 +1,5 @@
-// Written for the build: the members of SICKScannerTelegramData that the SOPAS files use and no file held
-// (client types, LMS1xx/LMS5xx scan frequencies and LMS1xx resolutions, the two angle-range records,
-// the map of the SOPAS error codes to their texts, the set-scan-config status check and its exception).
+// Members of SICKScannerTelegramData: client types, LMS1xx/LMS5xx scan frequencies and LMS1xx resolutions, the two
+// angle-range records, the map of the SOPAS error codes to their texts, the set-scan-config status check and its exception.
 using System;
 using System.Collections;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Written for the build: the Tags constants of three F# unions, which SickLMS2xxControl reads and their files lack.
+// The Tags constants of three F# unions (SKIPCondition, LMS2xxScanUnits, LMS2xxMonitoringMode), which SickLMS2xxControl reads.
 namespace ScannerControl.SICK
 {
     public sealed partial class SKIPCondition

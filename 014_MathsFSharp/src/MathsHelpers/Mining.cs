@@ -13,7 +13,7 @@ namespace MathsHelpers
     internal static class FitSupport
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly FSharpList<FSharpFunc<double, double>> FitFunctions = FSharpList<FSharpFunc<double, double>>.Cons(LinearLeastSquaresFunctions.ek.of, FSharpList<FSharpFunc<double, double>>.Cons(LinearLeastSquaresFunctions.el.og, FSharpList<FSharpFunc<double, double>>.Empty));
+        internal static readonly FSharpList<FSharpFunc<double, double>> FitFunctions = FSharpList<FSharpFunc<double, double>>.Cons(LinearLeastSquaresFunctions.Exp.Function, FSharpList<FSharpFunc<double, double>>.Cons(LinearLeastSquaresFunctions.Log.Function, FSharpList<FSharpFunc<double, double>>.Empty));
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static int InitState;

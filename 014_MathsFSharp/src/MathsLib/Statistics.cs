@@ -128,16 +128,15 @@ namespace MathsLib
             return FuncConvert.FromFunc<double, double>(x => MathNet.Numerics.Polynomial.Evaluate(x, coefficients));
         }
 
-        // The two fit functions FitSupport.FitFunctions lists; the decompiler left them with the names ek.of and el.og
-        // (read here as exp and log).
-        internal static class ek
+        // The two fit functions FitSupport.FitFunctions lists.
+        internal static class Exp
         {
-            internal static readonly FSharpFunc<double, double> of = FuncConvert.FromFunc<double, double>(Math.Exp);
+            internal static readonly FSharpFunc<double, double> Function = FuncConvert.FromFunc<double, double>(Math.Exp);
         }
 
-        internal static class el
+        internal static class Log
         {
-            internal static readonly FSharpFunc<double, double> og = FuncConvert.FromFunc<double, double>(Math.Log);
+            internal static readonly FSharpFunc<double, double> Function = FuncConvert.FromFunc<double, double>(Math.Log);
         }
     }
 }
