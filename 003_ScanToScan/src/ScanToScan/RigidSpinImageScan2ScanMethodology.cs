@@ -73,7 +73,7 @@ namespace ScanToScan
                 FSharpList<I3DCoordinate> modelPoints = SeqModule.ToList<I3DCoordinate>(SeqModule.Map<a, I3DCoordinate>(CoordinateCast<a>.Instance, model));
                 FSharpList<I3DCoordinate> dataPoints = SeqModule.ToList<I3DCoordinate>(SeqModule.Map<b, I3DCoordinate>(DeepCloneCoordinateCast<b>.Instance, data));
                 MathsLib.Iteration.IterationResult<Maths.RigidTransform, Tuple<double, int>, double> result = FSharpFunc<FSharpList<I3DCoordinate>, FSharpList<I3DCoordinate>>.InvokeFast<MathsLib.Iteration.IterationResult<Maths.RigidTransform, Tuple<double, int>, double>>(new RigidPartialAlign<T>(this), modelPoints, dataPoints);
-                MathsLib.RealMatrix transform = methodology.stripNonsense<Maths.RigidTransform, Tuple<double, int>, double>(result).ToMatrix();
+                MathsLib.RealMatrix transform = methodology.FinalTransform<Maths.RigidTransform, Tuple<double, int>, double>(result).ToMatrix();
                 I3DCalibratedPointSet<b> calibrated = CalibratedPointSet.CreateCalibratedPointSet<b>(PointSet3D.ofSeq<b>(data));
                 calibrated.TransformationMatrix = transform;
                 return calibrated;
@@ -107,7 +107,7 @@ namespace ScanToScan
             internal MathsLib.Iteration.IterationResult<Maths.RigidTransform, Tuple<double, int>, double> align(IEnumerable<I3DCoordinate> model, IEnumerable<I3DCoordinate> data) => 
                 FSharpFunc<IEnumerable<I3DCoordinate>, IEnumerable<I3DCoordinate>>.InvokeFast<MathsLib.Iteration.IterationResult<Maths.RigidTransform, Tuple<double, int>, double>>(SpinImageAlignment.align<Maths.RigidTransform>(Maths.RigidTransform.Parametrisation, parameters), model, data);
 
-            internal TTransform stripNonsense<TTransform, TInfo, TMeasure>(MathsLib.Iteration.IterationResult<TTransform, TInfo, TMeasure> result)
+            internal TTransform FinalTransform<TTransform, TInfo, TMeasure>(MathsLib.Iteration.IterationResult<TTransform, TInfo, TMeasure> result)
             {
                 MathsLib.Iteration.IterationResult<TTransform, TInfo, TMeasure>.Converged converged = result as MathsLib.Iteration.IterationResult<TTransform, TInfo, TMeasure>.Converged;
                 if (converged != null)

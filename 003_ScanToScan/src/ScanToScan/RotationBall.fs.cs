@@ -32,7 +32,7 @@ namespace ScanToScan
             FSharpList<I3DCoordinate> align1 = align3;
             FSharpList<I3DCoordinate> align = align2;
             IterationResult<RigidTimesScaling, Tuple<double, int>, double> result = this.align(align, align1);
-            RealMatrix matrix = j.stripNonsense<RigidTimesScaling, Tuple<double, int>, double>(result).ToMatrix();
+            RealMatrix matrix = j.FinalTransform<RigidTimesScaling, Tuple<double, int>, double>(result).ToMatrix();
             I3DCalibratedPointSet<b> calibratedPointSet = PointsLib.CalibratedPointSet.CreateCalibratedPointSet<b>(PointsLib.PointSet3D.ofSeq<b>(data));
             calibratedPointSet.TransformationMatrix = matrix;
             return calibratedPointSet;
@@ -65,7 +65,7 @@ namespace ScanToScan
             return SpinImageAlignment.align<RigidTimesScaling>(RigidTimesScaling.Parametrisation, this.parameters).Invoke(model).Invoke(scene);
         }
 
-        internal Type1 stripNonsense<Type1, Type2, Type3>(IterationResult<Type1, Type2, Type3> result)
+        internal Type1 FinalTransform<Type1, Type2, Type3>(IterationResult<Type1, Type2, Type3> result)
         {
             if (result.IsConverged)
             {
@@ -91,7 +91,7 @@ namespace ScanToScan
             FSharpList<I3DCoordinate> align1 = align3;
             FSharpList<I3DCoordinate> align = align2;
             IterationResult<ScaleAndRotate, Tuple<double, int>, double> result = this.align(align, align1);
-            RealMatrix matrix = j.stripNonsense<ScaleAndRotate, Tuple<double, int>, double>(result).To4x4Matrix();
+            RealMatrix matrix = j.FinalTransform<ScaleAndRotate, Tuple<double, int>, double>(result).To4x4Matrix();
             I3DCalibratedPointSet<b> calibratedPointSet = PointsLib.CalibratedPointSet.CreateCalibratedPointSet<b>(PointsLib.PointSet3D.ofSeq<b>(data));
             calibratedPointSet.TransformationMatrix = matrix;
             return calibratedPointSet;
@@ -132,7 +132,7 @@ namespace ScanToScan
             return SpinImageAlignment.align<ScaleAndRotate>(ScaleAndRotate.Parametrisation, this.parameters).Invoke(model).Invoke(scene);
         }
 
-        internal Type1 stripNonsense<Type1, Type2, Type3>(IterationResult<Type1, Type2, Type3> result)
+        internal Type1 FinalTransform<Type1, Type2, Type3>(IterationResult<Type1, Type2, Type3> result)
         {
             if (result.IsConverged)
             {

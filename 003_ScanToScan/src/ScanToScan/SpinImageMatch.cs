@@ -17,7 +17,7 @@ namespace ScanToScan{
             FSharpList<SpinImages.SpinImage> next = current.TailOrNull;
             while (next != null) {
                 SpinImages.SpinImage spinImage = current.HeadOrDefault;
-                total += SpinImageMatch.kg(parameters, spinImage);
+                total += SpinImageMatch.CountDataPixels(parameters, spinImage);
                 count++;
                 current = next;
                 next = current.TailOrNull;
@@ -213,7 +213,7 @@ namespace ScanToScan{
             }
 
             public override Tuple<SpinImages.SpinImage, double> Invoke(SpinImages.SpinImage element) {
-                return new Tuple<SpinImages.SpinImage, double>(element, SpinImageMatch.ki(parameters, lambda, sIFromScene, element));
+                return new Tuple<SpinImages.SpinImage, double>(element, SpinImageMatch.Similarity(parameters, lambda, sIFromScene, element));
             }
         }
 

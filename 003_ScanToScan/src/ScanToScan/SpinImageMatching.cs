@@ -16,7 +16,7 @@ namespace ScanToScan
         /// <summary>
         /// The number of the image's pixels that hold data (the mean over the model's images is Johnson's lambda).
         /// </summary>
-        internal static double kg(SpinImages.SpinImageParameters parameters, SpinImages.SpinImage spinImage)
+        internal static double CountDataPixels(SpinImages.SpinImageParameters parameters, SpinImages.SpinImage spinImage)
         {
             SpinImageNonZeroMask mask = new SpinImageNonZeroMask(spinImage);
             double count = 0;
@@ -34,7 +34,7 @@ namespace ScanToScan
         /// Johnson's similarity of two spin images: atanh(R)^2 - lambda / (N - 3), with R the linear correlation of
         /// the N pixels where both images hold data (-lambda when N is 3 or less: nothing to compare).
         /// </summary>
-        internal static double ki(SpinImages.SpinImageParameters parameters, double lambda, SpinImages.SpinImage sIFromScene, SpinImages.SpinImage fromModel)
+        internal static double Similarity(SpinImages.SpinImageParameters parameters, double lambda, SpinImages.SpinImage sIFromScene, SpinImages.SpinImage fromModel)
         {
             SceneModelOverlapMask overlap = new SceneModelOverlapMask(sIFromScene, fromModel);
             double n = 0, sumP = 0, sumQ = 0, sumPP = 0, sumQQ = 0, sumPQ = 0;

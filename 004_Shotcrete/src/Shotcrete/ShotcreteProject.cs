@@ -580,12 +580,12 @@ namespace Shotcrete
 
         #region On Deserialization Initialisation
 
-        #region Myhack
+        #region Survey areas
 
         [DataMember(Name = "SurveyAreaMetatData")]
         private List<ShotcreteSurveyAreaMetadata> m_SurveyAreaMetadatas = new List<ShotcreteSurveyAreaMetadata>();
 
-        #endregion Myhack
+        #endregion Survey areas
 
         [DataMember(Name = "UnprocessedDataMetaData")]
         private List<DataMetaData> m_UnprocessedDataForSerialisation = new List<DataMetaData>();

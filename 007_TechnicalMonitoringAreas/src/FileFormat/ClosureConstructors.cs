@@ -70,7 +70,7 @@ namespace FileFormat
         }
     }
 
-    internal static partial class SurveyAreaFunctions2
+    internal static partial class SiteMonitorSurveyAreaFunctions
     {
         internal sealed partial class DisplacementStatisticsByDate
         {

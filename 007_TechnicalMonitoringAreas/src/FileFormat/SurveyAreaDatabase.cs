@@ -11,7 +11,7 @@ using PointsLib.Monitoring;
 
 namespace FileFormat
 {
-    internal static partial class SurveyAreaFunctions2
+    internal static partial class SiteMonitorSurveyAreaFunctions
     {
         [global::System.Serializable]
         internal sealed class SahFileWriter : OptimizedClosures.FSharpFunc<SAHSurveyAreaHeaderData.SAHData, string, Microsoft.FSharp.Core.Unit>
@@ -27,7 +27,7 @@ namespace FileFormat
                 return null;
             }
 
-            internal static readonly SurveyAreaFunctions2.SahFileWriter Instance = new SurveyAreaFunctions2.SahFileWriter();
+            internal static readonly SiteMonitorSurveyAreaFunctions.SahFileWriter Instance = new SiteMonitorSurveyAreaFunctions.SahFileWriter();
         }
 
         [global::System.Serializable]
@@ -43,7 +43,7 @@ namespace FileFormat
                 return sa.FilePath;
             }
 
-            internal static readonly SurveyAreaFunctions2.SahIdentifierSelector Instance = new SurveyAreaFunctions2.SahIdentifierSelector();
+            internal static readonly SiteMonitorSurveyAreaFunctions.SahIdentifierSelector Instance = new SiteMonitorSurveyAreaFunctions.SahIdentifierSelector();
         }
 
         [global::System.Serializable]

@@ -72,7 +72,7 @@ namespace TechnicalMonitoringAreas
             {
                 if (value == null)
                     throw new ArgumentNullException(nameof(value));
-                SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SurveyAreaFunctions2.ColourMapUpdater(value));
+                SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SiteMonitorSurveyAreaFunctions.ColourMapUpdater(value));
                 NotifyPropertyChanged(nameof(ColourMap));
             }
         }
@@ -82,7 +82,7 @@ namespace TechnicalMonitoringAreas
         {
             if (alarm == null)
                 throw new ArgumentNullException(nameof(alarm));
-            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SurveyAreaFunctions2.AlarmAdder(alarm));
+            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SiteMonitorSurveyAreaFunctions.AlarmAdder(alarm));
             NotifyPropertyChanged(nameof(Alarms));
         }
 
@@ -96,7 +96,7 @@ namespace TechnicalMonitoringAreas
             IDictionary<FSMonitoringSite.IMonitorable, FSMonitoringSite.IDisplacedPoint> changes = changeDetector.FindChangeInSlope(indexedReferencePoints, newDataSet);
             DateTime updateTime = DateTime.UtcNow;
             FSMaths.RealMatrix transformation = newDataSet.TransformationMatrix;
-            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SurveyAreaFunctions2.DisplacementDataAdder(changes, updateTime, transformation));
+            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SiteMonitorSurveyAreaFunctions.DisplacementDataAdder(changes, updateTime, transformation));
             NotifyPropertyChanged(nameof(SurveyTimes));
         }
 
@@ -131,9 +131,9 @@ namespace TechnicalMonitoringAreas
             if (chRefPoints == null)
                 throw new ArgumentNullException(nameof(chRefPoints));
             ISet<FSMonitoringSite.IMonitorable> refPointSet = new HashSet<FSMonitoringSite.IMonitorable>(chRefPoints);
-            IEnumerable<DateTime> timesInRange = FSCollections.SeqModule.Filter<DateTime>(new SurveyAreaFunctions2.DateRangeFilter(startTime, endTime), this.SurveyTimes);
+            IEnumerable<DateTime> timesInRange = FSCollections.SeqModule.Filter<DateTime>(new SiteMonitorSurveyAreaFunctions.DateRangeFilter(startTime, endTime), this.SurveyTimes);
             ParallelQuery<Tuple<DateTime, FSMonitoringSite.DisplacementStatistics>> statistics =
-                FSLinq.PSeqModule.choose<DateTime, Tuple<DateTime, FSMonitoringSite.DisplacementStatistics>>(new SurveyAreaFunctions2.DisplacementStatisticsByDate(this, refPointSet), timesInRange);
+                FSLinq.PSeqModule.choose<DateTime, Tuple<DateTime, FSMonitoringSite.DisplacementStatistics>>(new SiteMonitorSurveyAreaFunctions.DisplacementStatisticsByDate(this, refPointSet), timesInRange);
             return FSCollections.MapModule.OfSeq<DateTime, FSMonitoringSite.DisplacementStatistics>(statistics);
         }
 
@@ -142,10 +142,10 @@ namespace TechnicalMonitoringAreas
             if (alarm == null)
                 throw new ArgumentNullException(nameof(alarm));
             SAHSurveyAreaHeaderData.SAHData data = SurveyAreaSequentialUpdate.currentData(saSequentialUpdater);
-            FSCore.FSharpOption<FSMonitoringSite.Alarming.IAlarm> existingAlarm = FSCollections.ListModule.TryFind<FSMonitoringSite.Alarming.IAlarm>(new SurveyAreaFunctions2.AlarmMatcher(alarm), data.AlarmList);
+            FSCore.FSharpOption<FSMonitoringSite.Alarming.IAlarm> existingAlarm = FSCollections.ListModule.TryFind<FSMonitoringSite.Alarming.IAlarm>(new SiteMonitorSurveyAreaFunctions.AlarmMatcher(alarm), data.AlarmList);
             if (existingAlarm == null)
                 throw new InvalidOperationException();
-            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SurveyAreaFunctions2.AlarmRemover(existingAlarm.Value));
+            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SiteMonitorSurveyAreaFunctions.AlarmRemover(existingAlarm.Value));
             NotifyPropertyChanged(nameof(Alarms));
         }
 
@@ -154,7 +154,7 @@ namespace TechnicalMonitoringAreas
             SAHSurveyAreaHeaderData.SAHData data = SurveyAreaSequentialUpdate.currentData(saSequentialUpdater);
             if (!data.DisplacementFileTable.ContainsKey(time))
                 throw new InvalidOperationException();
-            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SurveyAreaFunctions2.DisplacementDataRemover(time));
+            SurveyAreaSequentialUpdate.op_BarGreaterAmpBang<SAHSurveyAreaHeaderData.SAHData>(saSequentialUpdater, new SiteMonitorSurveyAreaFunctions.DisplacementDataRemover(time));
             NotifyPropertyChanged(nameof(SurveyTimes));
         }
         #endregion

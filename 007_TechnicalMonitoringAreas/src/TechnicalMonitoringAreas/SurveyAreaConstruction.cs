@@ -59,7 +59,7 @@ namespace TechnicalMonitoringAreas
             uniqueID = data.UniqueID;
             indexedReferencePoints = data.ReferencePoints;
             displacementDataCache = new MemoryCache<DateTime, IDisplacedPointSet<IDisplacedPoint>>(4);
-            saSequentialUpdater = new SurveyAreaSequentialUpdater<SAHSurveyAreaHeaderData.SAHData>(data, SurveyAreaFunctions2.SahFileWriter.Instance, SurveyAreaFunctions2.SahIdentifierSelector.Instance);
+            saSequentialUpdater = new SurveyAreaSequentialUpdater<SAHSurveyAreaHeaderData.SAHData>(data, SiteMonitorSurveyAreaFunctions.SahFileWriter.Instance, SiteMonitorSurveyAreaFunctions.SahIdentifierSelector.Instance);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace MathsLib.DataStructures {
   public static partial class BinaryTrees {
     
     internal static BinaryTree<b> MapTreeParallel<a, b>(FSharpFunc<a, b> f, int parallelToDepth, int depth, BinaryTree<a> branch) {
-      var foo = new MapTreeClosure<a, b>(f, parallelToDepth);
+      var recurse = new MapTreeClosure<a, b>(f, parallelToDepth);
       if (object.ReferenceEquals(branch, null))
         return BinaryTree<b>.Empty;
       else if (branch.GetType() == typeof(BinaryTree<a>.Node)) {
@@ -28,7 +28,7 @@ namespace MathsLib.DataStructures {
         Tuple<BinaryTree<b>, BinaryTree<b>> _tcopy;
         if (depth < parallelToDepth) {
           var tmp = new BinaryTree<a>[] { r0, r2 };
-          var arr = ArrayModule.Parallel.Map(foo.Invoke(depth + 1), tmp);
+          var arr = ArrayModule.Parallel.Map(recurse.Invoke(depth + 1), tmp);
           _tcopy = new Tuple<BinaryTree<b>, BinaryTree<b>>(arr[0], arr[1]);
         }
         else
@@ -47,7 +47,7 @@ namespace MathsLib.DataStructures {
         return BinaryTree<b>.Empty;
     }
     internal static a FoldWithBaseCase<b, a>(FSharpFunc<a, FSharpFunc<b, FSharpFunc<a, a>>> combine, FSharpFunc<BinaryTree<b>, FSharpOption<a>> baseCaseFunction, int parallelToDepth, int depth, BinaryTree<b> branch) {
-      var foo = new FoldBaseClosure<b, a>(combine, baseCaseFunction, parallelToDepth);
+      var recurse = new FoldBaseClosure<b, a>(combine, baseCaseFunction, parallelToDepth);
       var x = baseCaseFunction.Invoke(branch);
       var option = x;
       if (option != null)
@@ -60,7 +60,7 @@ namespace MathsLib.DataStructures {
         Tuple<a, a> _tcopy;
         if (depth <= parallelToDepth) {
           var tmp = new BinaryTree<b>[] { left, right };
-          var arr = ArrayModule.Parallel.Map(foo.Invoke(depth + 1), tmp);
+          var arr = ArrayModule.Parallel.Map(recurse.Invoke(depth + 1), tmp);
           _tcopy = new Tuple<a, a>(arr[0], arr[1]);
         }
         else
@@ -83,7 +83,7 @@ namespace MathsLib.DataStructures {
       return new TreeFolder<a>(emptyValue, parallelToDepth, f1);
     }
     internal static BinaryTree<b> AccumulateSubtrees<a, b>(b zero, FSharpFunc<a, b> f, FSharpFunc<b, FSharpFunc<b, FSharpFunc<b, b>>> add3, int parallelToDepth, int depth, BinaryTree<a> _arg1) {
-      var foo = new AccumulateClosure<a, b>(zero, f, add3, parallelToDepth);
+      var recurse = new AccumulateClosure<a, b>(zero, f, add3, parallelToDepth);
       if (object.ReferenceEquals(_arg1, null))
         return BinaryTree<b>.Empty;
       else if (_arg1.GetType() == typeof(BinaryTree<a>.Node)) {
@@ -94,7 +94,7 @@ namespace MathsLib.DataStructures {
         Tuple<BinaryTree<b>, BinaryTree<b>> _tcopy;
         if (depth < parallelToDepth) {
           var tmp = new BinaryTree<a>[] { left, right };
-          var arr = ArrayModule.Parallel.Map(foo.Invoke(depth + 1), tmp);
+          var arr = ArrayModule.Parallel.Map(recurse.Invoke(depth + 1), tmp);
           _tcopy = new Tuple<BinaryTree<b>, BinaryTree<b>>(arr[0], arr[1]);
         }
         else

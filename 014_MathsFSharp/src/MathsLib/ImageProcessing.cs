@@ -157,7 +157,7 @@ namespace MathsLib
 
             public override double Invoke(int r, int c)
             {
-                return ImageProcessing.os(kernal, paddedImage, r, c);
+                return ImageProcessing.WindowedKernelSum(kernal, paddedImage, r, c);
             }
         }
 

@@ -35,7 +35,7 @@ namespace MathsLib
     public static partial class ImageProcessing
     {
         /// Sum over the kernal of the kernal times the padded image window whose corner is at (r, c).
-        internal static double os(double[,] kernal, double[,] paddedImage, int r, int c)
+        internal static double WindowedKernelSum(double[,] kernal, double[,] paddedImage, int r, int c)
         {
             OptimizedClosures.FSharpFunc<int, int, double, double> product = new WindowedProduct(paddedImage, r, c);
             double sum = 0d;
