@@ -1,7 +1,11 @@
+using PointsLib;
+using PointsLib.Filtering;
+
 namespace UserInterfaceLibrary.Filtering
 {
-	public interface IFilterControl
-	{
-		IFilterViewModel FilterViewModel { get; }
-	}
+    public interface IFilterViewModel
+    {
+        bool CanCreate { get; }
+        IPointFilter<T> CreateFilter<T>() where T : I3DCoordinate;
+    }
 }

@@ -1,0 +1,7 @@
+namespace UserInterfaceLibrary.Filtering
+{
+	public interface IFilterControl
+	{
+		IFilterViewModel FilterViewModel { get; }
+	}
+}
