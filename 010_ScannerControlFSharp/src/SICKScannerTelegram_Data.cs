@@ -80,8 +80,7 @@ namespace ScannerControl.SICK
 
       public bool Validate(Int32 trial) /// Use of type system eliminates check, but if you decide to parse rather than easily use command channel fragment this might still be useful
       {
-        bool matchValue = 0 == trial;
-        return matchValue;
+        return 0 == trial;
       }
 
       public bool Equals(LMS5xxDataChannel obj)

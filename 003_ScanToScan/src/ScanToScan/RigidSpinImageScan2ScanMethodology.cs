@@ -6,11 +6,8 @@ namespace NeighbourhoodAdapters
     {
         internal static double AngularDistance(MathsLib.Angle first, MathsLib.Angle second)
         {
-            double num;
-            MathsLib.Angle inRadians = first;
-            num = inRadians.InRadians;
-            inRadians = second;
-            double num2 = inRadians.InRadians;
+            double num = first.InRadians;
+            double num2 = second.InRadians;
             if (num2 >= num)
             {
                 return num2 - num;

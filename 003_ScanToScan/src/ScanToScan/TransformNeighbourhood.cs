@@ -135,15 +135,13 @@ int a = 0;
             var matchValue = new Tuple<TransformNeighbourhood, TransformNeighbourhood>(this, other);
             if (matchValue.Item1 is AllNeighbourhood)
             {
-                var x = other;
-                    return x;
+                return other;
             }
             else
             {
                 if (matchValue.Item2 is AllNeighbourhood)
                 {
-                    var x_1 = this;
-                    return x_1;
+                    return this;
                 }
                 else
                 {
@@ -154,9 +152,7 @@ int a = 0;
 
         public bool IsCompatible(OreienetdCorrespondence cor)
         {
-            var self = this;
-            var combined = self.Contains(cor.Transform);
-            return combined;
+            return Contains(cor.Transform);
         }
 
         public IEnumerable<TransformNeighbourhood> Simples()

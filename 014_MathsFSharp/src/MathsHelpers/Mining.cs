@@ -213,8 +213,7 @@ namespace MathsHelpers
             public override Unit Invoke(T key, MutableParentPointingTree<T> value)
             {
                 @this.dictionary.Add(key, value);
-                Unit unit = null;
-                return unit;
+                return null;
             }
         }
 
@@ -238,12 +237,10 @@ namespace MathsHelpers
                 if (componentDic.ContainsKey(head))
                 {
                     componentDic[head] = FSharpList<T>.Cons(element, componentDic[head]);
-                    Unit unit = null;
-                    return unit;
+                    return null;
                 }
                 componentDic.Add(head, FSharpList<T>.Cons(element, FSharpList<T>.Empty));
-                Unit unit2 = null;
-                return unit2;
+                return null;
             }
         }
 

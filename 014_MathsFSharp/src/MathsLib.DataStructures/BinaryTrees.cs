@@ -48,8 +48,7 @@ namespace MathsLib.DataStructures {
     }
     internal static a FoldWithBaseCase<b, a>(FSharpFunc<a, FSharpFunc<b, FSharpFunc<a, a>>> combine, FSharpFunc<BinaryTree<b>, FSharpOption<a>> baseCaseFunction, int parallelToDepth, int depth, BinaryTree<b> branch) {
       var recurse = new FoldBaseClosure<b, a>(combine, baseCaseFunction, parallelToDepth);
-      var x = baseCaseFunction.Invoke(branch);
-      var option = x;
+      var option = baseCaseFunction.Invoke(branch);
       if (option != null)
         return option.Value;
       else if (branch is BinaryTree<b>.Node) {

@@ -427,8 +427,7 @@ namespace MathsLib.DataStructures
                         return acc;
                     }
                     else {
-                        int tmp = 0;
-                        return tmp;
+                        return 0;
                     }
                 }
             }

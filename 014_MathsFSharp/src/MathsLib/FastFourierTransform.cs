@@ -18,7 +18,7 @@ namespace MathsLib
             {
                 System.Numerics.Complex[] complexArray = new System.Numerics.Complex[array.Length];
                 for (int index = 0; index < complexArray.Length; ++index)
-                    complexArray[index] = new System.Numerics.Complex((double)array[index], 0.0);
+                    complexArray[index] = new System.Numerics.Complex(array[index], 0.0);
                 return FastFourierTransform.complexToComplexFFT(complexArray);
             }
             throw new ArgumentNullException("array");

@@ -130,20 +130,16 @@ namespace MathsLib
                 double num2 = funcs[i].Invoke(point);
                 numArray[i] = num2 * num2;
             }
-            double[] array = numArray;
-            if (array.Length == 0)
+            if (numArray.Length == 0)
             {
                 throw new ArgumentException(LanguagePrimitives.ErrorStrings.InputArrayEmptyString, "array");
             }
-            int length = array.Length;
             double num4 = 0.0;
-            for (int j = 0; j < length; j++)
+            for (int j = 0; j < numArray.Length; j++)
             {
-                num4 += array[j];
+                num4 += numArray[j];
             }
-            double num5 = num4;
-            int num6 = array.Length;
-            return Math.Sqrt(num5 / ((double) num6));
+            return Math.Sqrt(num4 / numArray.Length);
         }
 
         /*Checks convergence by difference between foncs at current point and foncs at next point; the change is relative to the functions evaluated at current point*/

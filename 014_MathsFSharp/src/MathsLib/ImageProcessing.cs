@@ -24,8 +24,7 @@ namespace MathsLib
             public override Unit Invoke(int r, int c, double intensity)
             {
                 paddedImage[r, c] = intensity * Math.Pow(-1.0, (double)r + (double)c);
-                Unit unit = null;
-                return unit;
+                return null;
             }
         }
 
@@ -43,8 +42,7 @@ namespace MathsLib
             public override Unit Invoke(int r, int c, double intensity)
             {
                 paddedKernal[r, c] = intensity * Math.Pow(-1.0, (double)r + (double)c);
-                Unit unit = null;
-                return unit;
+                return null;
             }
         }
 
@@ -136,8 +134,7 @@ namespace MathsLib
             public override Unit Invoke(int r, int c, double intensity)
             {
                 paddedImage[r + kernalRows - 1, c + kernalCols - 1] = intensity;
-                Unit unit = null;
-                return unit;
+                return null;
             }
         }
 

@@ -119,9 +119,7 @@ public sealed partial class Vector3d {
         return vec * num;
     }
     public static MathsLib.Vector3d DivideByInt(MathsLib.Vector3d vec, int value) {
-        double num = value;
-        double num2 = 1d / num;
-        return vec * num2;
+        return vec * (1d / value);
     }
     public static double Dot(MathsLib.Vector3d vec1, MathsLib.Vector3d vec2) {
         return vec1.Dot(vec2);
