@@ -881,9 +881,7 @@ namespace Shotcrete
 			}
 			else
 			{
-				error = string.Format(ErrorStrings.UNABLE_TO_LOAD_SCAN_FILE, scan.Metadata.Filename);
 				points = null;
-				return false;
 			}
 
 			if (points == null)

@@ -1226,17 +1226,10 @@ namespace Shotcrete_Acquisition.ViewModels
                         m_VMTFolderListener.OnNewVMTTransferFileFound -= CloseVMTInformationDialogBox;
                     }
                     VMTTransferFile vMTTransferFile;
-                    if (m_VMTFolderListener.FileFound)
+                    //There must be at least one file.  We will select the first one available
+                    if (m_VMTFolderListener.FileFound && m_VMTFolderListener.GetVMTTransferFile(out vMTTransferFile))
                     {
-                        //There must be at least one file.  We will select the first one available
-                        if (m_VMTFolderListener.GetVMTTransferFile(out vMTTransferFile))
-                        {
-                            m_ShotcreteProject.ArchiveVMTTransferFile(vMTTransferFile);
-                        }
-                        else
-                        {
-                            vMTTransferFile = VMTTransferFile.CreateDummyFile();
-                        }
+                        m_ShotcreteProject.ArchiveVMTTransferFile(vMTTransferFile);
                     }
                     else
                     {
