@@ -244,6 +244,11 @@ namespace Shotcrete_Acquisition.Tests.Part001
             var expected = Wall().Where(p => p.Z > -0.1 && p.Y > -1.1 && p.Z + 0.1 < (1.1 - p.Y) * 1.3 / 2.2).Select(p => (p.Y, p.Z)).OrderBy(p => p).ToList();
             Assert.NotEmpty(expected);
             Assert.Equal(expected, reported.Last().Select(p => (p.Y, p.Z)).OrderBy(p => p));
+            // A polygon closed on its first point loses only that point, however often it is read.
+            var closed = viewModel.CreatePolygonalSelector();
+            foreach (var (x, y) in new[] { (0.1, 0.1), (0.9, 0.1), (0.9, 0.9), (0.1, 0.9), (0.1, 0.1) }) closed.AddPoint(new PointXY(x, y));
+            Assert.True(closed.GetPolygon(out _) && closed.GetPolygon(out _));
+            Assert.Equal(new[] { (0.1, 0.1), (0.9, 0.1), (0.9, 0.9), (0.1, 0.9) }, closed.Points.Select(p => (p.X, p.Y)));
 
             // Profile: a line dragged across the wall reports the points within 0.3 m of it (the strip is 0.6 m wide).
             viewModel.ProfileSelectionModeOn(selectionWidth: 0.6f);
@@ -344,7 +349,8 @@ namespace Shotcrete_Acquisition.Tests.Part001
             var selections = new List<int>();
             var withAction = GenericPointProviderFactory.CreateGenericPointProviderWithSelectionAction(points.AsI3DPointSet(), selected => selections.Add(selected.Count));
             withAction.SelectedPoints = points.Take(3).AsI3DPointSet();
-            Assert.Equal(new[] { 3 }, selections);
+            withAction.ClearSelection();
+            Assert.Equal(new[] { 3, 0 }, selections);
         }
     }
 }

@@ -254,6 +254,9 @@ namespace UserInterfaceLibrary._3DViewer
         public void ClearSelection()
         {
             _selected_points = new T[] { }.AsI3DPointSet();
+            _selection_action?.Invoke(_selected_points);
+
+            notifyPropertyChanged("SelectedPoints");
         }
     }
 
@@ -465,7 +468,10 @@ namespace UserInterfaceLibrary._3DViewer
         public void RemoveLastPoint()
         {
             if (CountPoints > 3)
-                m_Points.Remove(m_Points.Last());
+            {
+                m_Points.RemoveAt(CountPoints - 1);
+                m_Last = m_Points.Last();
+            }
         }
 
         /// <summary>
@@ -491,7 +497,10 @@ namespace UserInterfaceLibrary._3DViewer
             {
                 if (CountPoints == 3) { selector = null; return false; } // only two points + same point twice == not valid polygon
                 else // remove the trailing start point
-                    m_Points.Remove(m_Points.Last());
+                {
+                    m_Points.RemoveAt(CountPoints - 1);
+                    m_Last = m_Points.Last();
+                }
             }
 
             try { selector = new Polygon2DSelection(m_Camera, m_Points); }
