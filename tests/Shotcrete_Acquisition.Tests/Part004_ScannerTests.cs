@@ -143,6 +143,12 @@ namespace Shotcrete_Acquisition.Tests.Part004
             manager.EnableScheduledTransparencyReading();
             Assert.Equal(TransparencyStates.Connecting, states.Take());
             Assert.True(states.TryTake(out var read, 5000) && read == TransparencyStates.Amber, read.ToString());
+            // the scanner's own connection stops the reading, which starts again once the scanner is let go
+            manager.SetScannerLimits(1, 60, 120);
+            Assert.True(manager.TestCanConnect(out var error), error?.Message);
+            while (states.TryTake(out read, 5000) && read != TransparencyStates.Connecting) { }
+            Assert.Equal(TransparencyStates.Connecting, read);
+            Assert.True(states.TryTake(out read, 5000) && read == TransparencyStates.Amber, read.ToString());
             manager.DisableScheduledTransparencyReading();
             Assert.Equal(TransparencyStates.Empty, manager.TransparencyState);
         }

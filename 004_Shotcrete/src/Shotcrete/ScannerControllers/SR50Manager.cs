@@ -212,9 +212,9 @@ namespace Shotcrete.ScannerControllers
                 DebugAndLogException("Error disposing of scan context.", ApplicationLogType.Error, e);
             }
 
-            StartTransparencyReaderScheduling();/*we want to go back to our normal transparency reader mode after using scanner*/
-
             CheckConnection();
+
+            StartTransparencyReaderScheduling();/*we want to go back to our normal transparency reader mode after using scanner*/
 
             DebugAndLog("Disposed of connection", ApplicationLogType.Info);
         }
