@@ -267,6 +267,7 @@ namespace Shotcrete_Acquisition.Tests.Part008
             Assert.Contains("TCPConnectionState", lmsTypes);
             Assert.Contains("ScanFreq100Hz", lmsTypes);
             Assert.Contains(typeof(SickLMS500), RotatingScanner.getKnownTypes());
+            Assert.Contains(typeof(UnlimitedECMotor), RotatingScanner.getKnownTypes());
         }
     }
 

@@ -196,7 +196,7 @@ namespace ScannerControl
 
 		public static IEnumerable<Type> getKnownTypes ()
 		{
-		return GetMotorTypes.GetStepperMotorWithLimitTypes ().Union ( GetScannerKnownTypes.GetProfileScannerTypes () );
+		return GetMotorTypes.GetUnlimitedStepperMotorTypes ().Union ( GetScannerKnownTypes.GetProfileScannerTypes () );
 		}
 
 
