@@ -31,6 +31,7 @@ namespace Shotcrete_Acquisition.ViewModels
 
 		private IStepperMotorWithLimits m_Motor;
 		private IStepperMotorWithLimitsConnectionContext m_MotorContext;
+		private Task m_MoveTask = Task.CompletedTask;
 
         #endregion
 
@@ -221,7 +222,7 @@ namespace Shotcrete_Acquisition.ViewModels
 			m_CancellationTokenSource = new CancellationTokenSource();
 			CancellationToken cancellationToken = m_CancellationTokenSource.Token;
 
-			Task ProcessTask = Task.Factory.StartNew(() =>
+			Task ProcessTask = m_MoveTask = Task.Factory.StartNew(() =>
 			{
 				if (!CreateMotorObject())
 				{
@@ -305,7 +306,7 @@ namespace Shotcrete_Acquisition.ViewModels
 				InformationDialogBox.Show(string.Format(ErrorStrings.CANNOT_CONTINUE_ERROR_MESSAGE, e.Message), ErrorStrings.FAILED_TO_STOP_MOTOR, MessageType.Error);
 			}
 
-			DestroyMotorObject();
+			m_MoveTask.ContinueWith(t => DestroyMotorObject(), TaskContinuationOptions.ExecuteSynchronously); /*a move under way still uses the motor*/
 		}
 
 		public void StopReading()
