@@ -497,10 +497,7 @@ namespace UserInterfaceLibrary._3DViewer
             {
                 if (CountPoints == 3) { selector = null; return false; } // only two points + same point twice == not valid polygon
                 else // remove the trailing start point
-                {
-                    m_Points.RemoveAt(CountPoints - 1);
-                    m_Last = m_Points.Last();
-                }
+                    RemoveLastPoint();
             }
 
             try { selector = new Polygon2DSelection(m_Camera, m_Points); }
